@@ -1,0 +1,478 @@
+using Golf.Apps;
+using Golf.Model.Sessions;
+using BrisaVo.App.Models;
+using BrisaVo.App.Settings;
+using BrisaVo.SDK.Models;
+using System;
+using System.Collections.Generic;
+using System.Configuration;
+using System.Drawing;
+using System.Linq;
+
+namespace Golf.Player._2D.Cog
+{
+    public class CogDrawerGolf
+    {
+        private readonly DrawPreferences2D settings;
+        private readonly Golf.Bl.Formula.IFormulaPack formulaPack;
+
+        private IDataFrame dataFrame;
+        private ImageVisiblePars visiblePars;
+
+        /// <summary>
+        /// Point styles are pixel size, border width, fill and border colour; the border is drawn
+        /// as a larger disc behind the fill, so the total diameter is size plus twice the border
+        /// width, e.g. 20 + 2*1 = 22 for the player point.
+        /// </summary>
+        private PointStyle playerCogStyle = new PointStyle(20, 1, Color.FromArgb(170, 169, 169), Color.Black);
+        private PointStyle legCogStyle = new PointStyle(12, 1, Color.FromArgb(0, 0, 255), Color.Black);
+        private PointStyle insideLegCogStyle = new PointStyle(12, 1, Color.FromArgb(225, 10, 10), Color.Black);
+        private PointStyle historyCogStyle = new PointStyle(8, 0, Color.FromArgb(156, 191, 21), Color.Black);
+
+        public CogDrawerGolf(DrawPreferences2D settings, Golf.Bl.Formula.IFormulaPack formulaPack)
+        {
+            this.settings = settings;
+            this.formulaPack = formulaPack;
+        }
+
+        private void DrawVectorMovement(IDataFrame frame, Image image, int position, ImageVisiblePars vis, bool flipH, bool flipV)
+        {
+            // Requires position of at least 2, so frame 1 never gets an arrow even though a
+            // previous frame 0 would exist.
+            if (position - 1 > 0)
+            {
+                var prev = this.formulaPack.Get(position - 1).ObjectCogs;
+                var left = this.formulaPack.Get(position).ObjectCogs;
+                // Points are paired by index, so arrows are drawn only when both frames report the
+                // same number of points.
+                if (prev.Count == left.Count)
+                {
+                    for (int i = 0; i < prev.Count; i++)
+                    {
+                        var prevPoint = new PointD(prev[i].X, prev[i].Y);
+                        var leftPoint = new PointD(left[i].X, left[i].Y);
+                        if (flipH)
+                        {
+                            prevPoint.X = frame.Width - prevPoint.X;
+                            leftPoint.X = frame.Width - leftPoint.X;
+                        }
+                        if (flipV)
+                        {
+                            prevPoint.Y = frame.Height - prevPoint.Y;
+                            leftPoint.Y = frame.Height - leftPoint.Y;
+                        }
+                        // Negative coordinates are treated as absent points; the check runs after
+                        // flipping, so a flipped point can also fall out here.
+                        if (prevPoint.X >= 0 && prevPoint.Y >= 0 && leftPoint.X >= 0 && leftPoint.Y >= 0)
+                        {
+                            // Both bounds read the same setting; when it is missing or not an
+                            // integer the lower bound falls back to -1 and the upper to 60000.
+                            if (!int.TryParse(ConfigurationManager.AppSettings["MinDistanceBetweenCirclesCm"], out int testDist)) testDist = -1;
+                            if (!int.TryParse(ConfigurationManager.AppSettings["MinDistanceBetweenCirclesCm"], out int checkDist)) checkDist = 60000;
+
+                            // This is the squared distance in data-frame units, compared against
+                            // the setting divided by 1000; e.g. a step of (0.1, 0.2) gives 0.05.
+                            var sign = (leftPoint.X - prevPoint.X) * (leftPoint.X - prevPoint.X) + (leftPoint.Y - prevPoint.Y) * (leftPoint.Y - prevPoint.Y);
+                            // With the fallbacks, squared distances between -0.001 and 60 get an
+                            // arrow, so larger jumps draw nothing.
+                            if (sign > testDist / 1000.0 && sign < checkDist / 1000.0)
+                            {
+                                // The arrow tip is stretched to ten times the real step plus 5
+                                // units along each moving axis, so small moves stay visible; e.g.
+                                // a step of +2 in X puts the tip at prev.X + 25.
+                                leftPoint.X = prevPoint.X + 5 * Math.Sign(leftPoint.X - prevPoint.X) + (leftPoint.X - prevPoint.X) * 10;
+                                leftPoint.Y = prevPoint.Y + 5 * Math.Sign(leftPoint.Y - prevPoint.Y) + (leftPoint.Y - prevPoint.Y) * 10;
+
+                                // Color.FromName returns a colour with zero ARGB for an unknown or
+                                // missing name, so an unset key yields a fully transparent arrow.
+                                Color prevColor = Color.FromName(ConfigurationManager.AppSettings["TraceColorMax"]);
+                                Color actColor = Color.FromName(ConfigurationManager.AppSettings["TraceColorMin"]);
+                                this.DrawArrow(image, prevPoint, leftPoint, prevColor, actColor);
+                            }
+
+
+                        }
+                    }
+                }
+            }
+
+        }
+
+        /// <summary>
+        /// Draw order matters: lines first, then points over them, then arrows, trace and the
+        /// player point, with the history point last so it sits on top.
+        /// </summary>
+        public void Draw(ISession session, IDataFrame f, Image bmp, int position, ImageVisiblePars vis, bool flipH, bool flipV, bool showVectorMovement)
+        {
+            // Visibility flags are read from settings on every call, so a mode change takes effect
+            // on the next redraw.
+            AppSetting preferences = AppSetting.Create();
+
+            this.visiblePars = vis;
+
+            this.dataFrame = f;
+            // Points are cloned before shifting and flipping so the formula pack's stored values
+            // are never modified.
+            var secondLegStart = this.formulaPack.Get(position).SecondLegStart?.Clone();
+            // Adds half a pixel so integer pixel coordinates map to pixel centres; only points
+            // drawn here get the shift, not the trace or history points.
+            this.ShiftToPixelCenter(secondLegStart);
+
+            var secondLegCog = this.formulaPack.Get(position).SecondLegCog?.Clone();
+            this.ShiftToPixelCenter(secondLegCog);
+
+            var firstLegCog = this.formulaPack.Get(position).FirstLegCog?.Clone();
+            this.ShiftToPixelCenter(firstLegCog);
+
+            var cog = this.formulaPack.Get(position).Cog?.Clone();
+            this.ShiftToPixelCenter(cog);
+
+            var gravityPoints = this.formulaPack.Get(position).GravityPoints?.Select(x => x.Clone()).ToList();
+
+            var c1Cogs = this.formulaPack.Get(position).InsideLegsCenters?.Select(x => x.Clone()).ToList();
+
+            gravityPoints?.ForEach(p => this.ShiftToPixelCenter(p));
+            c1Cogs?.ForEach(p => this.ShiftToPixelCenter(p));
+
+            // Mirroring is applied after the half-pixel shift, so a shifted X of 10.5 on a
+            // 640-wide frame becomes 629.5.
+            if (flipH)
+            {
+                if (secondLegStart != null) secondLegStart.X = this.dataFrame.Width - secondLegStart.X;
+                if (secondLegCog != null) secondLegCog.X = this.dataFrame.Width - secondLegCog.X;
+                if (firstLegCog != null) firstLegCog.X = this.dataFrame.Width - firstLegCog.X;
+                if (cog != null) cog.X = this.dataFrame.Width - cog.X;
+                gravityPoints?.ForEach(p => p.X = this.dataFrame.Width - p.X);
+                c1Cogs?.ForEach(p => p.X = this.dataFrame.Width - p.X);
+            }
+
+            if (flipV)
+            {
+                if (secondLegStart != null) secondLegStart.Y = this.dataFrame.Height - secondLegStart.Y;
+                if (secondLegCog != null) secondLegCog.Y = this.dataFrame.Height - secondLegCog.Y;
+                if (firstLegCog != null) firstLegCog.Y = this.dataFrame.Height - firstLegCog.Y;
+                if (cog != null) cog.Y = this.dataFrame.Height - cog.Y;
+                gravityPoints?.ForEach(p => p.Y = this.dataFrame.Height - p.Y);
+                c1Cogs?.ForEach(p => p.Y = this.dataFrame.Height - p.Y);
+            }
+
+            // Inside-leg points come as one or two pairs; any other count draws no connecting
+            // line, though the points themselves are still drawn below.
+            if (preferences.ShowInsideLegCoGLine && c1Cogs != null && (c1Cogs.Count == 2 || c1Cogs.Count == 4))
+            {
+                this.DrawLine(bmp, c1Cogs[0], c1Cogs[1], Color.DeepPink, false);
+
+                if (c1Cogs.Count == 4)
+                {
+                    this.DrawLine(bmp, c1Cogs[2], c1Cogs[3], Color.DeepPink, false);
+                }
+            }
+
+            if (preferences.ShowInsideLegCoG && c1Cogs != null)
+            {
+                foreach (PointD d in c1Cogs)
+                {
+                    this.DrawInsideLegCog(bmp, d);
+                }
+            }
+
+            if (preferences.ShowLegsCoGLine && gravityPoints?.Count == 2)
+            {
+                this.DrawLine(bmp, gravityPoints[0], gravityPoints[1], Color.Blue, false);
+            }
+
+            if (preferences.ShowLegsCoG && gravityPoints != null)
+            {
+                foreach (PointD g in gravityPoints)
+                {
+                    this.DrawLegCog(bmp, g);
+                }
+            }
+
+            if (showVectorMovement)
+            {
+                DrawVectorMovement(f, bmp, position, vis, flipH, flipV);
+            }
+
+            if (preferences.ShowHistoryPlayerCoG)
+            {
+                // Looks up the first marker labelled StartOFBallFlight; the trace is drawn only
+                // when its frame number is above zero.
+                IList<Golf.Model.Marker> markers = session.Markers;
+                int position1 = -1;
+                if (markers.Count > 0)
+                {
+                    for (int i = 0; i < markers.Count; i++)
+                    {
+                        if (markers[i].Label.Name == "StartOFBallFlight")
+                        {
+                            position1 = markers[i].FrameNo;
+                            break;
+                        }
+                    }
+                    if (position1 > 0)
+                    {
+                        this.DrawCogTrace(session, bmp, position1, f, flipH, flipV);
+                    }
+                }
+            }
+
+            if (preferences.ShowPlayerCoG)
+            {
+                this.DrawPlayerCog(bmp, cog);
+            }
+
+            if (preferences.ShowHistoryPlayerCoG)
+            {
+                IList<Golf.Model.Marker> markers = session.Markers;
+                int position1 = -1;
+                if (markers.Count > 0)
+                {
+                    for (int i = 0; i < markers.Count; i++)
+                    {
+                        if (markers[i].Label.Name == "StartOFBallFlight")
+                        {
+                            position1 = markers[i].FrameNo;
+                            break;
+                        }
+                    }
+                    if (position1 > 0)
+                    {
+                        // The history point is flipped but not shifted to the pixel centre, unlike
+                        // the current player point.
+                        PointD cog1 = this.formulaPack.Get(position1).Cog?.Clone();
+                        if (flipH && cog1 != null) cog1.X = f.Width - cog1.X;
+                        if (flipV && cog1 != null) cog1.Y = f.Height - cog1.Y;
+                        this.DrawHistoryCog(bmp, cog1);
+                    }
+                }
+
+            }
+        }
+
+        private void DrawCogTrace(ISession session, Image image, int position, IDataFrame frame, bool flipH, bool flipV)
+        {
+            // Covers 200 frame pairs around the marker: from 70 frames after it back to 129 frames
+            // before it, clipped to frames 1 to FramesCount-1.
+            for (int i = -70; i < 130; i++)
+            {
+                if (position - i > 0 && position - i < session.FramesCount)
+                {
+                    var f1 = this.formulaPack.Get(position - i).CogTrue?.Clone();
+                    // The pair reaches one frame ahead, so at the last allowed index it asks for
+                    // frame FramesCount.
+                    var f2 = this.formulaPack.Get(position - i + 1).CogTrue?.Clone();
+                    if (f1 != null && f2 != null)
+                    {
+                        if (flipH)
+                        {
+                            f1.X = frame.Width - f1.X;
+                            f2.X = frame.Width - f2.X;
+                        }
+                        if (flipV)
+                        {
+                            f1.Y = frame.Height - f1.Y;
+                            f2.Y = frame.Height - f2.Y;
+                        }
+
+                        this.DrawTraceLine(image, f1, f2, Color.FromArgb(100, 100, 100), false);
+                    }
+                }
+            }
+        }
+
+        private void DrawHistoryCog(Image image, PointD point)
+        {
+            this.DrawPoint(image, point, this.historyCogStyle.Size, this.historyCogStyle.BorderWidth, this.historyCogStyle.FillColor, this.historyCogStyle.BorderColor);
+        }
+
+        private void DrawPlayerCog(Image image, PointD point)
+        {
+            this.DrawPoint(image, point, this.playerCogStyle.Size, this.playerCogStyle.BorderWidth, this.playerCogStyle.FillColor, this.playerCogStyle.BorderColor);
+        }
+
+        private void DrawLegCog(Image image, PointD point)
+        {
+
+            this.DrawPoint(image, point, this.legCogStyle.Size, this.legCogStyle.BorderWidth, this.legCogStyle.FillColor, this.legCogStyle.BorderColor);
+        }
+
+        private void DrawInsideLegCog(Image image, PointD point)
+        {
+            this.DrawPoint(image, point, this.insideLegCogStyle.Size, this.insideLegCogStyle.BorderWidth, this.insideLegCogStyle.FillColor, this.insideLegCogStyle.BorderColor);
+        }
+
+        private void ShiftToPixelCenter(PointD point)
+        {
+            if (point == null) return;
+            point.X = point.X + 0.5;
+            point.Y = point.Y + 0.5;
+        }
+
+        /// <summary>
+        /// Maps data-frame coordinates into the visible viewport, truncating to whole pixels; e.g.
+        /// X 300 with viewport origin 100, frame width 400 and view width 800 gives 400. A null
+        /// point maps to (0,0).
+        /// </summary>
+        private PointF ToScreen(PointD point)
+        {
+            if (point == null) return PointF.Empty;
+
+            return new PointF((int)((point.X - this.visiblePars.VisiblePartOfDataFrame.X) / this.dataFrame.Width * this.visiblePars.VizSize.Width),
+                              (int)((point.Y - this.visiblePars.VisiblePartOfDataFrame.Y) / this.dataFrame.Height * this.visiblePars.VizSize.Height));
+        }
+
+        private void DrawPoint(Image image, PointD center, float size, float borderWidth, Color fillColor, Color borderColor)
+        {
+            if (center == null)
+            {
+                return;
+            }
+
+            using (Graphics graphics = Graphics.FromImage(image))
+            {
+                graphics.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
+
+                PointF point = this.ToScreen(center);
+                // Points that land left of or above the viewport are skipped; nothing bounds the
+                // right or bottom edge.
+                if (point.X < 0 || point.Y < 0)
+                {
+                    return;
+                }
+
+                graphics.FillEllipse(new SolidBrush(borderColor), point.X - (size + borderWidth * 2) / 2, point.Y - (size + borderWidth * 2) / 2, size + borderWidth * 2, size + borderWidth * 2);
+                graphics.FillEllipse(new SolidBrush(fillColor), point.X - size / 2, point.Y - size / 2, size, size);
+            }
+        }
+
+        private void DrawLine(Image image, PointD start, PointD end, Color color, bool dotted)
+        {
+            using (Graphics graphics = Graphics.FromImage(image))
+            {
+                graphics.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.HighQuality;
+                Pen pen = null;
+                if (!dotted)
+                {
+                    pen = new Pen(color, 2);
+                }
+                else
+                {
+                    pen = new Pen(color, 2);
+                    pen.DashStyle = System.Drawing.Drawing2D.DashStyle.Dot;
+                }
+                graphics.DrawLines(pen, new PointF[]
+                {
+                    this.ToScreen(start),
+                    this.ToScreen(end)
+                });
+            }
+        }
+
+        private void DrawTraceLine(Image image, PointD start, PointD end, Color color, bool dotted)
+        {
+            using (Graphics graphics = Graphics.FromImage(image))
+            {
+                graphics.PixelOffsetMode = System.Drawing.Drawing2D.PixelOffsetMode.HighQuality;
+                graphics.PageUnit = GraphicsUnit.Pixel;
+                Pen pen = new Pen(color, 3);
+                graphics.DrawLines(pen, new PointF[]
+                {
+                    this.ToScreen(start),
+                    this.ToScreen(end)
+                });
+            }
+        }
+
+        /// <summary>
+        /// Builds a six-point arrow polygon: start, two inner shoulder points at 6/7 of the way,
+        /// tip, and two barb points at 3/4, each found by solving where the line perpendicular to
+        /// the shaft meets a circle around that point.
+        /// </summary>
+        private void DrawArrow(Image image, PointD start, PointD end, Color fillColor, Color borderColor)
+        {
+            Graphics graphics = Graphics.FromImage(image);
+            try
+            {
+                graphics.CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.GammaCorrected;
+                graphics.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.High;
+                double num = start.X;
+                double num2 = start.Y;
+                double num3 = end.X;
+
+                double num4 = end.Y;
+                double num5 = num3 - num;
+                double num6 = num4 - num2;
+                double num7 = num + 3.0 * num5 / 4.0;
+                double num8 = num2 + 3.0 * num6 / 4.0;
+                double num9 = -(num5 * num7 + num6 * num8);
+                // Barb half-width squared is the shaft length squared / 32, i.e. about 0.18 of the
+                // length; the shoulders below use / 256, about 0.06.
+                double num10 = (num5 * num5 + num6 * num6) / 32.0;
+                // These terms divide by the Y difference, so a purely horizontal step gives
+                // infinities or NaN in the polygon.
+                double num11 = 1.0 + num5 * num5 / num6 / num6;
+                double num12 = -2.0 * num7 + 2.0 * num5 * num9 / num6 / num6 + 2.0 * num5 * num8 / num6;
+                double num13 = num7 * num7 + num8 * num8 + num9 * num9 / num6 / num6 + 2.0 * num9 * num8 / num6 - num10;
+                double num14 = Math.Sqrt(num12 * num12 - 4.0 * num11 * num13);
+                double newx = (-num12 + num14) / (2.0 * num11);
+                double newx2 = (-num12 - num14) / (2.0 * num11);
+                double newy = (-num9 - num5 * newx) / num6;
+                double newy2 = (-num9 - num5 * newx2) / num6;
+
+                num5 = end.X - start.X;
+                num6 = end.Y - start.Y;
+                num7 = num + 6.0 * num5 / 7.0;
+                num8 = num2 + 6.0 * num6 / 7.0;
+                num9 = -(num5 * num7 + num6 * num8);
+                num10 = (num5 * num5 + num6 * num6) / 256.0;
+                num11 = 1.0 + num5 * num5 / num6 / num6;
+                num12 = -2.0 * num7 + 2.0 * num5 * num9 / num6 / num6 + 2.0 * num5 * num8 / num6;
+                num13 = num7 * num7 + num8 * num8 + num9 * num9 / num6 / num6 + 2.0 * num9 * num8 / num6 - num10;
+                num14 = Math.Sqrt(num12 * num12 - 4.0 * num11 * num13);
+                double newx3 = (-num12 + num14) / (2.0 * num11);
+                double newx4 = (-num12 - num14) / (2.0 * num11);
+                double newy3 = (-num9 - num5 * newx3) / num6;
+                double newy4 = (-num9 - num5 * newx4) / num6;
+
+                PointF[] array = new PointF[6];
+                array[0] = this.ToScreen(start);
+                array[1] = this.ToScreen(new PointD(newx3, newy3));
+                array[2] = this.ToScreen(new PointD(newx, newy));
+                array[3] = this.ToScreen(end);
+                array[4] = this.ToScreen(new PointD(newx2, newy2));
+                array[5] = this.ToScreen(new PointD(newx4, newy4));
+
+                Brush brush = new SolidBrush(fillColor);
+                Pen pen = new Pen(borderColor, 1f);
+                graphics.FillPolygon(brush, array);
+                graphics.DrawPolygon(pen, array);
+            }
+            finally
+            {
+                if (graphics != null)
+                {
+                    graphics.Dispose();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Mutable value type; copies of the fields are read directly when drawing.
+        /// </summary>
+        private struct PointStyle
+        {
+            public PointStyle(int size, int borderWidth, Color fillColor, Color borderColor)
+            {
+                this.Size = size;
+                this.BorderWidth = borderWidth;
+                this.FillColor = fillColor;
+                this.BorderColor = borderColor;
+            }
+            public int Size;
+            public int BorderWidth;
+            public Color FillColor;
+            public Color BorderColor;
+        }
+    }
+}

@@ -1,0 +1,58 @@
+using System;
+using System.Drawing;
+using System.Linq;
+using Golf.Bl.Formula;
+using BrisaVo.App.Models;
+using BrisaVo.App.Settings;
+
+namespace Golf.Player._2D.Cog
+{
+    public class CogHistoryDrawer
+    {
+        private const int RADIUS = 3;
+        private readonly int _historyLength;
+        private readonly IFormulaPack _pack;
+
+        public CogHistoryDrawer(int historyLength, IFormulaPack pack)
+        {
+            _historyLength = historyLength;
+            _pack = pack;
+        }
+
+        public void DrawLine(int[] output, ImageVisiblePars vis, int position)
+        {
+            var centers = _pack
+                .Get(new Range(position - _historyLength, position))
+                .Select(x => x.Cog).ToArray();
+
+            if (centers.Length < 3)
+            {
+                return;
+            }
+        
+            var offset = vis.UnitDrawSize.Width / 2.0f;
+
+            var blue = Color.Gray.ToArgb();
+            foreach (var p in centers.Where(x => x != null))
+            {
+                var x = (p.X - vis.VisiblePartOfDataFrame.X) / vis.SizeOfDataFrame.Width * vis.VizSize.Width;
+                var y = (p.Y - vis.VisiblePartOfDataFrame.Y) / vis.SizeOfDataFrame.Height * vis.VizSize.Height + offset;
+
+                var intX = Convert.ToInt32(x);
+                var intY = Convert.ToInt32(y);
+
+                for (int i = 0; i < RADIUS; i++)
+                {
+                    var position2 = ((intY + i) * vis.VizSize.Width + intX);
+                    if (output.Length <= position2 + RADIUS || position2 < 0) break;
+
+                    for (int j = 0; j < RADIUS; j++)
+                    {
+                        var position1 = position2 + j;
+                        output[position1] = blue;
+                    }
+                }
+            }
+        }
+    }
+}

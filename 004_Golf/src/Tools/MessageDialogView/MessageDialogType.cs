@@ -1,0 +1,9 @@
+namespace Golf.Tools.MessageDialogView {
+	public enum MessageDialogType {
+		ConfirmationWithYesNo,
+		ConfirmationWithYesNoCancel,
+		Information,
+		Error,
+		Warning
+	}
+}

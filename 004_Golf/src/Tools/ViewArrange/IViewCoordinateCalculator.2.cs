@@ -1,0 +1,8 @@
+using System.Collections.Generic;
+using System.Drawing;
+
+namespace Golf.Tools.ViewArrange {
+	interface IViewCoordinateCalculator {
+		IEnumerable<ViewCoordinate> Calc(ChildViewByBuckets byBuckets, Size screen);
+	}
+}

@@ -1,0 +1,8 @@
+namespace Golf.Bl.Formula
+{
+    public interface IFormulaCalculator
+    {
+        void Calc(FormulaCalcTarget target);
+        void Reset();
+    }
+}

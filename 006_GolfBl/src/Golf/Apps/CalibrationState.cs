@@ -1,0 +1,9 @@
+namespace Golf.Apps
+{
+    public enum CalibrationState
+    {
+        Unknown = 0,
+        Success = 1,
+        Failed = 2
+    }
+}

@@ -1,0 +1,8 @@
+namespace Golf.Apps
+{
+    public enum StartRecordingMode
+    {
+        StartStop = 0,
+        MiddleSession = 1
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace Golf.Bl.Tools
+{
+    public interface IProgressRunner
+    {
+        void Run(Action action, string caption);
+        void Setup(IProgressBarView view);
+    }
+}

@@ -1,0 +1,10 @@
+namespace Golf.Model.Tools
+{
+    /// <summary>
+    /// Identifies the installed licence.
+    /// </summary>
+    public interface ILicenceInfo
+    {
+        string GetId();
+    }
+} 

@@ -1,0 +1,47 @@
+using Golf.Model;
+using MongoDB.Bson;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Golf.Repo.Students
+{
+
+    public class BalanceTargetMapper
+    {
+        /// <summary>
+        /// Order of the array is kept; every element must be a document or the cast throws.
+        /// </summary>
+        public IList<BalanceTarget> ToDm(BsonArray array)
+        {
+            return array.Select(x => toDm(x.AsBsonDocument))
+                .ToList();
+        }
+
+        private BalanceTarget toDm(BsonDocument doc)
+        {
+            // The defaults are strings, so a missing "Percent" makes AsDouble throw; only "id"
+            // truly has a usable default.
+            var result = new BalanceTarget(doc.GetValue("id", "0").AsString)
+            {
+                Percent = doc.GetValue("Percent", "0").AsDouble,
+            };
+
+            return result;
+        }
+
+        public BsonArray ToPm(IList<BalanceTarget> markers)
+        {
+            return new BsonArray(markers.Select(toPm));
+        }
+
+        private BsonDocument toPm(BalanceTarget marker)
+        {
+            return new BsonDocument
+            {
+                {"id", marker.Id},
+                {"Percent", marker.Percent}
+                
+            };
+        }
+    }
+}

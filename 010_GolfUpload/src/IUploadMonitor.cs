@@ -1,0 +1,10 @@
+using System.Threading.Tasks;
+
+namespace Golf.Upload
+{
+	public interface IUploadMonitor
+	{
+		Task Start();
+		Task Stop();
+	}
+}

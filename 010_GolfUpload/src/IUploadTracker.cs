@@ -1,0 +1,8 @@
+namespace Golf.Upload
+{
+	public interface IUploadTracker
+	{
+		string GetSessionIdForUpload();
+		void MarkAsUploaded(string sessionId);
+	}
+}
