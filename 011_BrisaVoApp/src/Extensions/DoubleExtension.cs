@@ -37,7 +37,7 @@ namespace BrisaVo.App.Extensions
 
         public static bool IsEqualOrLess(this double value, double compared, double acceptableDifference = DEFAULT_PRECISE)
         {
-            return (value - compared) <= -acceptableDifference;
+            return (value - compared) <= acceptableDifference;
         }
 
         /// <summary>

@@ -23,7 +23,7 @@ namespace BrisaVo.App.Logs
 
         public void Warning(Exception e, string message)
         {
-            _logger.Error(e, message);
+            _logger.Warning(e, message);
         }
 
         public void Close()

@@ -96,7 +96,7 @@ namespace BrisaVo.App.Sessions
             ISessionData newRawData = RebuildRaw(device, deviceInfo, store.DataRaw);
             ISessionData newProcessedData = ReprocessData(device, deviceInfo, newRawData, selections);
             return new UniversalSessionStore(
-                _acceptActionFactory.CreateProcessAndRaw(device, newRawData, newProcessedData),
+                _acceptActionFactory.CreateProcessAndRawConvertN(device, newRawData, newProcessedData),
                 newProcessedData, newRawData);
         }
         
@@ -149,8 +149,10 @@ namespace BrisaVo.App.Sessions
                 // must not alter raw data.
                 IDataFrame frame = raw.GetFrame(i).Clone();
                 frameProcessor.Process(frame);
-                // Conversion runs after processing, on the processed values.
-                ConvertToN(device, frame);
+                // Conversion runs after processing, on the processed values, and only in the layout
+                // whose new frames the factory converts too (calibrated with raw).
+                if (device.Settings.RecordRaw)
+                    ConvertToN(device, frame);
                 data.AddFrame(frame);
             }
 

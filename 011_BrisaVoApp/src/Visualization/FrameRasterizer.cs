@@ -1,7 +1,6 @@
 using BrisaVo.App.ALGO;
 using BrisaVo.App.Models;
 using BrisaVo.App.Settings;
-using BrisaVo.Core.ALGO;
 using BrisaVo.SDK.Models;
 using System.Collections.Generic;
 using System.Drawing;

@@ -97,16 +97,16 @@ namespace BrisaVo.App.Visualization
                 return 0;
             }
             var idx = (val - _sMinValue) / (_sMaxValue - _sMinValue);
-            var off = (int)(idx * (colors.Length - 1) + 0.999);
+            var off = (int)(idx * (colors.Length - 1));
             if (off == colors.Length - 1)
             {
                 return colors[off];
             }
 
             var tickDiff = colors.Length - 1;
-            // idx becomes the fraction of the way from colors[off-1] to colors[off], but the blend
-            // below runs from colors[off] to colors[off+1].
-            idx = (idx - (double) (off - 1) / tickDiff)*tickDiff;
+            // idx becomes the fraction of the way from colors[off] to colors[off+1], the two
+            // colours blended below.
+            idx = idx * tickDiff - off;
 
             var c11 = (colors[off] >> 16) & 0xFF;
             var c12 = (colors[off + 1] >> 16) & 0xFF;

@@ -11,14 +11,9 @@ namespace BrisaVo.App.Visualization
         /// </summary>
         protected int[] detailedColors;
 
-        /// <summary>
-        /// Sets the fields directly without setRange, so Scale stays 0 and every lookup hits index
-        /// 0 until setRange runs.
-        /// </summary>
         public LinearPalette(double minValue, double maxValue)
         {
-            _minValue = minValue;
-            _maxValue = maxValue;
+            setRange(minValue, maxValue);
             // This table is replaced at once by the one init() allocates.
             detailedColors = new int[_sMaxValue + 2];
             init();

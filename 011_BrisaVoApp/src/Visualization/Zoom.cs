@@ -243,7 +243,7 @@ namespace BrisaVo.App.Visualization
             res.Set(res.Width - 1, res.Height - 1, f.Get(f.Width - 1, f.Height - 1));
 
             for (var x = 0; x < f.Width;
-                x += f.Width - 1) //we don`t have exactly 2 x sizes (probably because of mux error), ithe last dimention is smaller by 1  
+                x += Math.Max(f.Width - 1, 1)) //we don`t have exactly 2 x sizes (probably because of mux error), ithe last dimention is smaller by 1  
             {
                 for (var i = 1; i < f.Height; i++)
                 {

@@ -36,9 +36,8 @@ namespace BrisaVo.Core.Visualization
             // Each key is checked before reading, so data saved without a field still loads with a
             // default.
             this.BarForZeros = info.ContainsName("BarForZeros") && info.GetBoolean("BarForZeros");
-            // The presence check uses "BarsQt" but the value is read and written as "barsQt"; a
-            // stored zero falls back to 10.
-            this.BarsQt = info.ContainsName("BarsQt") ? (info.GetInt32("barsQt") == 0 ? 10 : info.GetInt32("barsQt")) : 10;
+            // A stored zero falls back to 10.
+            this.BarsQt = info.ContainsName("barsQt") ? (info.GetInt32("barsQt") == 0 ? 10 : info.GetInt32("barsQt")) : 10;
             // The colour-bars flag is stored under "displayType" and defaults to true when absent.
             this.IsColorBars = !info.ContainsName("displayType") || info.GetBoolean("displayType");
             this.NeedAutoscale = info.ContainsName("needAutoscale") && info.GetBoolean("needAutoscale");

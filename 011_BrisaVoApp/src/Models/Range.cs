@@ -1,0 +1,28 @@
+using System;
+
+namespace BrisaVo.App.Models
+{
+    /// <summary>
+    /// Frame numbers From to To, both included. The default value is Empty, as is a range with no
+    /// frames.
+    /// </summary>
+    public struct Range : IEquatable<Range>
+    {
+        public static readonly Range Empty = default(Range);
+
+        public int From { get; set; }
+        public int To { get; set; }
+        public int Count => To - From + 1;
+        public bool IsEmpty => Count <= 0 || Equals(Empty);
+
+        public Range(int from, int to)
+        {
+            From = from;
+            To = to;
+        }
+
+        public bool Equals(Range other) => From == other.From && To == other.To;
+
+        public override string ToString() => $"{From}..{To}";
+    }
+}
