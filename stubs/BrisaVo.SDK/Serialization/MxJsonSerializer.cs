@@ -2,7 +2,7 @@
 // files can be read and written by hand. An object is {"$type": "<SerializationGuid>", "<name>":
 // <value>, ...}, in the order its GetObjectData added the values. Values:
 //   true/false, "text", null; whole numbers (1) are int, numbers with a point or exponent (1.0)
-//   are double; an array of numbers [1, 2] is ushort[], one of true/false a bool[];
+//   are double; an array of numbers [1, 2] is ushort[];
 //   {"uint": 5}, {"double": "NaN"} (only for NaN and infinities), {"DateTime": "2024-01-31T10:00:00.0000000"},
 //   {"Size": [width, height]};
 //   {"$array": "<SerializationGuid of the element class>", "items": [object, ...]}: an array of objects;
@@ -16,6 +16,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text.Encodings.Web;
 using System.Text.Json;
 using BrisaVo.SDK.Api;
 using BrisaVo.SDK.Exceptions;
@@ -32,7 +33,7 @@ namespace BrisaVo.SDK.Serialization
 
         public void Serialize(Stream stream, object graph)
         {
-            using (var writer = new Utf8JsonWriter(stream, new JsonWriterOptions { Indented = true }))
+            using (var writer = new Utf8JsonWriter(stream, new JsonWriterOptions { Indented = true, Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping }))
                 WriteValue(writer, graph);
         }
 
@@ -92,25 +93,10 @@ namespace BrisaVo.SDK.Serialization
                     WriteTagged(writer, "DateTime", () => writer.WriteStringValue(t.ToString("O", CultureInfo.InvariantCulture)));
                     break;
                 case Size size:
-                    WriteTagged(writer, "Size", () =>
-                    {
-                        writer.WriteStartArray();
-                        writer.WriteNumberValue(size.Width);
-                        writer.WriteNumberValue(size.Height);
-                        writer.WriteEndArray();
-                    });
+                    WriteTagged(writer, "Size", () => writer.WriteRawValue($"[{size.Width}, {size.Height}]"));
                     break;
                 case ushort[] cells:
-                    writer.WriteStartArray();
-                    foreach (var cell in cells)
-                        writer.WriteNumberValue(cell);
-                    writer.WriteEndArray();
-                    break;
-                case bool[] flags:
-                    writer.WriteStartArray();
-                    foreach (var flag in flags)
-                        writer.WriteBooleanValue(flag);
-                    writer.WriteEndArray();
+                    writer.WriteRawValue("[" + string.Join(", ", cells) + "]");
                     break;
                 case IMxSerializable serializable:
                     var info = new MxSerializationInfo();
@@ -168,8 +154,6 @@ namespace BrisaVo.SDK.Serialization
                     return element.GetRawText().IndexOfAny(new[] { '.', 'e', 'E' }) < 0
                         ? (object) element.GetInt32()
                         : element.GetDouble();
-                case JsonValueKind.Array when element.EnumerateArray().Any(item => item.ValueKind != JsonValueKind.Number):
-                    return element.EnumerateArray().Select(flag => flag.GetBoolean()).ToArray();
                 case JsonValueKind.Array:
                     return element.EnumerateArray().Select(cell => cell.GetUInt16()).ToArray();
             }
