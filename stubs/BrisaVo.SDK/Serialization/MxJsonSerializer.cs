@@ -6,7 +6,7 @@
 //   {"uint": 5}, {"double": "NaN"} (only for NaN and infinities), {"DateTime": "2024-01-31T10:00:00.0000000"},
 //   {"Size": [width, height]};
 //   {"$array": "<SerializationGuid of the element class>", "items": [object, ...]}: an array of objects;
-//   an enum is written as its int.
+//   an enum is written as its int. Reading skips // and /* */ comments.
 // Reading finds each class by its SerializationGuid among the loaded assemblies (and those they
 // reference) and builds it through its constructor taking an MxSerializationInfo.
 using System;
