@@ -8,6 +8,13 @@ namespace Golf.Model.Analytics
         Ok,
         SessionIsShort,
         WeakPeak,
-        UnsteadyBalance
+        UnsteadyBalance,
+        Swing_lost,
+        Swing_not_detected,
+        Swing_not_separated,
+        Success = Ok,
+        ToShort = SessionIsShort,
+        NoArm = WeakPeak,
+        NoSpine = UnsteadyBalance
     }
 }

@@ -46,8 +46,13 @@ namespace Golf.Model.Analytics
 
             // On a tie the earliest frame at the peak weight counts as the hit.
             var hitFrame = session.Frames.First(x => x.TotalWeight.IsEqualTo(maxWeight));
-            var startFrame = session.Frames.Last(x => x.TimeStamp.IsEqualOrLess(hitFrame.TimeStamp - 2));
-            var endFrame = session.Frames.First(x => x.TimeStamp.IsEqualOrBigger(hitFrame.TimeStamp + 0.5));
+            var startFrame = session.Frames.LastOrDefault(x => x.TimeStamp.IsEqualOrLess(hitFrame.TimeStamp - 2));
+            var endFrame = session.Frames.FirstOrDefault(x => x.TimeStamp.IsEqualOrBigger(hitFrame.TimeStamp + 0.5));
+            // A hit within 2 s of the start or 0.5 s of the end leaves the window short as well.
+            if (startFrame == null || endFrame == null)
+            {
+                return new SwingAnalyzeResult(SwingAnalyzeStatus.SessionIsShort);
+            }
 
             var preMinWeight = session.Frames.Where(x => x.TimeStamp.IsBetween(startFrame.TimeStamp, hitFrame.TimeStamp)).Min(x => x.TotalWeight);
             var postMinWeight = session.Frames.Where(x => x.TimeStamp.IsBetween(hitFrame.TimeStamp, endFrame.TimeStamp)).Min(x => x.TotalWeight);
@@ -57,7 +62,7 @@ namespace Golf.Model.Analytics
 
             // A frame before the backswing low that comes within 15% of the hit peak makes the
             // peak ambiguous. For example, a peak of 100 fails if any earlier frame reaches 86.
-            var maxWeightPre = session.Frames.Where(x => x.TimeStamp.IsLess(preMinWeightFrame.TimeStamp)).Max(x => x.TotalWeight);
+            var maxWeightPre = session.Frames.Where(x => x.TimeStamp.IsLess(preMinWeightFrame.TimeStamp)).Select(x => x.TotalWeight).DefaultIfEmpty().Max();
             if (maxWeightPre > 0.85 * maxWeight)
             {
                 return new SwingAnalyzeResult(SwingAnalyzeStatus.WeakPeak);

@@ -6,6 +6,7 @@ using BrisaVo.App.Models;
 using BrisaVo.App.Sessions;
 using BrisaVo.SDK.Models;
 using BrisaVo.App.Devices;
+using Range = BrisaVo.App.Models.Range;
 
 
 namespace Golf.Model.Sessions
@@ -28,6 +29,10 @@ namespace Golf.Model.Sessions
         Size FrameSize { get; }
         bool IsLive { get; set; }
         bool IsCalibration { get; set; }
+        /// <summary>
+        /// A frame wide enough to be split at column 111/112, as the six-board pitcher layout is.
+        /// </summary>
+        bool IsNewPitcher { get; }
         bool IsSaved { get; }
         int BothMax { get; set; }
 

@@ -11,6 +11,7 @@ using BrisaVo.App.Tools;
 using BrisaVo.SDK.Devices;
 using BrisaVo.SDK.Models;
 using BrisaVo.SDK.Tools;
+using Range = BrisaVo.App.Models.Range;
 
 namespace Golf.Model.Sessions
 {
@@ -66,6 +67,7 @@ namespace Golf.Model.Sessions
         public Size FrameSize => Data.FrameSize;
         public bool IsLive { get; set; }
         public bool IsCalibration { get; set; }
+        public bool IsNewPitcher => FrameSize.Width > 112;
         public int BothMax { get; set; }
         public int LeadMax { get; set; }
         public int PowerMax { get; set; }

@@ -67,11 +67,10 @@ namespace Golf.Repo.Configs
             var storageFile = Path.Combine(workDir, LocalDb);
             if (File.Exists(storageFile))
             {
-                // Second-resolution stamp: two backups within the same second give the same name,
-                // and File.Copy without overwrite then throws.
+                // Second-resolution stamp: a second backup within the same second replaces the first.
                 var name = DateTime.Now.ToString("yyyyMMdd_HHmmss") + "_" + LocalDb;
                 var backUp = Path.Combine(backupFolder, name);
-                File.Copy(storageFile, backUp); 
+                File.Copy(storageFile, backUp, true);
                 Di.Get<ILogger>().Log("BackUp completed - " + name);
             }
             else

@@ -27,12 +27,10 @@ namespace Golf.Repo.Sessions
 
         private Marker toDm(BsonDocument doc)
         {
-            // The string defaults do not suit AsInt32 and AsDouble, so missing FrameNo or
-            // TimeInSeconds throws rather than giving 0.
             var result = new Marker(doc.GetValue("id", "0").AsString)
             {
-                FrameNo = doc.GetValue("FrameNo", "0").AsInt32,
-                TimeInSeconds  = doc.GetValue("TimeInSeconds", "0").AsDouble,
+                FrameNo = doc.GetValue("FrameNo", 0).AsInt32,
+                TimeInSeconds  = doc.GetValue("TimeInSeconds", 0.0).AsDouble,
                 Time = doc.GetValue("Time").ToLocalTime(),
                 Label = _labelMapper.ToDomainModel(doc.GetValue("Label").AsBsonDocument),
             };

@@ -3,10 +3,11 @@ using BrisaVo.App.Sessions;
 using BrisaVo.App.Tools;
 using BrisaVo.SDK.Api;
 using Golf.Model.Io;
-using Model = Golf.Model.Sessions;
 
 namespace Golf.Repo.Sessions
 {
+    using Model = Golf.Model.Sessions;
+
     internal class SessionDataRepository : ISessionDataRepository
     {
         private readonly IBinarySerializer _serializer;

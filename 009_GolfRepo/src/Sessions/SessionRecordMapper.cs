@@ -34,7 +34,7 @@ namespace Golf.Repo.Sessions
         EndTimeRecording      = doc.GetValue("EndTimeRecording", DateTime.MinValue).ToLocalTime(),
         ChangeTime            = doc.GetValue("ChangeTime", DateTime.MinValue).ToLocalTime(),
         Comment               = doc.GetValue("Comment", "").AsString,
-        FramesCount           = doc.GetValue("FramesCount", "0").AsInt32,
+        FramesCount           = doc.GetValue("FramesCount", 0).AsInt32,
         Student               = _studentMapper.ToDm(doc["student"].AsBsonDocument),
         Club                  = doc.GetValue("Club", "").AsString,
         BothMax               = doc.GetValue("BothMax", 100000).AsInt32,

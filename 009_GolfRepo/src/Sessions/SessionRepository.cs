@@ -387,6 +387,7 @@ namespace Golf.Repo.Sessions
     {
       var record = _recordRepository.Get(id);
       _recordRepository.Delete(id);
+      _componentRepository.Delete(id);
       _dataRepository.Delete(record);
     }
 

@@ -19,11 +19,9 @@ namespace Golf.Repo.Students
 
         private BalanceTarget toDm(BsonDocument doc)
         {
-            // The defaults are strings, so a missing "Percent" makes AsDouble throw; only "id"
-            // truly has a usable default.
             var result = new BalanceTarget(doc.GetValue("id", "0").AsString)
             {
-                Percent = doc.GetValue("Percent", "0").AsDouble,
+                Percent = doc.GetValue("Percent", 0.0).AsDouble,
             };
 
             return result;
