@@ -3,8 +3,8 @@ using System;
 namespace BrisaVo.App.Models
 {
     /// <summary>
-    /// Frame numbers From to To, both included. The default value is Empty, as is a range with no
-    /// frames.
+    /// Frame numbers From to To, both included. Empty is the default value (0..0), which callers
+    /// return for "no frames"; a range with To below From is empty too.
     /// </summary>
     public struct Range : IEquatable<Range>
     {
