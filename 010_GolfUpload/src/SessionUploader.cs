@@ -19,14 +19,15 @@ namespace Golf.Upload
 			_uploadFolderPreparer = uploadFolderPreparer;
 		}
 
-		public async Task Upload(string sessionId)
+		public async Task<bool> Upload(string sessionId)
 		{
 			if (!await _http.Ping().ConfigureAwait(false))
-				return;
+				return false;
 
 			var uploadFolder = _uploadFolderPreparer.Prepare(sessionId);
 
 			await _transferer.Upload(uploadFolder, sessionId).ConfigureAwait(false);
+			return true;
 		}
 	}
 }

@@ -77,8 +77,8 @@ namespace Golf.Upload
 						try
 						{
 							_logger.Debug("Start Uploading sessionId=" + sessionId);
-							await _sessionUploader.Upload(sessionId).ConfigureAwait(false);
-							_tracker.MarkAsUploaded(sessionId);
+							if (await _sessionUploader.Upload(sessionId).ConfigureAwait(false))
+								_tracker.MarkAsUploaded(sessionId);
 						}
 						catch (AppException e)
 						{

@@ -37,7 +37,7 @@ namespace Golf.Upload.Tools
 			{
 				var searcher = new ManagementObjectSearcher(@"root\CIMV2", "SELECT * FROM Win32_Processor");
 
-				foreach (ManagementObject queryObj in searcher.Get())
+				foreach (ManagementObject queryObj in searcher.Get().Cast<ManagementObject>().Take(1))
 				{
 					res.Add("PROCESSOR_ARCHITECTURE", Get(queryObj, "Architecture"));
 					res.Add("PROCESSOR_CAPTION", Get(queryObj, "Caption"));

@@ -51,7 +51,7 @@ namespace Golf.Upload.Tools
 				.Upload<UploadFileResult>(_config.UploadSessionUrl, file.FullName, data)
 				.ConfigureAwait(false);
 
-			if (uploadResult.FileSize <= 0)
+			if (uploadResult.FileSize == file.Length)
 				return;
 
 			var message = $"Upload error. Server received: {uploadResult.FileSize} when expected {file.Length}.";
