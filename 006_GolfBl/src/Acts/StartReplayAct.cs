@@ -9,10 +9,10 @@ namespace Golf.Bl.Acts
         public bool IsForward { get; set; }
         public bool IsInfinity { get; set; }
 
-        public StartReplayAct(bool isForward, bool isInfinity = false)
+        public StartReplayAct(bool isReplayForward, bool isReplayLoop = false)
         {
-            IsForward = isForward;
-            IsInfinity = isInfinity;
+            IsForward = isReplayForward;
+            IsInfinity = isReplayLoop;
         }
 
         public override string ToString()

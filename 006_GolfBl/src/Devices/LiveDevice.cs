@@ -114,13 +114,6 @@ namespace Golf.Bl.Devices
         {
             if (String.IsNullOrEmpty(serialNumber)) return;
 
-            if (Current != null)
-            {
-                Stop();
-                _connected = false;
-                _dispatcher.Dispatch(@"DEVICE_DISCONNECTED");
-                Current = null;
-            }
             //BEGIN: Dual device mode support 
             if (_compositeDeviceCount > 1)
             {
@@ -131,10 +124,11 @@ namespace Golf.Bl.Devices
                         _compositeDeviceCount) +
                                 string.Format(@" but now {0} devices connected.", tmp.Count));
                 }
-                if (_availableDrivers.Count == 1 && Current == _availableDrivers[0])
+                if (_availableDrivers.Count == 1 && Current == _availableDrivers[0] && IsAcquiring)
                 {
                    return;
                 }
+                ReleaseCurrent();
                 
                 Current = _availableDrivers[0];
                 Current.Port = string.Join("|", tmp.Select(d => d.Port));
@@ -143,14 +137,15 @@ namespace Golf.Bl.Devices
             else
             {
                 var device = _portFinder.Find().FirstOrDefault(d => d.SerialNumber.ToString() == serialNumber);
+                if (device != null && device.Port == Current?.Port && IsAcquiring)
+                    return;
+                ReleaseCurrent();
+
                 if (device == null)
                 {
                     _logger.Log($"Device with serial number {serialNumber} not connected");
                     return;
                 }
-
-                if (device.Port == Current?.Port)
-                    return;
 
             
                 var driver = GetDriver(device);
@@ -169,6 +164,23 @@ namespace Golf.Bl.Devices
             Current.Start();
             _connected = true;
             _dispatcher.Dispatch(@"DEVICE_CONNECTED");
+        }
+
+        /// <summary>
+        /// The selected device keeps running when it is selected again; one that stopped is
+        /// connected anew.
+        /// </summary>
+        private bool IsAcquiring => Current?.DeviceState == AcquisitionDeviceState.Acquiring;
+
+        private void ReleaseCurrent()
+        {
+            if (Current != null)
+            {
+                Stop();
+                _connected = false;
+                _dispatcher.Dispatch(@"DEVICE_DISCONNECTED");
+                Current = null;
+            }
         }
 
         public IDataFrame[] GetFrames()
@@ -309,6 +321,7 @@ namespace Golf.Bl.Devices
             {
                 var fileName = tmpList[i].Name;
                 var thePort = "";
+                var thePid = 0;
                 _logger.Log("parsing " + fileName + " ...");
                 var i3 = fileName.Split('_');
                 if (i3[0].Equals("CBAT") == false &&
@@ -331,7 +344,7 @@ namespace Golf.Bl.Devices
                         {
                             if (thePort.Length > 0) thePort += "|";
                             thePort += tmp[j].Port;
-                            pid = tmp[j].ProductId;
+                            thePid = tmp[j].ProductId;
                             found2 = 1;
                             break;
                         }
@@ -352,6 +365,7 @@ namespace Golf.Bl.Devices
                 _logger.Log(" ... OK. it is potential candidate");
                 mxdFileName = fileName;
                 portStr = thePort;
+                pid = thePid;
                 found++;
             }
             if (found == 0)

@@ -1,7 +1,6 @@
 using BrisaVo.App.Sessions;
 using Golf.Model.Sessions;
 using BrisaVo.App.Masks;
-using BrisaVoData = BrisaVo.SDK.DataFrames.BrisaVoData;
 
 namespace Golf.Bl.Extensions
 {

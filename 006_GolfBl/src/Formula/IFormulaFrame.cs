@@ -9,6 +9,8 @@ namespace Golf.Bl.Formula
         double SessionTime { get; set; }
 
         _Models_.PointD Cog { get; set; }
+        _Models_.PointD CogTrue { get; set; }
+        List<_Models_.PointD> ObjectCogs { get; set; }
         double PressureTotal { get; set; }
         double PressureLeft { get; set; }
         double PressureRight { get; set; }
@@ -16,6 +18,7 @@ namespace Golf.Bl.Formula
         double DispersionIndexRight { get; }
 
         double CenterAngle { get; set; }
+        string TypeCenterAngle { get; set; }
         double LandingAngle { get; set; }
         double Distance { get; set; }
 

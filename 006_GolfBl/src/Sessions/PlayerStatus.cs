@@ -4,6 +4,14 @@ namespace Golf.Bl.Sessions
     {
         Idle = 0,
         Record = 1,
-        Replay = 2
+        Replay = 2,
+        // Names other versions of the files use.
+        Stopped = Idle,
+        Stop = Idle,
+        Recording = Record,
+        Playing = Replay,
+        Play = Replay,
+        Paused = 3,
+        PAUSED = Paused
     }
 }

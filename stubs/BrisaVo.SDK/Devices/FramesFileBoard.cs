@@ -48,7 +48,7 @@ namespace BrisaVo.SDK.Devices
             var deviceSize = info.Get("deviceSize", Size.Empty);
             Settings = new MexSettings
             {
-                Port = info.Get<string>("port", null),
+                Port = info.Get<string>("port", ""),
                 DeviceSize = deviceSize,
                 FrameSize = info.Get("frameSize", deviceSize),
                 DevicePhysSize = new RealSize(info.Get("devicePhysWidth", 0d), info.Get("devicePhysHeight", 0d)),

@@ -46,7 +46,7 @@ namespace Golf.Bl.Formula.Cache
         public void Set(int frameNo, IFormulaFrame value)
         {
             if (value == null)
-                _cache.Add(new FormulaFrame());
+                value = new FormulaFrame();
 
             if (_cache.Count > frameNo)
             {
@@ -58,9 +58,6 @@ namespace Golf.Bl.Formula.Cache
             {
                 _cache.Add(new FormulaFrame());
             }
-
-            if (value == null)
-                _cache.Add(new FormulaFrame());
 
             _cache.Add(value);
         }

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using BrisaVo.App.Models;
-using BrisaVo.SDK.DataFrames;
 
 namespace Golf.Bl.Formula.Cache
 {

@@ -277,6 +277,8 @@ namespace Golf.DynamicMask
                     });
                 }
             }
+            // The runs of the last column become points too.
+            objects.ForEach(o => o.RightEdgeUpdate(X));
             return objects;
         }
         

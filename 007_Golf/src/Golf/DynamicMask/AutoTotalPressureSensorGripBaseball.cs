@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 
-using Accord.Math;
-
 using Golf.Bl.Formula;
 
 using BrisaVo.App.Logs;

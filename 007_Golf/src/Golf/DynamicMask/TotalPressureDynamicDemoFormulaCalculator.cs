@@ -612,6 +612,8 @@ namespace Golf.DynamicMask {
                     });
                 }
             }
+            // The runs of the last column become points too.
+            resultFrameObjects.ForEach(o => o.RightEdgeUpdate(width));
             return resultFrameObjects;
         }
 

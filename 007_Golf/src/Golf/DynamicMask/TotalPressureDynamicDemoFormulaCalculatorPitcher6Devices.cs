@@ -750,6 +750,8 @@ namespace Golf.DynamicMask
                     objects.ForEach(o => o.RightEdgeUpdate(x));
                 }
             }
+            // The runs of the last column become points too.
+            objects.ForEach(o => o.RightEdgeUpdate(width));
 
             return objects;
         }

@@ -1,8 +1,0 @@
-using System.Collections.Generic;
-using System.Drawing;
-
-namespace Golf.Tools.ViewArrange {
-	interface IViewCoordinateCalculator {
-		IEnumerable<ViewCoordinate> Calc(ChildViewByBuckets byBuckets, Size screen);
-	}
-}
