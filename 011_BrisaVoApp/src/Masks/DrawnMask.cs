@@ -14,7 +14,7 @@ namespace BrisaVo.App.Masks
         public const string HEAL_MASK = "HealMask";
         public const string ACTIVE_MASK = "ActiveMask";
 
-        public Color Color { get; }
+        public Color Color { get; set; }
         public string Name { get; }
         public bool Active { get; set; }
         public int No { get; set; }
