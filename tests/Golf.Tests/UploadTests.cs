@@ -44,7 +44,13 @@ namespace Golf.Tests
             Get<UploadConfig>().SessionReadyTimeSec = 0;
         }
 
-        public void Dispose() => _server.DisposeAsync().AsTask().Wait();
+        /// <summary>Stops the server and deletes the store and the data folder, which may hold 150 MiB files.</summary>
+        public void Dispose()
+        {
+            _server.DisposeAsync().AsTask().Wait();
+            Directory.Delete(_store, true);
+            Directory.Delete(Dir, true);
+        }
 
         /// <summary>Starts a server and points the UPLOAD_SERVER_URL setting at it.</summary>
         static WebApplication Start(WebApplication server)
@@ -100,7 +106,7 @@ namespace Golf.Tests
             await Pass();
 
             AssertServerHoldsTheSessionFiles(record);
-            Assert.Equal(new[] { record.Id + ".mxs", "sessionMetaData.json" }, Directory.GetFiles(Path.Combine(_store, record.Id)).Select(Path.GetFileName).Order());
+            Assert.Equal(new[] { record.Id + ".mxs", "sessionMetaData.json" }.Order(), Directory.GetFiles(Path.Combine(_store, record.Id)).Select(Path.GetFileName).Order());
             Assert.Contains("\"FirstName\" : \"Ann\"", File.ReadAllText(Path.Combine(_store, record.Id, "sessionMetaData.json")));
             Restart();
             Assert.Equal(record.ChangeTime, Get<IUploadStopPointRepository>().Get().GetTime(record.Student.Id));
