@@ -5,8 +5,6 @@ using Golf.Bl.Devices;
 using Golf.Bl.Tools;
 using Golf.Core;
 using Golf.Player;
-using Golf.Upload.API;
-using Golf.Utils;
 using Golf.Views.AppSettings;
 using JetBrains.Annotations;
 using BrisaVo.App;

@@ -1,5 +1,5 @@
 /*
- * Playback speeds and the session player contract. The player loads, records, stops and clears
+ * The session player contract. The player loads, records, stops and clears
  * sessions, and keeps a set of named performers that it drives. PrepareToRecord returns a starter
  * that holds the session being recorded and a function that starts recording as a Task, so
  * preparing and starting are separate steps.
@@ -12,14 +12,6 @@ using System;
 
 namespace Golf.Player
 {
-	public enum PlaybackSpeed
-	{
-		FullSpeed,
-		HalfSpeed,
-		QuarterSpeed,
-		Frame
-	}
-
 	public interface ISessionPlayer : IDisposable
 	{
 		PlayerStatus Status { get; }

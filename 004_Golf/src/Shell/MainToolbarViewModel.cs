@@ -4,12 +4,9 @@ using Golf.Bl.Acts;
 using Golf.Bl.Apps.States;
 using Golf.Bl.Apps.Stores;
 using Golf.Bl.Devices;
-using Golf.Bl.Services;
 using Golf.Core;
-using Golf.Core.Services;
 using Golf.Extensions;
 using Golf.Model.Configs;
-using Golf.Model.Utils;
 using Golf.Player;
 using Golf.Repo.Students;
 using BrisaVo.App;
@@ -210,7 +207,6 @@ namespace Golf.Shell
                 if (state.Mode == AppMode.Auto)
                 {
                     _dispatcher.Dispatch(new ChangeModeAct(AppMode.LiveDevice));
-                    new AppController(Di.Get<ISessionPlayer>());
                     _dispatcher.Dispatch(new ChangeModeAct(AppMode.Auto));
                 }
             });
@@ -267,7 +263,7 @@ namespace Golf.Shell
 
         private void StudentSelected(IAct a)
         {
-            var student = (a as StudentSelectedAct).Student; 
+            var student = ((StudentSelectedAct)a).Student; 
             UpdateStudentName(student);
         }
 

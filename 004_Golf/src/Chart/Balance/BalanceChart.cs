@@ -27,7 +27,6 @@ namespace Golf.Chart.Balance {
     using Model.Sessions;
     
     using Player;
-    using Player.Chart.Balance.PreCalc;
     
     using System;
 

@@ -11,6 +11,7 @@ using Golf.Bl.Sessions;
 using BrisaVo.App.Extensions;
 using BrisaVo.App.Models;
 using System;
+using Range = BrisaVo.App.Models.Range;
 
 namespace Golf.Chart.Balance
 {

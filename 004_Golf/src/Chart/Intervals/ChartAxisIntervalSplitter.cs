@@ -12,7 +12,6 @@ namespace Golf.Chart.Intervals {
     using System.Collections.Generic;
     using System.Linq;
 
-    using Golf.Player.Chart.Intervals;
 
     using BrisaVo.App.Extensions;
 

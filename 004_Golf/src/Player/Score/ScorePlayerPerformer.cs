@@ -9,7 +9,6 @@ using Golf.Repo;
 using BrisaVo.App;
 using BrisaVo.App.Acts;
 using BrisaVo.App.Acts.Store;
-using BrisaVo.App.Acts.Subscribers;
 using BrisaVo.SDK.Models;
 using System.Windows.Controls;
 

@@ -8,7 +8,6 @@ using Golf.Model;
 using BrisaVo.App;
 using BrisaVo.App.Acts;
 using BrisaVo.App.Acts.Store;
-using BrisaVo.App.Acts.Subscribers;
 using BrisaVo.App.Models;
 using BrisaVo.App.Tools;
 using System;
@@ -19,6 +18,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Shapes;
+using Range = BrisaVo.App.Models.Range;
 
 
 namespace Golf.Player.TrackBar

@@ -7,7 +7,6 @@ using Golf.Core;
 using BrisaVo.App;
 using BrisaVo.App.Acts;
 using BrisaVo.App.Acts.Store;
-using BrisaVo.App.Acts.Subscribers;
 using BrisaVo.App.Extensions;
 using BrisaVo.App.Logs;
 using BrisaVo.SDK.Models;

@@ -19,10 +19,12 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using Acts = Golf.Acts;
-using App = BrisaVo.App;
 
 namespace Golf.Views.AppSettings
 {
+    // inside the namespace, so that it comes before the program's class Golf.App
+    using App = BrisaVo.App;
+
     public class AppSettingsViewModel : BaseViewModel
     {
         private const string NOT_TWO_DEVICES_WARNING = "Warning: you should have at least two devices for setup";

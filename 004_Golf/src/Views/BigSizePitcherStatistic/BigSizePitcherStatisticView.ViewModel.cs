@@ -7,12 +7,8 @@ using Golf.Model.Analytics;
 using Golf.Model.Sessions;
 using Golf.Tools.MessageDialogView;
 using BrisaVo.App;
-using BrisaVo.DeviceConnect;
-using BrisaVo.SDK.Utils;
-using BrisaVo.Utils;
 using System.Windows.Threading;
 using Audio.Library;
-using Golf.Audio;
 
 namespace Golf.Views.BigSizePitcherStatistic;
 

@@ -8,58 +8,29 @@ using Golf.Acts;
 using Golf.Bl.Acts;
 using Golf.Bl.Apps.Stores;
 using Golf.Bl.Devices;
-using Golf.Bl.Studios.Videos;
 using Golf.Bl.Tools;
 using Golf.Chart;
 using Golf.Chart.Intervals;
 using Golf.Core;
 using Golf.Drivers;
 using Golf.Model;
-using Golf.Model.Annotations;
 using Golf.Model.Configs;
 using Golf.Model.Io;
-using Golf.Repo.Samples;
 using Golf.Repo.Students;
-using Golf.Repo.Systems;
-using Golf.Serializations;
-using Golf.Sessions;
-using Golf.Studios;
 using Golf.Tools;
 using Golf.Upload;
-using Golf.VideoSettings;
 using BrisaVo.App.Acts.Store;
 using BrisaVo.App.Extensions;
 using BrisaVo.SDK.Api;
 using BrisaVo.SDK.Devices;
 using BrisaVo.SDK.Exceptions;
 using Golf.Apps;
-using Golf.Bl.Markers.ViewModels;
-using Golf.Bl.Players;
-using Golf.Bl.Prints;
-using Golf.Bl.Samples.Loaders;
-using Golf.Bl.Samples.Repositories;
-using Golf.Bl.Samples.Savers;
-using Golf.Bl.Systems;
-using Golf.Bl.Systems.Queries;
-using Golf.Bl.Systems.Scanners;
-using Golf.Bl.Torvalio.Exceptions;
-using Golf.Bl.Torvalio.Players;
-using Golf.Model.Setting;
 using Golf.Player;
 using Golf.Repo.Markers;
-using Golf.Repo.Systems.Queries;
-using Golf.Sessions.Loaders;
-using Golf.Sessions.Ports;
 using Golf.Shell;
 using Golf.Tools.MessageDialogView;
-using Golf.Tools.Session;
-using Golf.Views.Emails;
-using Golf.Views.OptionsMenu;
 using Golf.Views.UploadMxd;
-using Golf.Views.VideoSettings;
 using BrisaVo.App.Devices;
-using BrisaVo.Sdk.Engines.Sinks;
-using BrisaVo.SDK.WpfControl;
 using File = System.IO.File;
 
 namespace Golf.Views.StartUp
@@ -101,10 +72,14 @@ namespace Golf.Views.StartUp
         {
             var backgroundTask = Task.Run(Initialize);
             var delayTask = Task.Delay(1800);
-            Task.WhenAll(backgroundTask, delayTask).ContinueWith(t => ShowShell());
+            Task.WhenAll(backgroundTask, delayTask).ContinueWith(t =>
+            {
+                if (backgroundTask.Result)
+                    ShowShell();
+            });
         }
 
-        private void Initialize()
+        private bool Initialize()
         {
             try
             {
@@ -140,11 +115,13 @@ namespace Golf.Views.StartUp
                 var appController = new AppController(player);
                 var monitor = global::BrisaVo.App.Di.Get<IUploadMonitor>();
                 monitor.Start();
+                return true;
             }
             catch (Exception e)
             {
                 global::BrisaVo.App.Di.Get<Golf.Tools.MessageDialogView.IMessageDialog>().Error(e);
                 global::BrisaVo.App.Di.Get<Golf.Core.IViewNavigator>().ShutDown();
+                return false;
             }
         }
 
@@ -292,7 +269,7 @@ namespace Golf.Views.StartUp
         {
             var repo = global::BrisaVo.App.Di.Get<IMarkerLabelRepository>();
             var defaultMarkers = repo.Get();
-            if (defaultMarkers.IsEmpty() || defaultMarkers.All(x => x.ShortCut == Keys.None))
+            if (defaultMarkers.IsEmpty() || defaultMarkers.All(x => x.ShortCut == 0))
             {
                 switch (type)
                 {

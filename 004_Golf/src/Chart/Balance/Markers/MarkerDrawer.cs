@@ -59,8 +59,8 @@ namespace Golf.Chart.Balance.Markers
 
         public void Draw(ChartData data)
         {
-            IList<Paint.LinePaintModel> markers = _dataCalculator.CalcMarkers(_markers, data.FormulaData, _sizes, _chartRange.VisibleDurationSec);
-            IList<Paint.RectanglePaintModel> cropAreas = _dataCalculator.CalcCropAreas(_markers, data.FormulaData, _sizes, _chartRange.VisibleDurationSec);
+            IList<Golf.Paint.LinePaintModel> markers = _dataCalculator.CalcMarkers(_markers, data.FormulaData, _sizes, _chartRange.VisibleDurationSec);
+            IList<Golf.Paint.RectanglePaintModel> cropAreas = _dataCalculator.CalcCropAreas(_markers, data.FormulaData, _sizes, _chartRange.VisibleDurationSec);
             foreach (var marker in markers)
             {
                 var markerHeader = new MarkerHeader(marker, _sizes);
