@@ -15,6 +15,14 @@ namespace Golf.Apps
         private const string RIGHT_BOARD = "RIGHT_BOARD";
         private const string LINEAR_BG = "LINEAR_BG";
         private const string DEFAULT_USER_SHIFT_VIDEO_TIME = "DEFAULT_USER_SHIFT_VIDEO_TIME";
+        private const string DRAW_2D_MODE = "DRAW_2D_MODE";
+        private const string SHOW_PLAYER_COG = "SHOW_PLAYER_COG";
+        private const string SHOW_HISTORY_PLAYER_COG = "SHOW_HISTORY_PLAYER_COG";
+        private const string SHOW_LEGS_COG = "SHOW_LEGS_COG";
+        private const string SHOW_LEGS_COG_LINE = "SHOW_LEGS_COG_LINE";
+        private const string SHOW_INSIDE_LEG_COG = "SHOW_INSIDE_LEG_COG";
+        private const string SHOW_INSIDE_LEG_COG_LINE = "SHOW_INSIDE_LEG_COG_LINE";
+        private const string SHOW_2D = "SHOW_2D";
 
         public bool BoardFlipVertical { get; set; }
         public string CameraName { get; set; }
@@ -29,6 +37,14 @@ namespace Golf.Apps
         public bool AutoLoop { get; set; }
         public bool LinearBg { get; set; }
         public int DefaultUserShiftVideoTime { get; set; }
+        public int Draw2DMode { get; set; }
+        public bool ShowPlayerCoG { get; set; }
+        public bool ShowHistoryPlayerCoG { get; set; }
+        public bool ShowLegsCoG { get; set; }
+        public bool ShowLegsCoGLine { get; set; }
+        public bool ShowInsideLegCoG { get; set; }
+        public bool ShowInsideLegCoGLine { get; set; }
+        public bool Show2D { get; set; }
 
         public static AppSetting Create()
         {
@@ -45,6 +61,14 @@ namespace Golf.Apps
                 RightBoard = settingsStorage.Get(RIGHT_BOARD),
                 AutoLoop = settingsStorage.Get(AUTO_LOOP, false),
                 LinearBg = settingsStorage.Get(LINEAR_BG, true),
+                Draw2DMode = settingsStorage.Get(DRAW_2D_MODE, 1),
+                ShowPlayerCoG = settingsStorage.Get(SHOW_PLAYER_COG, true),
+                ShowHistoryPlayerCoG = settingsStorage.Get(SHOW_HISTORY_PLAYER_COG, false),
+                ShowLegsCoG = settingsStorage.Get(SHOW_LEGS_COG, true),
+                ShowLegsCoGLine = settingsStorage.Get(SHOW_LEGS_COG_LINE, true),
+                ShowInsideLegCoG = settingsStorage.Get(SHOW_INSIDE_LEG_COG, true),
+                ShowInsideLegCoGLine = settingsStorage.Get(SHOW_INSIDE_LEG_COG_LINE, true),
+                Show2D = settingsStorage.Get(SHOW_2D, true),
                 DefaultUserShiftVideoTime = settingsStorage.Get(DEFAULT_USER_SHIFT_VIDEO_TIME, 0)
             };
         }
@@ -60,6 +84,14 @@ namespace Golf.Apps
             settingsStorage.Set(LEFT_BOARD, LeftBoard);
             settingsStorage.Set(AUTO_LOOP, AutoLoop);
             settingsStorage.Set(LINEAR_BG, LinearBg);
+            settingsStorage.Set(DRAW_2D_MODE, Draw2DMode);
+            settingsStorage.Set(SHOW_PLAYER_COG, ShowPlayerCoG);
+            settingsStorage.Set(SHOW_HISTORY_PLAYER_COG, ShowHistoryPlayerCoG);
+            settingsStorage.Set(SHOW_LEGS_COG, ShowLegsCoG);
+            settingsStorage.Set(SHOW_LEGS_COG_LINE, ShowLegsCoGLine);
+            settingsStorage.Set(SHOW_INSIDE_LEG_COG, ShowInsideLegCoG);
+            settingsStorage.Set(SHOW_INSIDE_LEG_COG_LINE, ShowInsideLegCoGLine);
+            settingsStorage.Set(SHOW_2D, Show2D);
         }
 
         public void SaveVideo()

@@ -16,6 +16,7 @@ using Golf.Bl.Apps.Stores;
 using Golf.Bl.Configs;
 using Golf.Bl.Sessions.Recording;
 using Golf.Bl.Tools;
+using Golf.Chart.Intervals;
 using Golf.Core;
 using Golf.Model.Io;
 using Golf.Player;
@@ -43,6 +44,7 @@ namespace Golf.Configs
         {
             DiBlModule.Register();
             Di.Set<ISessionRecorder, SessionRecorder>();
+            Di.Set<IChartAxisIntervalSplitter, ChartAxisIntervalSplitter>();
             Di.Set<ICamera, UsbCamera>();
             Di.Set<IVideoPlayer, VideoPlayer>();
         }

@@ -10,9 +10,13 @@ using BrisaVo.App.Acts.Store;
 using Golf.Acts;
 using Golf.Apps;
 using Golf.Bl.Apps.States;
+using Golf.Bl.Apps.Stores;
 using Golf.ChildViews;
 using Golf.Core;
 using Golf.Player;
+using Golf.Player._2D;
+using Golf.Player.Score;
+using Golf.Player.SensorGripBaseballView;
 using Golf.Player.TrackBar;
 using Golf.Player.Video;
 using Golf.Tools;
@@ -44,6 +48,12 @@ namespace Golf.Shell
 
             player.AddPainter(new VideoPlayerPerformer(navigator.ShowChild("VIDEO", ChildViewProportion.Normal, 1)));
             player.AddPainter(new TrackBarPlayerPerformer(navigator.ShowChild("", ChildViewProportion.Bottom, 0, true)));
+            player.AddPainter(new ChartPlayerPerformer(navigator.ShowChild("CHART (N)", ChildViewProportion.Big, 0)));
+            player.AddPainter(new Performer2D(navigator.ShowChild("2D", ChildViewProportion.Normal, 0)));
+            var score = navigator.ShowChild("SCORE", ChildViewProportion.Small, 0);
+            player.AddPainter(Di.Get<IAppCurrent>().Type == AppCurrentType.SensorGripBaseball
+                ? (IPlayerPerformer)new SensorGripBaseballPlayerPerformer(score)
+                : new ScorePlayerPerformer(score));
 
             Di.Get<IDispatcher>().Dispatch(new ChangeModeAct(AppMode.SessionsExplorer));
         }

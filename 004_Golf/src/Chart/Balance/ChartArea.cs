@@ -52,6 +52,7 @@ namespace Golf.Chart.Balance
         private int _lead_max;
         private int _power_max;
         private bool _useTotalForce;
+        private readonly List<BalanceTarget> _balanceTargets;
 
         public ChartArea(Panel chartAreaControl, IFormulaPack formulaPack, IList<Marker> markers, List<BalanceTarget> balanceTargets, int both_max, int lead_max, int power_max, int productId, bool useCalibrationSession)
         {
@@ -77,6 +78,7 @@ namespace Golf.Chart.Balance
             _lead_max = lead_max;
             _power_max = power_max;
             _useTotalForce = false;
+            _balanceTargets = balanceTargets;
             ReCalcSize();
             _axisDrawer.Setup(chartAreaControl, GolfConfig.Chart.TimeAxisDistributors,
                 GolfConfig.Chart.PercentAxisDistributors, ChartColors.AxesLines, ChartColors.AxesText, _both_max, _lead_max, _power_max);
@@ -216,6 +218,7 @@ namespace Golf.Chart.Balance
                     if (_playerStatus != PlayerStatus.Play)
                         this.DrawCurrentFrameLine(this._chartAreaControl, displayData);
                     this.DrawLines(this._chartAreaControl, displayData);
+                    this.DrawBalanceTargets();
                     this._markerDrawer.Draw(displayData);
 
                     var childView = (((FrameworkElement)((FrameworkElement)((FrameworkElement)((FrameworkElement)_chartAreaControl.Parent).Parent).Parent).Parent).Parent as Golf.ChildViews.ChildView);
@@ -452,6 +455,24 @@ namespace Golf.Chart.Balance
                 newLine.Points.Add(p);
             }
             chartCanvas.Children.Add(newLine);
+        }
+
+        /// <summary>
+        /// Each of the student's balance targets is a dashed line across the work area at its
+        /// height in percent, with its percent as a header at the left.
+        /// </summary>
+        private void DrawBalanceTargets()
+        {
+            var lines = new Golf.Chart.Paint.LineDrawer(_chartAreaControl).Set(ChartColors.BalanceTargetHeader);
+            foreach (var target in _balanceTargets)
+            {
+                var y = _sizes.GetYByPercent(target.Percent);
+                lines.DrawHorizontalDash(new Point(_sizes.Work.Left, y), _sizes.Work.Right);
+                var header = new Label { Content = $"{target.Percent:0}%", Foreground = Brushes.White, Background = new SolidColorBrush(ChartColors.BalanceTargetHeader), Padding = new Thickness(2, 0, 2, 0) };
+                Canvas.SetLeft(header, _sizes.Work.Left);
+                Canvas.SetTop(header, y - 8);
+                _chartAreaControl.Children.Add(header);
+            }
         }
 
         public void Dispose()

@@ -104,8 +104,8 @@ namespace Golf.Chart.Balance {
             var chartSizes = _sizeCalculator.Calc(chartCanvas);
 
             // With a 300 px tall canvas, a ledge of 30 and a work top of 40, the divisor is 230,
-            // so y = 155 gives (300 − 155 + 30) × 100 / 230 ≈ 76.1.
-            return ((chartCanvas.ActualHeight - position + chartSizes.BottomLedgeHeight) * 100)
+            // so y = 155 gives (300 − 155 − 30) × 100 / 230 = 50.
+            return ((chartCanvas.ActualHeight - position - chartSizes.BottomLedgeHeight) * 100)
                    / (chartCanvas.ActualHeight - chartSizes.BottomLedgeHeight - chartSizes.Work.Top);
         }
 

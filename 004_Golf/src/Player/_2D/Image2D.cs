@@ -95,7 +95,7 @@ namespace Golf.Player._2D
                 case AppCurrentType.General:
                     return new Image2DData() { Bitmap = bitmap, UnitDrawSize = imageData.UnitDrawSize };
                 default:
-                    _cogDrawerInsideLeg.DrawBatters(frame, displayRectangle.Size, bitmap, position, imageData, flipHorizontal, flipVertical, session);
+                    _cogDrawerInsideLeg?.DrawBatters(frame, displayRectangle.Size, bitmap, position, imageData, flipHorizontal, flipVertical, session);
                     return new Image2DData() { Bitmap = bitmap, UnitDrawSize = imageData.UnitDrawSize };
             }
         }

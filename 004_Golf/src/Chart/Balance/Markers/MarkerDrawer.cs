@@ -61,6 +61,8 @@ namespace Golf.Chart.Balance.Markers
         {
             IList<Golf.Paint.LinePaintModel> markers = _dataCalculator.CalcMarkers(_markers, data.FormulaData, _sizes, _chartRange.VisibleDurationSec);
             IList<Golf.Paint.RectanglePaintModel> cropAreas = _dataCalculator.CalcCropAreas(_markers, data.FormulaData, _sizes, _chartRange.VisibleDurationSec);
+            // The canvas was cleared for this draw, so the headers of the last one are gone.
+            _headerToLineMap.Clear();
             foreach (var marker in markers)
             {
                 var markerHeader = new MarkerHeader(marker, _sizes);

@@ -65,10 +65,10 @@ namespace Golf.Player._2D.Cog
                         // flipping, so a flipped point can also fall out here.
                         if (prevPoint.X >= 0 && prevPoint.Y >= 0 && leftPoint.X >= 0 && leftPoint.Y >= 0)
                         {
-                            // Both bounds read the same setting; when it is missing or not an
-                            // integer the lower bound falls back to -1 and the upper to 60000.
+                            // When a bound's setting is missing or not an integer, the lower
+                            // bound falls back to -1 and the upper to 60000.
                             if (!int.TryParse(ConfigurationManager.AppSettings["MinDistanceBetweenCirclesCm"], out int testDist)) testDist = -1;
-                            if (!int.TryParse(ConfigurationManager.AppSettings["MinDistanceBetweenCirclesCm"], out int checkDist)) checkDist = 60000;
+                            if (!int.TryParse(ConfigurationManager.AppSettings["MaxDistanceBetweenCirclesCm"], out int checkDist)) checkDist = 60000;
 
                             // This is the squared distance in data-frame units, compared against
                             // the setting divided by 1000; e.g. a step of (0.1, 0.2) gives 0.05.

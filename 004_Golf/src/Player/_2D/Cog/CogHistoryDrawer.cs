@@ -4,6 +4,7 @@ using System.Linq;
 using Golf.Bl.Formula;
 using BrisaVo.App.Models;
 using BrisaVo.App.Settings;
+using Range = BrisaVo.App.Models.Range;
 
 namespace Golf.Player._2D.Cog
 {
