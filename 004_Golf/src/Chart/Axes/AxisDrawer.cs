@@ -79,7 +79,7 @@ namespace Golf.Chart.Axes {
             var maximums = kind == TWO_HANDS ? new[] { _leadMax, _powerMax } : new[] { _bothMax };
             foreach (var max in maximums)
             {
-                if (max < percent.From || max > percent.To || percent.To <= percent.From)
+                if (max < percent.From || max > percent.To)
                     continue;
                 var y = work.Bottom - (max - percent.From) / (percent.To - percent.From) * work.Height;
                 lines.DrawHorizontalDash(new Point(work.Left, y), work.Right);
