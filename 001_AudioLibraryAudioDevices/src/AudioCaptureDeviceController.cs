@@ -122,12 +122,12 @@ namespace Audio.Library.AudioDevices
             var totalCount = CaptureDeviceList.Count;
             for (int i = 0; i < totalCount; i++)
             {
-                if (CaptureDeviceList[i].ID == CurrentDevice.ID)
+                if (CaptureDeviceList[i].ID == CurrentDevice?.ID)
                 {
                     return i;
                 }
             }
-            // Zero is also returned when the current device is no longer in the list.
+            // Zero is also returned when there is no current device or it is no longer in the list.
             return 0;
         }
 

@@ -55,7 +55,7 @@ namespace Golf.Tests
 
         public void Dispose() => Environment.SetEnvironmentVariable(FramesFileBoard.FRAMES_VARIABLE, null);
 
-        static StartUpViewModel Start()
+        internal static StartUpViewModel Start()
         {
             DiGolfModule.RegisterApp(AppCurrentType.Windows, "1.2.3");
             DiGolfModule.Register();

@@ -26,9 +26,9 @@ namespace Golf.Tests
         const int W = 16, H = 20;
 
         /// <summary>Records frames from the board, fed a frames file of value(frame, x, y), into a new session the way the player does.</summary>
-        ISession Record(int frames, Func<int, int, int, int> value)
+        internal static ISession Record(int frames, Func<int, int, int, int> value)
         {
-            var path = Path.Combine(Dir, "frames.txt");
+            var path = Path.Combine(Repo.TempDir(), "frames.txt");
             File.WriteAllLines(path, Enumerable.Range(0, frames).SelectMany(k => Enumerable.Range(0, H)
                 .Select(y => string.Join(" ", Enumerable.Range(0, W).Select(x => value(k, x, y)))).Append("")));
             var device = SdkServiceLocator.MxdFileLoader().Load<IMexDevice>(
@@ -96,7 +96,7 @@ namespace Golf.Tests
         }
 
         /// <summary>A swing over 3 s at 100 frames/s: weight 10 on every cell, 5 at the backswing low (1.5 s), 20 at the hit, 5 after it (2.5 s).</summary>
-        ISession Swing(double hitSec, int frames = 300, double lowSec = 1.5)
+        internal static ISession Swing(double hitSec, int frames = 300, double lowSec = 1.5)
         {
             int Frame(double sec) => (int)Math.Round(sec * 100);
             var session = Record(frames, (k, x, y) => k == Frame(hitSec) ? 20 : k == Frame(lowSec) || k == 250 ? 5 : 10);

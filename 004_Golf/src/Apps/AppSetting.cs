@@ -23,6 +23,7 @@ namespace Golf.Apps
         private const string SHOW_INSIDE_LEG_COG = "SHOW_INSIDE_LEG_COG";
         private const string SHOW_INSIDE_LEG_COG_LINE = "SHOW_INSIDE_LEG_COG_LINE";
         private const string SHOW_2D = "SHOW_2D";
+        private const string MICROPHONE_INDEX = "MICROPHONE_INDEX";
 
         public bool BoardFlipVertical { get; set; }
         public string CameraName { get; set; }
@@ -45,6 +46,7 @@ namespace Golf.Apps
         public bool ShowInsideLegCoG { get; set; }
         public bool ShowInsideLegCoGLine { get; set; }
         public bool Show2D { get; set; }
+        public int MicrophoneIndex { get; set; }
 
         public static AppSetting Create()
         {
@@ -69,7 +71,8 @@ namespace Golf.Apps
                 ShowInsideLegCoG = settingsStorage.Get(SHOW_INSIDE_LEG_COG, true),
                 ShowInsideLegCoGLine = settingsStorage.Get(SHOW_INSIDE_LEG_COG_LINE, true),
                 Show2D = settingsStorage.Get(SHOW_2D, true),
-                DefaultUserShiftVideoTime = settingsStorage.Get(DEFAULT_USER_SHIFT_VIDEO_TIME, 0)
+                DefaultUserShiftVideoTime = settingsStorage.Get(DEFAULT_USER_SHIFT_VIDEO_TIME, 0),
+                MicrophoneIndex = settingsStorage.Get(MICROPHONE_INDEX, 0)
             };
         }
 
@@ -100,6 +103,12 @@ namespace Golf.Apps
             settingsStorage.Set(IS_VIDEO_ENABLED, IsVideoEnabled);
             settingsStorage.Set(CAMERA_NAME, CameraName);
             settingsStorage.Set(DEFAULT_USER_SHIFT_VIDEO_TIME, DefaultUserShiftVideoTime);
+        }
+
+        public void SaveAudio()
+        {
+            var settingsStorage = Di.Get<Repo.Settings.ISettingsStorage>();
+            settingsStorage.Set(MICROPHONE_INDEX, MicrophoneIndex);
         }
     }
 }

@@ -21,6 +21,7 @@ using Golf.Player.TrackBar;
 using Golf.Player.Video;
 using Golf.Tools;
 using Golf.Views.SelectStudent;
+using Golf.Views.SessionExplorer;
 
 namespace Golf.Shell
 {
@@ -55,6 +56,7 @@ namespace Golf.Shell
                 ? (IPlayerPerformer)new SensorGripBaseballPlayerPerformer(score)
                 : new ScorePlayerPerformer(score));
 
+            navigator.ShowChild<SessionExplorerViewModel>("SESSIONS", ChildViewProportion.Side, 0);
             Di.Get<IDispatcher>().Dispatch(new ChangeModeAct(AppMode.SessionsExplorer));
         }
 

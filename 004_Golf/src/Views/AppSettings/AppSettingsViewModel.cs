@@ -180,6 +180,8 @@ namespace Golf.Views.AppSettings
             if (_app.Type != AppCurrentType.Synergy)
             {
                 _selectedDevice = LiveDevice.Instance.Current?.GetSerialNumber() ?? NOT_SELECTED;
+                LeftBoardText = _appSettings.LeftBoard;
+                RightBoardText = _appSettings.RightBoard;
             }
             else
             {
@@ -195,7 +197,7 @@ namespace Golf.Views.AppSettings
                     LiveDevice.Instance.SelectCurrent(DevicesConnected[0]);
                     _selectedDevice = LiveDevice.Instance.Current?.GetSerialNumber() ?? NOT_SELECTED;
                 }
-                if (_selectedDevice != NOT_SELECTED)
+                if (_selectedDevice != NOT_SELECTED && !DevicesConnected.Contains(_selectedDevice))
                 {
                     DevicesConnected.Add(_selectedDevice);
                 }
@@ -207,7 +209,7 @@ namespace Golf.Views.AppSettings
         void SetupDevices()
         {
             int totalDevices = 2;
-            int connectedDevices = DevicesConnected.Select(d => d != NOT_SELECTED).Count();
+            int connectedDevices = DevicesConnected.Count(d => d != NOT_SELECTED);
 
             if (!DevicesConnected.Contains(_appSettings.LeftBoard))
             {

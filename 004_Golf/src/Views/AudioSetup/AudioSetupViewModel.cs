@@ -90,6 +90,7 @@ namespace Golf.Views.AudioSetup
         private void Refresh()
         {
             this.AudioCaptureDeviceController.Refresh();
+            this.OnPropertyChanged(nameof(this.AudioCaptureDeviceController));
         }
 
         /// <summary>

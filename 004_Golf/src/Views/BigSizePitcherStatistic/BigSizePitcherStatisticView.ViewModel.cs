@@ -101,20 +101,6 @@ public class BigSizePitcherStatisticViewModel : BaseViewModel
 		CloseView.Invoke();
 	}
 	
-	private void OnResult(SwingAnalyzeResult result)
-	{
-		var status = result.Status;
-       
-		if (status == SwingAnalyzeStatus.Swing_lost)
-			messageDialog.Warning(LangResources.Lang.SwingLost);
-
-		if (status == SwingAnalyzeStatus.Swing_not_detected)
-			messageDialog.Warning(LangResources.Lang.SwingNotDetected);
-         
-		if (status == SwingAnalyzeStatus.Swing_not_separated)
-			messageDialog.Warning(LangResources.Lang.SwingNotDetected);
-	}
-	
         private void ShowMessage(ISession session)
         {
             // Values are computed for the first shot, index 0, of the session.

@@ -158,7 +158,7 @@ namespace Golf.Views.SelectStudent
         {
             if (_currentStudent == null)
                 return;
-            var students = _repository.Get(x => x.FullName == _currentStudent.FullName);
+            var students = _repository.Get(x => x.Id == _currentStudent.Id);
             _dispatcher.Dispatch(new StudentSelectedAct(students));
             var args = new EditStudentArgs
             {
@@ -183,7 +183,7 @@ namespace Golf.Views.SelectStudent
 
         private void selectStudent()
         {
-            var students = _repository.Get(x => x.FullName == _currentStudent.FullName);
+            var students = _repository.Get(x => x.Id == _currentStudent.Id);
             _dispatcher.Dispatch(new StudentSelectedAct(students));
             var device = students.IsLeft
                 ? _appSettings.LeftBoard

@@ -1,5 +1,4 @@
 using System;
-using System.Configuration;
 using System.IO;
 using System.Windows;
 using System.Windows.Input;
@@ -51,7 +50,7 @@ namespace Golf.Views.UploadMxd
 
         void UploadMxdFile()
         {
-            var targetFolder = ConfigurationManager.AppSettings["DeviceFolder"];
+            var targetFolder = BrisaVo.App.Di.Get<Golf.Model.Io.IFolder>().GetDevices();
             if (!Directory.Exists(targetFolder))
             {
                 Directory.CreateDirectory(targetFolder);

@@ -1,0 +1,12 @@
+using System.Windows.Controls;
+
+namespace Golf.SessionDetails
+{
+    public partial class SessionDetailsView : UserControl
+    {
+        public SessionDetailsView()
+        {
+            InitializeComponent();
+        }
+    }
+}
