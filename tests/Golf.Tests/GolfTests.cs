@@ -39,13 +39,16 @@ namespace Golf.Tests
     {
         readonly string _dir = Repo.TempDir();
 
-        public StartTests()
+        public StartTests() => Prepare(_dir, Enumerable.Repeat(string.Join(" ", Enumerable.Repeat(7, 16)), 20));
+
+        /// <summary>The data folder <paramref name="dir"/> and the stand-in board fed the lines of a frames file.</summary>
+        internal static void Prepare(string dir, IEnumerable<string> frameLines)
         {
-            ConfigurationManager.AppSettings["DeviceFolder"] = _dir + "/";
-            Directory.CreateDirectory(_dir);
-            File.Copy(Path.Combine(Repo.Root, "stubs", "BrisaVo.SDK", "Devices", "CLUB_SN1_standin.mxd"), Path.Combine(_dir, "CLUB_SN1_standin.mxd"));
-            var frames = Path.Combine(_dir, "frames.txt");
-            File.WriteAllLines(frames, Enumerable.Repeat(string.Join(" ", Enumerable.Repeat(7, 16)), 20));
+            ConfigurationManager.AppSettings["DeviceFolder"] = dir + "/";
+            Directory.CreateDirectory(dir);
+            File.Copy(Path.Combine(Repo.Root, "stubs", "BrisaVo.SDK", "Devices", "CLUB_SN1_standin.mxd"), Path.Combine(dir, "CLUB_SN1_standin.mxd"));
+            var frames = Path.Combine(dir, "frames.txt");
+            File.WriteAllLines(frames, frameLines);
             Environment.SetEnvironmentVariable(FramesFileBoard.FRAMES_VARIABLE, frames);
             // LiveDevice, one for the process, takes its dispatcher at its first use: the one of the board's tests.
             Di.RegisterInstance<IDispatcher>(BoardActs.Instance);

@@ -70,7 +70,11 @@ namespace Golf.Apps
 
             var currentMarkerLabel = _labels.OrderBy(x => x.ShortCut).First();
             var command = (AddNextMarkerCommand)act;
-            AddMarker(currentMarkerLabel, command.Now);
+            // The time of the key press places a marker in a recording only; a replay has its own time.
+            if (_player.Status == PlayerStatus.Recording)
+                AddMarker(currentMarkerLabel, command.Now);
+            else
+                AddMarker(currentMarkerLabel, _player.CurrentFrameNo);
         }
         #endregion
 
@@ -95,7 +99,7 @@ namespace Golf.Apps
             }
             else
             {
-                if (_player.Status == PlayerStatus.Stopped || _player.Status == PlayerStatus.Paused)
+                if (_player.Status != PlayerStatus.Recording)
                     AddMarker(markerLabel, _player.GetSession().CurrentFrameNo);
                 else
                     AddMarker(markerLabel, markerKeyPressedCommand.Now);
@@ -233,7 +237,8 @@ namespace Golf.Apps
 
         private void MarkersWereChanged(IAct act)
         {
-            if (_player.Status == PlayerStatus.Stopped || _player.Status == PlayerStatus.Paused)
+            // A recording is saved with its markers once it stops.
+            if (_player.Status != PlayerStatus.Recording)
             {
                 var markersWereChangedAct = (MarkersWereChangedAct)act;
                 var s = _player.GetSession();

@@ -165,6 +165,7 @@ namespace Golf.Player
             _sessionStoreRebuilder.Rebuild(session);
 
             _session = session;
+            GolfConfig.App.SelectedMarkerId = null;
 
             AppSetting appSetting = AppSetting.Create();
 
@@ -230,6 +231,7 @@ namespace Golf.Player
             var session = _sessionFactory.Create(device, device.GetDeviceInfo(), isLive, isCalibration);
 
             _session = session;
+            GolfConfig.App.SelectedMarkerId = null;
 
             MakeDynaMaskFromCalibrationSession(device, _session);
 
@@ -495,7 +497,8 @@ namespace Golf.Player
         private void Replay(IAct act)
         {
             var buffAct = (StartReplayAct)act;
-            ReplayAsync(buffAct.IsForward, buffAct.IsInfinity).Wait();
+            ReplayAsync(buffAct.IsForward, buffAct.IsInfinity)
+                .ContinueWith(t => _logger.Error(t.Exception), TaskContinuationOptions.OnlyOnFaulted);
         }
 
         private async Task ReplayAsync(bool forward, bool isInfinity = false)
@@ -741,6 +744,7 @@ namespace Golf.Player
             DisableDrawing();
 
             _session = CreateEmptySession();
+            GolfConfig.App.SelectedMarkerId = null;
 
             EnableDrawing();
             ReDraw();

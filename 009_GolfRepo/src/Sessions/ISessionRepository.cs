@@ -13,6 +13,7 @@ namespace Golf.Repo.Sessions
         SessionRecord GetRecord(string id);
         IList<SessionRecord> Load(Func<SessionRecord, bool> predicate);
         void Save(ISession session, string studentId);
+        void SaveCalibrationSession(ISession session, string studentId);
         void Save(SessionRecord session);
         void SaveCSV(ISession session);
         void Delete(string id);

@@ -108,7 +108,7 @@ namespace Golf.Apps.Stores
 			old.Student = actt.Student;
 			// Besides the state, the selected student's id is also written to the global app
 			// config.
-			GolfConfig.App.CurrentStudentId = actt.Student.Id;
+			GolfConfig.App.CurrentStudentId = actt.Student?.Id;
 			
 			return old;
 		}

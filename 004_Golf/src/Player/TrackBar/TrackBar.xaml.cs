@@ -196,7 +196,8 @@ namespace Golf.Player.TrackBar
 
         private void delayedChangeValue()
         {
-            _lastFrameNo = calcFrameNo(_movingX);
+            // The throttler calls from a timer thread; the track's width is read on the UI thread.
+            Dispatcher.Invoke(() => _lastFrameNo = calcFrameNo(_movingX));
             _valueChanged(_lastFrameNo);
         }
 
