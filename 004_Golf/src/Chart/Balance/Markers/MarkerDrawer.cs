@@ -242,7 +242,7 @@ namespace Golf.Chart.Balance.Markers
             e.Handled = true;
             if (sender is MarkerHeader item)
             {
-                if (_playerStatus == PlayerStatus.PAUSED)
+                if (_playerStatus == PlayerStatus.Stopped || _playerStatus == PlayerStatus.PAUSED)
                 {
                     ClearSelectedMarker();
                     item.CaptureMouse();
