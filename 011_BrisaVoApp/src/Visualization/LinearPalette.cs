@@ -14,9 +14,6 @@ namespace BrisaVo.App.Visualization
         public LinearPalette(double minValue, double maxValue)
         {
             setRange(minValue, maxValue);
-            // This table is replaced at once by the one init() allocates.
-            detailedColors = new int[_sMaxValue + 2];
-            init();
         }
 
         public LinearPalette() : this(0.0, 100.0)
