@@ -251,13 +251,7 @@ namespace Golf.Bl.Devices
                 throw new MexException(new UserMessage(@"SensorGripBaseball can't find MXD file with the name ''" + mxdFileName + @"''. Please contact our support service."));
             }
             //BaseBall 
-            if (Current != null)
-            {
-                Stop();
-                _connected = false;
-                _dispatcher.Dispatch(@"DEVICE_DISCONNECTED");
-                Current = null;
-            }
+            ReleaseCurrent();
 
             _logger.Log($"mxdFound = {mxdFound}");
 
@@ -385,13 +379,7 @@ namespace Golf.Bl.Devices
                 _logger.Log("can't find MXD file with the name " + mxdFileName);
                 throw new MexException(new UserMessage(appString + @" can't find MXD file " + mxdFileName + ". Please contact support team."));
             }
-            if (Current != null)
-            {
-                Stop();
-                _connected = false;
-                _dispatcher.Dispatch(@"DEVICE_DISCONNECTED");
-                Current = null;
-            }
+            ReleaseCurrent();
 
             _logger.Log(string.Format("mxdFound = {0}", mxdFound));
             _logger.Log("portStr = " + portStr);
