@@ -85,7 +85,7 @@ namespace BrisaVo.SDK.Models
         }
 
         protected Frame(MxSerializationInfo info)
-            : this((Size) info.GetValue("size"), MxSerializationInfo.ToUShorts(info.GetValue("data")),
+            : this((Size) info.GetValue("size"), (ushort[]) info.GetValue("data"),
                 info.GetDateTime("timestamp"),
                 new GainDelay { Gain = info.Get("gain", 0), Delay = info.Get("delay", 0) })
         {

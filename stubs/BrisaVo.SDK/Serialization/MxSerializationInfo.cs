@@ -80,13 +80,6 @@ namespace BrisaVo.SDK.Serialization
 
         public string GetApplicationVersion() => Get(APPLICATION_VERSION, "");
 
-        /// <summary>Cells as written (ushort[]) or as a list of numbers.</summary>
-        internal static ushort[] ToUShorts(object value)
-        {
-            return value as ushort[] ?? ((System.Collections.IEnumerable) value).Cast<object>()
-                .Select(v => System.Convert.ToUInt16(v, CultureInfo.InvariantCulture)).ToArray();
-        }
-
         private T Convert<T>(string name)
         {
             var value = GetValue(name);
