@@ -9,6 +9,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using BrisaVo.Model;
+using Golf.Extensions;
 
 namespace Golf.ChildViews
 {
@@ -29,7 +30,7 @@ namespace Golf.ChildViews
                 Content = title,
                 Margin = new Thickness(4, 2, 4, 2),
                 FontWeight = FontWeights.Bold,
-                Visibility = hideTitle ? Visibility.Collapsed : Visibility.Visible
+                Visibility = (!hideTitle).ToVisibility()
             };
             InnerContent = new ContentControl();
 
@@ -90,7 +91,7 @@ namespace Golf.ChildViews
 
         public bool ChangeVisibility(bool isVisible)
         {
-            var visibility = isVisible ? Visibility.Visible : Visibility.Collapsed;
+            var visibility = isVisible.ToVisibility();
             if (Visibility == visibility)
                 return false;
 
