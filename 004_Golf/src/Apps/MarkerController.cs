@@ -70,11 +70,7 @@ namespace Golf.Apps
 
             var currentMarkerLabel = _labels.OrderBy(x => x.ShortCut).First();
             var command = (AddNextMarkerCommand)act;
-            // The time of the key press places a marker in a recording only; a replay has its own time.
-            if (_player.Status == PlayerStatus.Recording)
-                AddMarker(currentMarkerLabel, command.Now);
-            else
-                AddMarker(currentMarkerLabel, _player.CurrentFrameNo);
+            AddMarker(currentMarkerLabel, command.Now);
         }
         #endregion
 
@@ -99,10 +95,7 @@ namespace Golf.Apps
             }
             else
             {
-                if (_player.Status != PlayerStatus.Recording)
-                    AddMarker(markerLabel, _player.GetSession().CurrentFrameNo);
-                else
-                    AddMarker(markerLabel, markerKeyPressedCommand.Now);
+                AddMarker(markerLabel, markerKeyPressedCommand.Now);
             }
 
         }
@@ -208,8 +201,18 @@ namespace Golf.Apps
             }
         }
 
+        /// <summary>
+        /// The time of a key press places a marker in a recording only; a session shown (a replay
+        /// has its own time) is marked at the frame it shows.
+        /// </summary>
         private void AddMarker(MarkerLabel label, System.DateTime time)
         {
+            if (_player.Status != PlayerStatus.Recording)
+            {
+                AddMarker(label, _player.CurrentFrameNo);
+                return;
+            }
+
             var session = _player.GetSession();
             var sessionTimeSeconds = (time - session.GetFrame(0).TimeStamp).TotalSeconds;
             var frameNo = session.FindFrameNoByTime(sessionTimeSeconds);
