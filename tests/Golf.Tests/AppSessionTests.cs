@@ -21,7 +21,7 @@ namespace Golf.Tests
     {
         static readonly Size FrameSize = new Size(16, 20);
 
-        static IMexDevice LoadDevice() => SdkServiceLocator.MxdFileLoader().Load<IMexDevice>(
+        internal static IMexDevice LoadDevice() => SdkServiceLocator.MxdFileLoader().Load<IMexDevice>(
             new MxdFileSource(Path.Combine(Repo.Root, "stubs", "BrisaVo.SDK", "Devices", "CLUB_SN1_standin.mxd")));
 
         /// <summary>Cells of frame n: cell (x, y) holds x + 10 y + n.</summary>

@@ -39,7 +39,7 @@ namespace Golf.Tests
     {
         readonly string _dir = Repo.TempDir();
 
-        public StartTests() => Prepare(_dir, Enumerable.Repeat(string.Join(" ", Enumerable.Repeat(7, 16)), 20));
+        public StartTests() => Prepare(_dir, SessionRepoTests.FrameLines(1, (k, x, y) => 7));
 
         /// <summary>The data folder <paramref name="dir"/> and the stand-in board fed the lines of a frames file.</summary>
         internal static void Prepare(string dir, IEnumerable<string> frameLines)

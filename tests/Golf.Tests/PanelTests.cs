@@ -3,8 +3,6 @@ using System.Drawing;
 using System.Linq;
 using BrisaVo.App;
 using BrisaVo.App.Acts;
-using BrisaVo.App.Sessions;
-using BrisaVo.SDK.Models;
 using Golf.Acts;
 using Golf.Bl.Apps.Stores;
 using Golf.Bl.Formula;
@@ -44,11 +42,7 @@ namespace Golf.Tests
         /// <summary>Frames 100 ms apart; frame k gives cell (x, y) the pressure cell(k, x, y).</summary>
         static IFormulaPack Pack(int frames, Func<int, int, int, int> cell, out ISession session)
         {
-            var store = Get<SessionStoreFactory>().Create(new Size(W, H), BrisaVoDataUnits.Raw);
-            session = new Session(store.Data.Device, store);
-            var start = new DateTime(2024, 5, 1);
-            session.AcceptFrames(Enumerable.Range(0, frames).Select(k => new Frame(new Size(W, H),
-                Enumerable.Range(0, W * H).Select(c => (ushort) cell(k, c % W, c / W)).ToArray(), start.AddMilliseconds(100 * k), new GainDelay())));
+            session = FormulaPackTests.Session(frames, 100, cell);
             var pack = new DynamicFormulaPack(AppCurrentType.Windows);
             pack.Init(session);
             pack.GetSessionValues();

@@ -1,11 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
-using BrisaVo.App.Devices;
 using BrisaVo.App.Masks;
 using BrisaVo.App.Sessions;
-using BrisaVo.SDK.Api;
 using Golf.Model;
 using Golf.Model.Analytics;
 using Golf.Model.Io;
@@ -25,14 +24,17 @@ namespace Golf.Tests
     {
         const int W = 16, H = 20;
 
+        /// <summary>The lines of a frames file of the board: frame k holds value(k, x, y) in cell (x, y).</summary>
+        internal static IEnumerable<string> FrameLines(int frames, Func<int, int, int, int> value) =>
+            Enumerable.Range(0, frames).SelectMany(k => Enumerable.Range(0, H)
+                .Select(y => string.Join(" ", Enumerable.Range(0, W).Select(x => value(k, x, y)))).Append(""));
+
         /// <summary>Records frames from the board, fed a frames file of value(frame, x, y), into a new session the way the player does.</summary>
         internal static ISession Record(int frames, Func<int, int, int, int> value)
         {
             var path = Path.Combine(Repo.TempDir(), "frames.txt");
-            File.WriteAllLines(path, Enumerable.Range(0, frames).SelectMany(k => Enumerable.Range(0, H)
-                .Select(y => string.Join(" ", Enumerable.Range(0, W).Select(x => value(k, x, y)))).Append("")));
-            var device = SdkServiceLocator.MxdFileLoader().Load<IMexDevice>(
-                new MxdFileSource(Path.Combine(Repo.Root, "stubs", "BrisaVo.SDK", "Devices", "CLUB_SN1_standin.mxd")));
+            File.WriteAllLines(path, FrameLines(frames, value));
+            var device = AppSessionTests.LoadDevice();
             device.Port = path;
             device.Connect();
             device.Start();

@@ -33,7 +33,7 @@ namespace Golf.Tests
     [Collection("Di")]
     public class SessionTests : IDisposable
     {
-        const int W = 16, H = 20, FRAMES = 100;
+        const int FRAMES = 100;
         SessionPlayer _player;
         IDispatcher _acts;
 
@@ -44,8 +44,7 @@ namespace Golf.Tests
 
         void Start(int lowFrames = 0)
         {
-            StartTests.Prepare(Repo.TempDir(), Enumerable.Range(0, FRAMES).SelectMany(k => Enumerable.Range(0, H)
-                .Select(y => string.Join(" ", Enumerable.Repeat(k < FRAMES - lowFrames ? k + 1 : 0, W))).Append("")));
+            StartTests.Prepare(Repo.TempDir(), SessionRepoTests.FrameLines(FRAMES, (k, x, y) => k < FRAMES - lowFrames ? k + 1 : 0));
             StartTests.Start();
             Di.RegisterInstance<IUiThread>(new CallingThread());
             _player = Di.Get<SessionPlayer>();

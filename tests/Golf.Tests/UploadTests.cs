@@ -1,13 +1,8 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Threading.Tasks;
-using BrisaVo.App.Devices;
-using BrisaVo.App.Sessions;
-using BrisaVo.SDK.Api;
-using BrisaVo.SDK.Models;
 using Golf.Bl.Configs;
 using Golf.Model;
 using Golf.Model.Io;
@@ -71,15 +66,7 @@ namespace Golf.Tests
         /// <summary>Saves a session of two frames of the stand-in board (16 x 20 cells) for a new student.</summary>
         SessionRecord Save()
         {
-            var frames = Path.Combine(Dir, "frames.txt");
-            File.WriteAllLines(frames, Enumerable.Repeat(string.Join(" ", Enumerable.Range(0, 16)), 20));
-            var device = SdkServiceLocator.MxdFileLoader().Load<IMexDevice>(
-                new MxdFileSource(Path.Combine(Repo.Root, "stubs", "BrisaVo.SDK", "Devices", "CLUB_SN1_standin.mxd")));
-            device.Port = frames;
-            device.Connect();
-            device.Start();
-            var session = new Session(device, Get<SessionStoreFactory>().Create(device, device.GetDeviceInfo()));
-            session.AcceptFrames(new List<IDataFrame> { device.ReadOne(), device.ReadOne() });
+            var session = SessionRepoTests.Record(2, (k, x, y) => x);
             var student = new Student { FirstName = "Ann" };
             Get<IStudentRepository>().Save(student);
             Get<ISessionRepository>().Save(session, student.Id);
