@@ -2,7 +2,8 @@
  * The main window: the toolbar above the Space canvas that holds the panels. It passes key presses
  * to the shortcut handler, shows the progress runner's caption, arranges the panels (as laid out
  * before for this canvas size, else anew, and saved) when it is shown and resized, and on closing
- * lets the app finish its session first: the AppClosingAct's action backs the data up and closes.
+ * lets the app finish its session first: the AppClosingAct's action backs the data up and closes
+ * once the Closing event has returned (WPF refuses Close() inside it).
  */
 using System;
 using System.ComponentModel;
@@ -66,7 +67,7 @@ namespace Golf.Shell
             {
                 _isClosingDone = true;
                 DiRepoModule.CloseAppBackUp();
-                Close();
+                Dispatcher.BeginInvoke(new Action(Close));
             })));
         }
     }
