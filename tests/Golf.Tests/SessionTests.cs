@@ -143,17 +143,31 @@ namespace Golf.Tests
         public void AutoModeStopsOnLowPressureSavesAndThenReplaysTheSessionOverAndOver()
         {
             Start(lowFrames: 40);
-            Mode(AppMode.Auto);
+            // The test host holds pool threads waiting; the recording starts as promptly as in the program's own process.
+            ThreadPool.SetMinThreads(16, 16);
+            // Auto clicked as the pressure on the board rises, going as the toolbar and the shell join the click: the
+            // shell's restart (live view, then Auto) runs among the state listeners, before the controller's own turn.
+            Mode(AppMode.LiveDevice);
+            var live = _player.GetSession();
+            Until(() => Cells(live).Last() is > 0 and < 5);
+            foreach (var mode in new[] { AppMode.LiveDevice, AppMode.Auto, AppMode.Auto })
+                _acts.Dispatch(new ChangeModeAct(mode));
             var recording = _player.GetSession();
             // Saved, the session is opened.
             Until(() => Di.Get<IAppStore>().GetState().Mode == AppMode.Review);
 
             var saved = Sessions.Get(Records().Single().Id);
             Assert.Equal(recording.FramesCount, saved.FramesCount);
+            // The board's frames, each once and in order, from its rise on.
+            Assert.Equal(Enumerable.Range(0, saved.FramesCount).Select(i => i * 10.0),
+                Enumerable.Range(0, saved.FramesCount).Select(i => (saved.GetFrameInfo(i).TimeStamp - saved.GetFrameInfo(0).TimeStamp).TotalMilliseconds));
+            Assert.InRange(Cells(saved)[0], 1, 30);
             Assert.All(Cells(saved).TakeLast(6), cell => Assert.Equal(0, cell));
 
+            // Round and round: from the last frame on to the first ones after a frame's gap, not the session's length.
             Until(() => _player.Status == PlayerStatus.Playing, 8000);
-            Thread.Sleep((int) (saved.GetDurationInSec() * 1000) + 200);
+            Until(() => _player.CurrentFrameNo >= saved.FramesCount - 4);
+            Until(() => _player.CurrentFrameNo is > 2 and < 10, (int) (saved.GetDurationInSec() * 500));
             Assert.Equal(PlayerStatus.Playing, _player.Status);
         }
 

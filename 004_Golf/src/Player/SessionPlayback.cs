@@ -170,6 +170,8 @@ namespace Golf.Player
                             // continues from frame 0.
                             if(!isInfinity) break;
                             _session.CurrentFrameNo = 0;
+                            // The wait before the next step counts from the frame wrapped to.
+                            lastTimeStamp = _session.Data.GetFrameInfo(0).TimeStamp;
                         }
                         else
                         {
@@ -184,6 +186,7 @@ namespace Golf.Player
                             // or wraps to the last frame when looping.
                             if(!isInfinity) break;
                             _session.CurrentFrameNo = _session.FramesCount - 1;
+                            lastTimeStamp = _session.Data.GetFrameInfo(_session.CurrentFrameNo).TimeStamp;
                         }
                         else
                         {

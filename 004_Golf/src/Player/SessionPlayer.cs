@@ -256,7 +256,7 @@ namespace Golf.Player
             return new SessionRecordingStarter
             {
                 Session = session,
-                StartRecording = StartRecordingAsync
+                StartRecording = () => StartRecordingAsync(session)
             };
         }
 
@@ -646,12 +646,18 @@ namespace Golf.Player
             }
         }
 
-        private async Task StartRecordingAsync()
+        private async Task StartRecordingAsync(ISession session)
         {
 
             // Эта команда у нас запускает рисование того что есть, или какой-либо анимации, что бы плеер не был пустым.
             // Например, когда идет новаая сессия в лаборатории собраны параметры. Вот этот эктив говорит о том что надо запустить какой-либо плеер.
             await _dispatcher.DispatchAsync(new RecordingStartedAct(IsLive())).ConfigureAwait(false);
+
+            // A recording stopped, or followed by another, while the act went round starts nothing.
+            if (_session != session || Status != PlayerStatus.Recording)
+            {
+                return;
+            }
 
             ReassignPainters();
 
@@ -673,7 +679,8 @@ namespace Golf.Player
                     break;
             }
 
-            await _sessionRecorder.Start(sessionStore).ContinueWith(ProcessFinishedTask).ConfigureAwait(false);
+            // The end of a recording that another has followed leaves the player to that one.
+            await _sessionRecorder.Start(sessionStore).ContinueWith(t => { if (_session == session) ProcessFinishedTask(t); }).ConfigureAwait(false);
         }
 
         private void ProcessFinishedTask(Task task)

@@ -1,8 +1,9 @@
 /*
  * Runs a background loop that reads frames from the shared live device and passes each non-empty
  * batch to the session store given to Start. Start sets the shared fields and launches the loop as
- * a long-running task. Stop clears the recording flag and cancels the token, and the loop checks
- * both on every pass. The loop catches and logs errors instead of rethrowing them.
+ * a long-running task, once the loop of an earlier Start has ended. Stop clears the recording flag,
+ * cancels the token and waits for the loop to end; the loop checks both on every pass. Start and
+ * Stop run one at a time. The loop catches and logs errors instead of rethrowing them.
  */
 using Golf.Bl.Devices;
 using Golf.Bl.Extensions;
@@ -11,6 +12,7 @@ using BrisaVo.App.Logs;
 using BrisaVo.App.Sessions;
 using BrisaVo.SDK.Exceptions;
 using System;
+using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
 using BrisaVo.App.Extensions;
@@ -34,8 +36,11 @@ namespace Golf.Bl.Sessions.Recording
             _task = Task.CompletedTask;
         }
 
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public Task Start(ISessionStore sessionStore)
         {
+            // One loop at a time: an earlier loop ends before this one takes the shared fields.
+            Stop();
             _sessionStore = sessionStore;
             _isRecording = true;
             _device = LiveDevice.Instance;
@@ -105,6 +110,7 @@ namespace Golf.Bl.Sessions.Recording
             }
         }
 
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public void Stop()
         {
             _isRecording = false;
