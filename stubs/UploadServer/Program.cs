@@ -1,8 +1,9 @@
 /*
  * Stand-in for the upload server that the client's background upload talks to (Golf.Upload).
- * It is no sign-in or licence service: api/Auth/Authenticate hands every caller the token of this
- * run. api/UploadSession/Upload takes the multipart parts file, sessionId and fileSize from a caller
- * with that token, stores the file as <store>/<sessionId>/<file name>, joins the numbered chunks
+ * It is no sign-in or licence service: api/Auth/Authenticate hands every caller the token of its
+ * store, made at the store's first start and kept in <store>/token, so it stays the same when the
+ * server is started again on that store. api/UploadSession/Upload takes the multipart parts file,
+ * sessionId and fileSize from a caller with that token, stores the file as <store>/<sessionId>/<file name>, joins the numbered chunks
  * name.000, name.001, ... present from .000 on into name, and answers with the size it received.
  * Start: dotnet UploadServer.dll --urls http://127.0.0.1:5080 --store /path/to/store
  * (defaults: http://127.0.0.1:5080 and the folder upload-store in the working directory).
@@ -42,7 +43,12 @@ namespace UploadServer
             var app = builder.Build();
 
             var store = Path.GetFullPath(builder.Configuration["store"] ?? "upload-store");
-            var token = Guid.NewGuid().ToString("N");
+            // One token a store, kept in its file: a client signed in before a restart goes on uploading.
+            var tokenFile = Path.Combine(store, "token");
+            Directory.CreateDirectory(store);
+            if (!File.Exists(tokenFile))
+                File.WriteAllText(tokenFile, Guid.NewGuid().ToString("N"));
+            var token = File.ReadAllText(tokenFile);
 
             app.MapGet("api/version", () => typeof(Program).Assembly.GetName().Version.ToString());
             app.MapPost("api/Auth/Authenticate", (AuthenticateArgs args) => AuthenticateResult.Create(token));

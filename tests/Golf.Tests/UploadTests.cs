@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Threading.Tasks;
+using BrisaVo.App;
 using Golf.Bl.Configs;
 using Golf.Model;
 using Golf.Model.Io;
@@ -26,7 +27,7 @@ namespace Golf.Tests
     public class UploadTests : DataFolderTests, IDisposable
     {
         readonly string _store = Repo.TempDir();
-        readonly WebApplication _server;
+        WebApplication _server;
 
         public UploadTests()
         {
@@ -116,13 +117,23 @@ namespace Golf.Tests
             Assert.Equal(DateTime.MinValue, Get<IUploadStopPointRepository>().Get().GetTime(record.Student.Id));
         }
 
-        /// <summary>A server that refuses uploads with the status (401: the token), or none that answers (0).</summary>
+        /// <summary>
+        /// A server that refuses uploads with the status (401: the token), or none that answers (0): then, started again
+        /// on its address and store, it takes the session on the next pass from the uploader signed in before.
+        /// </summary>
         [Theory]
         [InlineData(401)]
         [InlineData(500)]
         [InlineData(0)]
         public async Task SessionIsLeftForTheNextPassWhenTheServerRefusesOrIsAway(int status)
         {
+            // The program keeps one uploader, signed in once, for its whole run.
+            Di.RegisterInstance(Get<ISessionTransferrer>());
+            if (status == 0)
+            {
+                Save();
+                await Pass();
+            }
             var record = Save();
             using var refusing = WebApplication.Create(new[] { "--urls", "http://127.0.0.1:0" });
             refusing.MapGet("api/version", () => "1");
@@ -136,6 +147,12 @@ namespace Golf.Tests
             await Pass();
 
             Assert.Equal(record.Id, Get<IUploadTracker>().GetSessionIdForUpload());
+            if (status != 0)
+                return;
+            await _server.DisposeAsync();
+            _server = Start(UploadServer.Program.Create(new[] { "--urls", Get<UploadConfig>().ServerUrl, "--store", _store }));
+            await Pass();
+            AssertServerHoldsTheSessionFiles(record);
         }
 
         [Fact]
