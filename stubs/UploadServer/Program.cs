@@ -3,8 +3,9 @@
  * It is no sign-in or licence service: api/Auth/Authenticate hands every caller the token of its
  * store, made at the store's first start and kept in <store>/token, so it stays the same when the
  * server is started again on that store. api/UploadSession/Upload takes the multipart parts file,
- * sessionId and fileSize from a caller with that token, stores the file as <store>/<sessionId>/<file name>, joins the numbered chunks
- * name.000, name.001, ... present from .000 on into name, and answers with the size it received.
+ * sessionId and fileSize from a caller with that token, stores the file as
+ * <store>/<sessionId>/<file name>, joins the numbered chunks name.000, name.001, ... present from
+ * .000 on into name, and answers with the size it received.
  * Start: dotnet UploadServer.dll --urls http://127.0.0.1:5080 --store /path/to/store
  * (defaults: http://127.0.0.1:5080 and the folder upload-store in the working directory).
  */
