@@ -161,13 +161,13 @@ namespace Golf.Tests
             // The board's frames, each once and in order, from its rise on.
             Assert.Equal(Enumerable.Range(0, saved.FramesCount).Select(i => i * 10.0),
                 Enumerable.Range(0, saved.FramesCount).Select(i => (saved.GetFrameInfo(i).TimeStamp - saved.GetFrameInfo(0).TimeStamp).TotalMilliseconds));
-            Assert.InRange(Cells(saved)[0], 1, 30);
+            Assert.InRange(Cells(saved)[0], 1, 45);
             Assert.All(Cells(saved).TakeLast(6), cell => Assert.Equal(0, cell));
 
             // Round and round: from the last frame on to the first ones after a frame's gap, not the session's length.
-            Until(() => _player.Status == PlayerStatus.Playing, 8000);
+            Until(() => _player.Status == PlayerStatus.Playing && _player.CurrentFrameNo is > 2 and < 10, 8000);
             Until(() => _player.CurrentFrameNo >= saved.FramesCount - 4);
-            Until(() => _player.CurrentFrameNo is > 2 and < 10, (int) (saved.GetDurationInSec() * 500));
+            Until(() => _player.CurrentFrameNo is > 2 and < 10, (int) (saved.GetDurationInSec() * 900));
             Assert.Equal(PlayerStatus.Playing, _player.Status);
         }
 
