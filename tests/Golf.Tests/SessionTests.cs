@@ -72,8 +72,7 @@ namespace Golf.Tests
         static int[] Cells(ISession s) => Enumerable.Range(0, s.FramesCount).Select(i => (int) (s.DataRaw ?? s.Data).GetFrame(i).Get(3, 4)).ToArray();
 
         /// <summary>
-        /// The mode changed as the toolbar does; a recording is waited for until the board's frames reach it (stopped
-        /// earlier, a recording still starting would start after the stop).
+        /// The mode changed as the toolbar does; a recording is waited for until the board's frames reach it.
         /// </summary>
         void Mode(AppMode mode)
         {
