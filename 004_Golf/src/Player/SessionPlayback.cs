@@ -171,7 +171,7 @@ namespace Golf.Player
                             if(!isInfinity) break;
                             _session.CurrentFrameNo = 0;
                             // The wait before the next step counts from the frame wrapped to.
-                            lastTimeStamp = _session.Data.GetFrameInfo(0).TimeStamp;
+                            lastTimeStamp = _session.Data.GetFrameInfo(_session.CurrentFrameNo).TimeStamp;
                         }
                         else
                         {
