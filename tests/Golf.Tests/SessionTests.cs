@@ -102,8 +102,6 @@ namespace Golf.Tests
             var saved = Sessions.Get(Records().Single().Id);
             Mode(AppMode.LiveDevice);
             Mode(AppMode.SessionsExplorer);
-            // The end of the stopped recording's task reaches the player (stopping it once more) on a thread of its own.
-            Thread.Sleep(100);
             GolfConfig.App.SelectedMarkerId = "a marker of the session shown before";
             _acts.Dispatch(new SessionWasLoadedAct(saved));
             Assert.Same(saved, _player.GetSession());

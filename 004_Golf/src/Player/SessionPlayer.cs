@@ -48,6 +48,8 @@ namespace Golf.Player
 
         private Task _drawTask;
         private ISession _session;
+        // Guards the draw task's start and end, and a recording's last check before its recorder starts.
+        private readonly object _sync = new object();
 
         private readonly ISessionRecorder _sessionRecorder;
 
@@ -664,23 +666,37 @@ namespace Golf.Player
             StartDrawTask();
 
             // Каждое приложение по разному будет грузить файлы в плеер.
-            ISessionStore sessionStore = _session;
+            ISessionStore sessionStore = session;
             var state = Di.Get<IAppStore>().GetState();
             switch (state.Mode)
             {
                 case AppMode.Lab:
-                    sessionStore = new SessionLoop(_formulaPack, _session, GolfConfig.App.LiveSessionLoopSecondSize);
+                    sessionStore = new SessionLoop(_formulaPack, session, GolfConfig.App.LiveSessionLoopSecondSize);
                     break;
                 case AppMode.Auto:
-                    sessionStore = new SessionLoop(_formulaPack, _session, GolfConfig.App.AutoSessionLoopSecondSize);
+                    sessionStore = new SessionLoop(_formulaPack, session, GolfConfig.App.AutoSessionLoopSecondSize);
                     break;
                 case AppMode.Manual:
-                    sessionStore = new SessionLoop(_formulaPack, _session, GolfConfig.App.ManualSessionLoopSecondSize);
+                    sessionStore = new SessionLoop(_formulaPack, session, GolfConfig.App.ManualSessionLoopSecondSize);
                     break;
             }
 
-            // The end of a recording that another has followed leaves the player to that one.
-            await _sessionRecorder.Start(sessionStore).ContinueWith(t => { if (_session == session) ProcessFinishedTask(t); }).ConfigureAwait(false);
+            // Recorders start one at a time, and only for the recording still current, so a start overtaken since
+            // the check above starts nothing either.
+            Task recording;
+            lock (_sync)
+            {
+                if (_session != session || Status != PlayerStatus.Recording)
+                {
+                    return;
+                }
+
+                recording = _sessionRecorder.Start(sessionStore);
+            }
+
+            // A recorder that Stop ended (its task cancelled), or the end of a recording that another has followed,
+            // leaves the player as it is.
+            await recording.ContinueWith(t => { if (!t.IsCanceled && _session == session) ProcessFinishedTask(t); }).ConfigureAwait(false);
         }
 
         private void ProcessFinishedTask(Task task)
@@ -785,13 +801,16 @@ namespace Golf.Player
 
         private void StartDrawTask()
         {
-            if (_drawTask != null)
+            lock (_sync)
             {
-                return;
-            }
+                if (_drawTask != null)
+                {
+                    return;
+                }
 
-            _drawTask = Task.Factory.StartNew(DrawInTask, System.Threading.CancellationToken.None,
-                TaskCreationOptions.LongRunning, TaskScheduler.Default);
+                _drawTask = Task.Factory.StartNew(DrawInTask, System.Threading.CancellationToken.None,
+                    TaskCreationOptions.LongRunning, TaskScheduler.Default);
+            }
         }
 
         /// <summary>
@@ -844,11 +863,20 @@ namespace Golf.Player
                 await Task.Delay(20).ConfigureAwait(false);
             }
 
-            _drawTask = null;
+            lock (_sync)
+            {
+                _drawTask = null;
+            }
 
             if (!_disableDrawing && lastPosition != CurrentFrameNo)
             {
                 DrawCurrentFrame();
+            }
+
+            // A recording or replay that began as this loop ended draws in a loop of its own.
+            if (Status != PlayerStatus.Stopped)
+            {
+                StartDrawTask();
             }
         }
 

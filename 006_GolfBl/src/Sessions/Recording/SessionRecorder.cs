@@ -1,9 +1,10 @@
 /*
  * Runs a background loop that reads frames from the shared live device and passes each non-empty
  * batch to the session store given to Start. Start sets the shared fields and launches the loop as
- * a long-running task, once the loop of an earlier Start has ended. Stop clears the recording flag,
- * cancels the token and waits for the loop to end; the loop checks both on every pass. Start and
- * Stop run one at a time. The loop catches and logs errors instead of rethrowing them.
+ * a long-running task, once the loop of an earlier Start has ended. Stop cancels the token, clears
+ * the recording flag and waits for the loop to end; the loop checks both on every pass. Start and
+ * Stop run one at a time. The loop catches and logs errors instead of rethrowing them; a loop that
+ * Stop ended leaves its task cancelled, one that ended by itself leaves it completed.
  */
 using Golf.Bl.Devices;
 using Golf.Bl.Extensions;
@@ -108,13 +109,14 @@ namespace Golf.Bl.Sessions.Recording
                 // Any exit path leaves the recorder marked as not recording.
                 _isRecording = false;
             }
+            _cancelationSource.Token.ThrowIfCancellationRequested();
         }
 
         [MethodImpl(MethodImplOptions.Synchronized)]
         public void Stop()
         {
-            _isRecording = false;
             _cancelationSource?.Cancel();
+            _isRecording = false;
             _task.Kill();
         }
         #region IDisposable
