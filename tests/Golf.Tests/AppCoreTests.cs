@@ -72,6 +72,14 @@ namespace Golf.Tests
             Assert.False(1.0.IsLess(1.0));
         }
 
+        [Fact]
+        public void IntsAreClampedIntoTheUShortRange()
+        {
+            Assert.Equal(0, (-5).ToUShort());
+            Assert.Equal(7, 7.ToUShort());
+            Assert.Equal(65535, 70000.ToUShort());
+        }
+
         class Act : IAct
         {
             public Act(string code) => Code = code;

@@ -9,6 +9,7 @@ using BrisaVo.App.Settings;
 using BrisaVo.App.Visualization;
 using BrisaVo.Core;
 using BrisaVo.SDK.Api;
+using BrisaVo.SDK.Devices.DataPcb;
 using BrisaVo.SDK.Exceptions;
 using BrisaVo.SDK.Models;
 using Xunit;
@@ -66,7 +67,7 @@ namespace Golf.Tests
             device.SettingsPack.HistogramPrefs.BarsQt = 7;
             device.SettingsPack.PlayerSettings.PaletteCal = new GammaPalette(0, 50, 2, true);
             device.SettingsPack.PlayerSettings.ChartType = ChartTypes.Weight;
-            var data = new SessionData(device, device.GetDeviceInfo(), "1.2", null, BrisaVoDataUnits.Pressure);
+            var data = new SessionData(device, device.GetDeviceInfo(), "1.2", null, BrisaVoDataUnits.Pressure) { Name = "Drive" };
             data.AddFrame(RawFrame(1));
             data.AddFrame(RawFrame(2));
             var front = new DrawnMask(FrameSize, Color.Red, "Front");
@@ -78,7 +79,7 @@ namespace Golf.Tests
 
             Assert.Equal(new[] { Cells(1), Cells(2) }, new[] { read.GetFrame(0).ToArray(), read.GetFrame(1).ToArray() });
             Assert.Equal(data.GetFrame(1).TimeStamp, read.GetFrame(1).TimeStamp);
-            Assert.Equal(BrisaVoDataUnits.Pressure, read.Units);
+            Assert.Equal((BrisaVoDataUnits.Pressure, "Drive"), (read.Units, read.Name));
             Assert.Equal(new[] { 320, 1 }, read.Selections.Masks.Select(m => m.GetArray().Count(c => c)));
             Assert.Equal((Color.Red.ToArgb(), "Front", true), (read.Selections[1].Color.ToArgb(), read.Selections[1].Name, read.Selections[1].Get(3, 4)));
             Assert.Equal(("1", FrameSize), (read.DeviceInfo.SerialNumber, read.Device.Settings.FrameSize));
@@ -95,6 +96,7 @@ namespace Golf.Tests
             device.Settings.UseCompression = true;
             device.Settings.RecordRaw = false;
             var store = NewStore(device);
+            store.Data.Name = "Putt";
             var frame = RawFrame(0);
             frame.Scale = 2;
             System.Array.Clear(frame.GetArray(), 10, 40);
@@ -103,10 +105,42 @@ namespace Golf.Tests
 
             var read = WriteAndRead(store.Data);
 
-            Assert.Equal("ZippedSessionData", read.GetType().Name);
+            Assert.Equal(("ZippedSessionData", "Putt"), (read.GetType().Name, read.Name));
             Assert.Equal(cells, read.GetFrame(0).ToArray());
             Assert.Equal((2.0, BrisaVoDataUnits.Pressure), (read.GetFrame(0).Scale, read.GetFrame(0).Units));
             Assert.Equal(Cells(5), read.GetFrames(new Range(0, 1))[1].ToArray());
+        }
+
+        [Fact]
+        public void CompressedFrameKeepsACellAfterMoreZerosThanAUShortCounts()
+        {
+            var size = new Size(300, 300);
+            var data = new ZippedSessionData(new DeviceEmpty(size), DeviceInfo.Empty(), "", null, BrisaVoDataUnits.Raw);
+            var cells = new ushort[size.Width * size.Height];
+            cells[70000] = 9;
+
+            data.AddFrame(new Frame(size, cells));
+
+            Assert.Equal(cells, data.GetFrame(0).ToArray());
+        }
+
+        [Fact]
+        public void SettingsPackInThePainterSettingsFormatGetsDefaultPreferences()
+        {
+            var pack = new SettingsPack();
+            pack.PlayerSettings.ChartType = ChartTypes.Weight;
+            var stream = new MemoryStream();
+            SdkServiceLocator.Serializer().Serialize(stream, pack);
+            var text = System.Text.Encoding.UTF8.GetString(stream.ToArray());
+            text = text.Substring(0, text.LastIndexOf('}')) + ", \"painterSettings_Values\": null }";
+
+            var read = (SettingsPack) SdkServiceLocator.Serializer().Deserialize(new MemoryStream(System.Text.Encoding.UTF8.GetBytes(text)));
+            var clone = read.Clone();
+
+            Assert.Equal(ChartTypes.Weight, clone.PlayerSettings.ChartType);
+            Assert.Equal((10, true), (clone.HistogramPrefs.BarsQt, clone.HistogramPrefs.IsColorBars));
+            Assert.NotNull(clone.DrawPrefs2D);
+            Assert.NotNull(clone.ChartPrefs);
         }
 
         [Theory]
@@ -130,6 +164,22 @@ namespace Golf.Tests
             Assert.Equal(expected, holder.Data.GetFrame(0).ToArray());
             Assert.Equal(expected, holder.Data.GetFrame(1).ToArray());
             Assert.Equal((units, units), (holder.Data.GetFrame(0).Units, holder.Data.GetFrame(1).Units));
+        }
+
+        [Fact]
+        public void CalibratedOnlyStoreKeepsItsFramesWhenCalibrationIsTurnedOff()
+        {
+            var device = LoadDevice();
+            device.Settings.RecordRaw = false;
+            var holder = new StoreHolder(NewStore(device));
+            holder.AcceptFrames(new[] { RawFrame(0) });
+            var data = holder.Data;
+            device.Settings.UseBoxCalibration = false;
+
+            new SessionStoreRebuilder(new AcceptActionFactory()).Rebuild(device, holder);
+
+            Assert.Same(data, holder.Data);
+            Assert.Equal(Cells(0), holder.Data.GetFrame(0).ToArray());
         }
 
         [Fact]

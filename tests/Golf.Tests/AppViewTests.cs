@@ -52,6 +52,17 @@ namespace Golf.Tests
         }
 
         [Fact]
+        public void InterpolatedFrameThatChangesOnlyAcrossIsShadedAlikeOnEveryRow()
+        {
+            var frame = new Frame(new Size(2, 1), new ushort[] { 0, 100 });
+            var output = new int[8];
+
+            Zoom.Process(frame, output, 2, 4, true, null);
+
+            Assert.Equal(new[] { 0, 25, 50, 75, 0, 25, 50, 75 }, output);
+        }
+
+        [Fact]
         public void MaskedCellsGiveTotalPressureWeightAndCentreOfPressure()
         {
             var frame = new Frame(new Size(2, 2), new ushort[] { 2, 4, 6, 0 }) { Scale = 2 };

@@ -26,6 +26,8 @@ namespace BrisaVo.App.Extensions
                 return 65535;
             }
 
+            value = value < 0 ? 0 : value;
+
             return Convert.ToUInt16(value);
         }
     }

@@ -75,6 +75,7 @@ namespace BrisaVo.App.Sessions
             {
                 FrameSize = new Size( info.Get<int>( "framesWidth", 0 ), info.Get<int>( "framesHeight", 0 ) ),
                 Units = (BrisaVoDataUnits) info.Get<int>( UNITS_ATTR, (int) BrisaVoDataUnits.Pressure ),
+                Name = info.Get<string>( "name", null ),
                 Device = (IMexDevice) info.GetValue( "device" ),
                 Selections = (DrawnMaskCollection) info.GetValue( "selections" ),
                 DeviceSn = info.Get<string>( DEVICE_SN_ATTR, "N/A" ),

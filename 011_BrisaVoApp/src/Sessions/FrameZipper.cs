@@ -56,6 +56,13 @@ namespace BrisaVo.App.Sessions
                 if (num3 == 0)
                 {
                     num += 1;
+                    // A full counter is written as a run of its own, so longer runs do not wrap.
+                    if (num == ushort.MaxValue)
+                    {
+                        array[num2 + 1] = num;
+                        num2 += 2;
+                        num = 0;
+                    }
                 }
                 else
                 {

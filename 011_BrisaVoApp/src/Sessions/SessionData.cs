@@ -99,6 +99,7 @@ namespace BrisaVo.App.Sessions
             DeviceInfo = new DeviceInfo(sto.DeviceSn, sto.FirmwareVersion, 0, 0);
             SdkVersion = sto.SdkVersion;
             Comments = sto.Comments;
+            Name = sto.Name;
 
             // ReSharper disable PossibleNullReferenceException
             _frames = new List<IDataFrame>((Frame[])info.GetValue("frames"));
@@ -112,7 +113,8 @@ namespace BrisaVo.App.Sessions
             var sto = BaseSessionDataSto.Create(this);
             sto.Serialize(info);
             // The cast throws if any stored frame is not a Frame.
-            info.AddValue("frames", _frames.Cast<Frame>().ToArray());
+            lock (_framesListLock)
+                info.AddValue("frames", _frames.Cast<Frame>().ToArray());
         }
 
         #endregion
@@ -139,16 +141,18 @@ namespace BrisaVo.App.Sessions
 
 
         /// <summary>
-        /// Out-of-range numbers give null instead of throwing; the bounds check runs outside the
+        /// Out-of-range numbers give null instead of throwing; the bounds check runs inside the
         /// lock.
         /// </summary>
         public IDataFrame GetFrame(int frameNumber)
         {
-            if (frameNumber < 0 || frameNumber >= _frames.Count)
-                return null;
-
             lock (_framesListLock)
+            {
+                if (frameNumber < 0 || frameNumber >= _frames.Count)
+                    return null;
+
                 return _frames[frameNumber];
+            }
         }
 
 

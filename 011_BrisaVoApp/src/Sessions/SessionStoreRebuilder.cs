@@ -176,6 +176,11 @@ namespace BrisaVo.App.Sessions
 
         private ISessionStore RebuildOnlyRaw(IMexDevice device, IDeviceInfo deviceInfo, ISessionStore store)
         {
+            // A calibrated-only store has no raw frames to rebuild from, so its processed data is
+            // kept as is.
+            if (store.DataRaw == null)
+                return CreateProcessedOnlyStore(device, store.Data);
+
             ISessionData newRawData = RebuildRaw(device, deviceInfo, store.DataRaw);
             return new UniversalSessionStore(
                 _acceptActionFactory.CreateRawOnly(newRawData),

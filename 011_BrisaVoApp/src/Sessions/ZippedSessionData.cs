@@ -61,6 +61,7 @@ namespace BrisaVo.App.Sessions
             this.DeviceInfo = new DeviceInfo(sessionData.DeviceSn, sessionData.FirmwareVersion, 0, 0);
             this.SdkVersion = sessionData.SdkVersion;
             this.Comments = sessionData.Comments;
+            this.Name = sessionData.Name;
 
             // ReSharper disable once PossibleNullReferenceException
             this._frames = new List<ZippedFrame>((ZippedFrame[])info.GetValue("frames"));
@@ -205,7 +206,8 @@ namespace BrisaVo.App.Sessions
         {
             BaseSessionDataSto sessionData = BaseSessionDataSto.Create(this);
             sessionData.Serialize(info);
-            info.AddValue("frames", this._frames.ToArray());
+            lock (this._lock)
+                info.AddValue("frames", this._frames.ToArray());
         }
 
 

@@ -44,7 +44,7 @@ namespace BrisaVo.App.Settings
             PlayerSettings = (SessionPlayerSettings) info.GetValue("playerSettings");
 
             // When painterSettings_Values exists, only the player settings are loaded here and the
-            // other preference properties stay null.
+            // other preferences take their defaults.
             if (!info.ContainsName("painterSettings_Values"))
             {
                 // Old format
@@ -56,6 +56,14 @@ namespace BrisaVo.App.Settings
                 // The status bar key may be missing in older data, so a fresh default is used
                 // then.
                 StatusBarPreferences = (StatusBarPreferences) info.Get<object>(STATUS_BAR_ATTR, new StatusBarPreferences());
+            }
+            else
+            {
+                DrawPrefs2D = new DrawPreferences2D();
+                DrawPrefs3D = new DrawPreferences3D();
+                HistogramPrefs = new Core.Visualization.HistogramPreferences();
+                ChartPrefs = new ChartPreferences();
+                StatusBarPreferences = new StatusBarPreferences();
             }
         }
 

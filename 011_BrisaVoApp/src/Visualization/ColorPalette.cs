@@ -157,7 +157,7 @@ namespace BrisaVo.App.Visualization
             Scale = maxValue > MAX_SCALED ? (ushort) 1 : (ushort) SCALE_FACTOR;
             _sMaxValue = Math.Max((int) (maxValue * Scale), 1);
             // The min is scaled with the same rule as the max so both index the same table.
-            _sMinValue = maxValue > MAX_SCALED ? (ushort) minValue : (ushort) (minValue * SCALE_FACTOR);
+            _sMinValue = maxValue > MAX_SCALED ? (int) minValue : (ushort) (minValue * SCALE_FACTOR);
 
             // Rebuilds the lookup table, so every range change has the cost of a full table
             // rebuild.

@@ -100,7 +100,7 @@ namespace BrisaVo.App.Visualization
                             // first four points of the outer corners
                             double aa = (a * (widthRatio - 0) * (heightRatio - 0) + b * 0 * (heightRatio - 0) +
                                          c * (widthRatio - 0) * 0 + d * 0 * 0) / imageZoomScale;
-                            double bb = (-a * (widthRatio - 0) - 0 + b * (widthRatio - 0) + c * 0 + d * 0) /
+                            double bb = (-a * (widthRatio - 0) - 0 + b * 0 + c * (widthRatio - 0) + d * 0) /
                                         imageZoomScale;
                             // f starts at aa, which reduces to a because every other term is
                             // multiplied by zero, so each block begins at its top-left corner
