@@ -62,6 +62,8 @@ namespace Golf.Upload
 			catch (TaskCanceledException)
 			{
 			}
+
+			_isRunning = false;
 		}
 
 		private async Task Monitor(CancellationToken cancellationToken)
@@ -80,7 +82,7 @@ namespace Golf.Upload
 							if (await _sessionUploader.Upload(sessionId).ConfigureAwait(false))
 								_tracker.MarkAsUploaded(sessionId);
 						}
-						catch (AppException e)
+						catch (Exception e)
 						{
 							_logger.Error(e, "Uploading sessionId=" + sessionId);
 						}

@@ -97,6 +97,24 @@ namespace Golf.Tests
             Assert.DoesNotContain(Get<IStorage>().GetRoot()["sessionComponents"].AsBsonArray, c => c["id"] == session.Id);
         }
 
+        [Fact]
+        public void SessionWithNoDeviceFileNameOrNoDeviceIsSaved()
+        {
+            var student = AddStudent();
+            var unnamed = Record(2, (k, x, y) => x);
+            unnamed.Device.FileName = null;
+            // The same frames with no device attached (a session is its own store).
+            var deviceless = new Session(null, (ISessionStore)Record(2, (k, x, y) => x));
+            var repo = Get<ISessionRepository>();
+
+            repo.Save(unnamed, student.Id);
+            repo.Save(deviceless, student.Id);
+
+            Assert.Equal(new[] { ("#1 - UNKNOWN device", "", "Balance Plate"), ("#2 - UNKNOWN device", "", "Balance Plate") },
+                repo.Load(r => true).Select(r => (r.Name, r.Club, r.DeviceTypeName)).Order());
+            Assert.Equal(2, repo.Get(deviceless.Id).FramesCount);
+        }
+
         /// <summary>A swing over 3 s at 100 frames/s: weight 10 on every cell, 5 at the backswing low (1.5 s), 20 at the hit, 5 after it (2.5 s).</summary>
         internal static ISession Swing(double hitSec, int frames = 300, double lowSec = 1.5)
         {

@@ -155,6 +155,36 @@ namespace Golf.Tests
             AssertServerHoldsTheSessionFiles(record);
         }
 
+        /// <summary>
+        /// One monitor: a connection that drops during an upload leaves it looking again a wait later, and stopped and
+        /// started again it looks on.
+        /// </summary>
+        [Fact]
+        public async Task MonitorLooksOnAfterADroppedUploadAndAfterStopAndStart()
+        {
+            var first = Save();
+            var dropped = new TaskCompletionSource();
+            using var dropping = WebApplication.Create(new[] { "--urls", "http://127.0.0.1:0" });
+            dropping.MapGet("api/version", () => "1");
+            dropping.MapPost("api/Auth/Authenticate", () => new { Token = File.ReadAllText(Path.Combine(_store, "token")) });
+            dropping.MapPost("api/UploadSession/Upload", (HttpContext context) => { context.Abort(); dropped.TrySetResult(); });
+            var monitor = Get<IUploadMonitor>();
+            Start(dropping);
+
+            await monitor.Start();
+            await dropped.Task;
+            Get<UploadConfig>().ServerUrl = _server.Urls.Single();
+            for (var i = 0; i < 200 && !Directory.Exists(Path.Combine(_store, first.Id)); i++)
+                await Task.Delay(100);
+            await monitor.Stop();
+            var second = Save();
+            await monitor.Start();
+            await monitor.Stop();
+
+            AssertServerHoldsTheSessionFiles(first);
+            AssertServerHoldsTheSessionFiles(second);
+        }
+
         [Fact]
         public async Task FileOverTheChunkSizeArrivesWhole()
         {

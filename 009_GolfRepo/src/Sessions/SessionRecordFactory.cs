@@ -36,7 +36,7 @@ namespace Golf.Repo.Sessions
                 LeadMax = session.LeadMax,
                 PowerMax = session.PowerMax,
                 ShiftVideoTime = session.ShiftVideoTime,
-                DeviceTypeName = DeviceMap.Parse(session.Device.GetDeviceInfo().ProductId.ToString()).Name,
+                DeviceTypeName = DeviceMap.Parse(session.Device?.GetDeviceInfo().ProductId.ToString()).Name,
                 UseCalibrationForPutter = session.UseCalibrationForPutter,
                 UserShiftVideoTime = session.UserShiftVideoTime
             };

@@ -61,7 +61,8 @@ namespace Golf.Repo.Sessions
       doc["Comment"]              = record.Comment ?? "";
       doc["FramesCount"]          = record.FramesCount;
       doc["student"]              = _studentMapper.ToPm(record.Student);
-      doc["Club"]                 = record.Club;
+      // Club, unset without a device file name, is stored as an empty string like Comment.
+      doc["Club"]                 = record.Club ?? "";
       doc["BothMax"]              = record.BothMax;
       doc["LeadMax"]              = record.LeadMax;
       doc["PowerMax"]             = record.PowerMax;

@@ -124,8 +124,8 @@ namespace Golf.Repo.Sessions
       ISession        session,
       SessionRecord   record)
     {
-      // A device without info or serial number gets no stats copy.
-      var serialNumber = session.Device.GetDeviceInfo()?.SerialNumber;
+      // No device, or a device without info or serial number, gets no stats copy.
+      var serialNumber = session.Device?.GetDeviceInfo()?.SerialNumber;
       if (serialNumber.IsEmpty())
       {
         return;
@@ -199,9 +199,9 @@ namespace Golf.Repo.Sessions
       if (!Directory.Exists(folderApp))
         Directory.CreateDirectory(folderApp);
 
-      // Takes characters 6 to 9 of the device file name; this throws if the name is shorter than
-      // 10.
-      String sNum = session.Device.FileName.Substring(6, 4);
+      // Takes characters 6 to 9 of the device file name, none without a device or its file name;
+      // this throws if the name is shorter than 10.
+      String sNum = session.Device?.FileName?.Substring(6, 4);
    
       // Slashes and colons from the start time are replaced so the date is usable in a file name.
       var toFile = Path.Combine(folderApp, "session_" + record.Student.FullName + "_" + sNum + "_" +record.Name
@@ -251,7 +251,7 @@ namespace Golf.Repo.Sessions
 
       var toFile_mex = new MexFile { Path = toFile };
       
-      var sw = File.CreateText(toFile_mex.Path);
+      using var sw = File.CreateText(toFile_mex.Path);
 
       var strData = "";
       int isImpact = 0;
