@@ -1,7 +1,7 @@
 /*
  * Starts the WPF client: the constructor reads the running assembly's file version and passes it
  * to dependency registration, then resolves the logger and dispatcher from that container. Startup
- * opens the start-up dialog and then attaches the unhandled-error handler, and the logger is
+ * attaches the unhandled-error handler and then opens the start-up dialog, and the logger is
  * closed on exit or in that handler.
  */
 using System;
@@ -44,12 +44,12 @@ namespace Golf
 
         protected override void OnStartup(StartupEventArgs e)
         {
+            // Attached before the start-up dialog opens, so errors raised while it is shown reach
+            // this handler too.
+            AppDomain.CurrentDomain.UnhandledException += new UnhandledExceptionEventHandler(CurrentDomainUnhandledException);
+
             var nav = Di.Get<IViewNavigator>();
             nav.ShowDialog<StartUpViewModel>();
-
-            // Attached only after ShowDialog returns, so errors raised before that return never
-            // reach this handler.
-            AppDomain.CurrentDomain.UnhandledException += new UnhandledExceptionEventHandler(CurrentDomainUnhandledException);
         }
 
         private void CurrentDomainUnhandledException(object sender, UnhandledExceptionEventArgs e)

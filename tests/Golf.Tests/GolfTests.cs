@@ -165,6 +165,19 @@ namespace Golf.Tests
             _store.Dispatcher.Dispatch(new ChangeReplaySpeedAct(25));
             Assert.Equal(25, _states.Last().ReplaySpeed);
         }
+
+        [Fact]
+        public void AStopEndsALiveRecordingAsItEndsAStoredOne()
+        {
+            _store.Dispatcher.Dispatch(new RecordingStartedAct(true));
+            Assert.True(_store.GetState().IsLiveRecording);
+            _store.Dispatcher.Dispatch(Act.STOP_PLAYER);
+            Assert.False(_states.Last().IsLiveRecording);
+
+            _store.Dispatcher.Dispatch(new RecordingStartedAct(true));
+            _store.Dispatcher.Dispatch(Act.PLAYER_STOPPED);
+            Assert.False(_states.Last().IsLiveRecording);
+        }
     }
 
     /// <summary>Where the panels go on the shell's canvas (1250 x 850), by their proportions.</summary>

@@ -114,7 +114,7 @@ namespace Golf.Tools
             foreach (var sr in GetChildViewContainer().Children)
             {
                 var child = sr as ChildView;
-                if (child != null && child.DataContext.GetType().IsAssignableFrom(typeof(T)))
+                if (child != null && typeof(T).IsAssignableFrom(child.DataContext.GetType()))
                     return child;
             }
             return null;
@@ -342,16 +342,16 @@ namespace Golf.Tools
             {
                 window.ShowDialog();
 
-                // After the modal loop ends, onClose gets the view itself when it is a T, or a
-                // wrapped control's DataContext when that is a T; otherwise it is not called.
+                // After the modal loop ends, onClose gets the view itself when it is a T, or the
+                // view's DataContext when that is a T; otherwise it is not called.
                 if (view is T)
                 {
                     onClose?.Invoke(view as T);
                 }
                 else
                 {
-                    // 2nd option - UserControl is wrapped in a window
-                    var control = view as UserControl;
+                    // 2nd option - a Window view, or a UserControl wrapped in a window
+                    var control = view as FrameworkElement;
                     if (control != null && typeof(T).IsInstanceOfType(control.DataContext))
                         onClose?.Invoke(control.DataContext as T);
                 }

@@ -92,6 +92,7 @@ namespace Golf.Apps.Stores
 		private AppState StopPlayer(AppState old, IAct act)
 		{
 			old.IsRecording = false;
+			old.IsLiveRecording = false;
 			old.IsReplaying = false;
 
 			return old;

@@ -163,8 +163,8 @@ namespace Golf.Player._2D
         }
     }
     /// <summary>
-    /// Binds its own IsSelected, IsEnabled, Command and Visibility to themselves, so each binding
-    /// just echoes the property's current value.
+    /// Binds its IsSelected, IsEnabled, Command and Visibility to the same properties of its Props,
+    /// both ways.
     /// </summary>
     public class Toolbar2DTextButton : Button
     {
@@ -173,7 +173,7 @@ namespace Golf.Player._2D
             Binding binding = new Binding
             {
                 Source = this,
-                Path = new PropertyPath("IsSelected", new object[0]),
+                Path = new PropertyPath("Props.IsSelected", new object[0]),
                 Mode = BindingMode.TwoWay,
                 UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
             };
@@ -181,7 +181,7 @@ namespace Golf.Player._2D
             Binding binding2 = new Binding
             {
                 Source = this,
-                Path = new PropertyPath("IsEnabled", new object[0]),
+                Path = new PropertyPath("Props.IsEnabled", new object[0]),
                 Mode = BindingMode.TwoWay,
                 UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
             };
@@ -189,7 +189,7 @@ namespace Golf.Player._2D
             Binding binding3 = new Binding
             {
                 Source = this,
-                Path = new PropertyPath("Command", new object[0]),
+                Path = new PropertyPath("Props.Command", new object[0]),
                 Mode = BindingMode.TwoWay,
                 UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
             };
@@ -197,7 +197,7 @@ namespace Golf.Player._2D
             Binding binding4 = new Binding
             {
                 Source = this,
-                Path = new PropertyPath("Visibility", new object[0]),
+                Path = new PropertyPath("Props.Visibility", new object[0]),
                 Mode = BindingMode.TwoWay,
                 UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
             };
