@@ -18,6 +18,7 @@ using Golf.Model;
 using Golf.Model.Configs;
 using Golf.Model.Sessions;
 using Golf.Player;
+using Golf.Repo.Markers;
 using Golf.Repo.Sessions;
 using Golf.Repo.Students;
 using Xunit;
@@ -286,6 +287,20 @@ namespace Golf.Tests
             Assert.True(AppSetting.Create().BoardFlipHorizontal && AppSetting.Create().BoardFlipVertical);
         }
 
+        /// <summary>The toolbar's Stop and then Replay back, clicked as the replay runs.</summary>
+        [Fact]
+        public void AReplayStoppedAndStartedBackAtOnceRunsBackToTheFirstFrame()
+        {
+            LoadRecorded();
+            _acts.Dispatch(new ChangeReplaySpeedAct(PlaybackSpeed.QuarterSpeed));
+            _acts.Dispatch(new StartReplayAct(true));
+            Until(() => _player.CurrentFrameNo >= 10);
+            _acts.Dispatch(Act.STOP_PLAYER);
+            _acts.Dispatch(new StartReplayAct(false));
+            Until(() => _player.Status == PlayerStatus.Stopped);
+            Assert.Equal(0, _player.CurrentFrameNo);
+        }
+
         [Fact]
         public void StopSignalsSaveOnlyWhenTheySaySoACalibrationAsOneAndLiveViewNever()
         {
@@ -303,6 +318,26 @@ namespace Golf.Tests
             _acts.Dispatch(Act.STOP_PLAYER);
             _acts.Dispatch(new AutoStopAct(-1, true));
             Assert.Single(Records());
+        }
+
+        /// <summary>A stop signal that keeps the recording's last second, with a Click marked before it and in it.</summary>
+        [Fact]
+        public void AStopThatKeepsTheLastSecondSavesItWithTheClickMarkedInThatSecondAlone()
+        {
+            Start();
+            var labels = Di.Get<IMarkerLabelRepository>().Get();
+            labels.Add(MarkerLabel.Create(labels, "Click", 0));
+            Di.Get<IMarkerLabelRepository>().Save(labels);
+            Mode(AppMode.Manual);
+            _acts.Dispatch(Act.START_RECORDING);
+            var recording = _player.GetSession();
+            Until(() => recording.FramesCount >= 150);
+            foreach (var frameNo in new[] { 5, recording.FramesCount - 10 })
+                recording.Markers.Add(new Marker("click " + frameNo) { FrameNo = frameNo, Label = labels.Last() });
+
+            _acts.Dispatch(new AutoStopAct(1, true));
+            var saved = Sessions.Get(Records().Single().Id);
+            Assert.Equal("Click", saved.Markers.Single().Label.Name);
         }
 
         [Fact]

@@ -205,18 +205,22 @@ namespace Golf.Player
             }
             finally
             {
-                // The flag is cleared however the loop ends, so ChangeCurrentFrame and ChangeSpeed
-                // stop moving the start point afterwards.
-                _isPlaying = false;
+                // A loop that ended by itself clears the flag, so ChangeCurrentFrame and ChangeSpeed
+                // stop moving the start point afterwards. One that Stop ended leaves it to Stop and
+                // to the Start that may follow at once.
+                if (!cancellationToken.IsCancellationRequested) _isPlaying = false;
             }
+            // A loop that Stop ended leaves its task cancelled, one that ended by itself leaves it
+            // completed.
+            cancellationToken.ThrowIfCancellationRequested();
         }
 
         public void Stop()
         {
-            // Clearing the flag stops the loop at its next check, and Cancel interrupts a pending
-            // delay.
-            _isPlaying = false;
+            // Cancel interrupts a pending delay, and clearing the flag stops the loop at its next
+            // check.
             _cancellationSource?.Cancel();
+            _isPlaying = false;
             _task.Kill();
         }
 

@@ -130,6 +130,8 @@ namespace Golf.Player
                 if (fullSession.Markers[i].Label.Name == "Click")
                 {
                     var framNo = fullSession.Markers[i].FrameNo - (fullSession.FramesCount - cutSession.FramesCount);
+                    // A click in the part cut away stays with the full session.
+                    if (framNo < 0) continue;
                     AddMarker(cutSession, framNo, "Click");
                 }
             }
@@ -509,7 +511,8 @@ namespace Golf.Player
             StartDrawTask();
             if (!isInfinity)
             {
-                await _sessionPlayback.Start(_session, forward,isInfinity).ContinueWith(ProcessFinishedTask);
+                // A replay that Stop ended (its task cancelled) leaves the player, and the replay that may follow, as they are.
+                await _sessionPlayback.Start(_session, forward,isInfinity).ContinueWith(t => { if (!t.IsCanceled) ProcessFinishedTask(t); });
             }
             else
             {

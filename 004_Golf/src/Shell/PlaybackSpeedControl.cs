@@ -70,6 +70,12 @@ namespace Golf.Shell
 
         public PlaybackSpeedControl()
         {
+            // Each control takes buttons of its own, not the one default object that the properties share.
+            this.Props11 = new ImageButtonProps();
+            this.Props12 = new ImageButtonProps();
+            this.Props14 = new ImageButtonProps();
+            this.Props18 = new ImageButtonProps();
+
             this.Props11.Command = new Command(() =>
             {
                 this.Command.Execute(PlaybackSpeed.FullSpeed);

@@ -50,6 +50,7 @@ namespace Golf.Player.AutoStart
         public void Assign(ISessionPlayer player, IFormulaPack formulaPack, bool isLive)
         {
             _lowPressureCounter = 0;
+            _lowTotalPressureCounter = 0;
             _pack = formulaPack;
         }
 

@@ -39,6 +39,7 @@ namespace Golf.Player.TrackBar
         private IFormulaPack _pack;
 
         private List<Polygon> _trackBarMarkers = new List<Polygon>();
+        private IList<Marker> _markers;
 
         public TrackBar()
         {
@@ -108,6 +109,7 @@ namespace Golf.Player.TrackBar
                     if (frameNo > _maxFrameNo)
                         _maxFrameNo = frameNo;
 
+                    _lastFrameNo = frameNo;
                     var x = calcX(frameNo);
                     setThumbPosition(x);
                 }
@@ -117,6 +119,7 @@ namespace Golf.Player.TrackBar
         public void ShowMarkers(IList<Marker> markers)
         {
             _trackBarMarkers.ForEach(x => Track.Children.Remove(x));
+            _markers = markers;
             if (markers != null)
             { 
                 _trackBarMarkers = markers.Select(createTrackBarMarker).ToList();
@@ -159,6 +162,7 @@ namespace Golf.Player.TrackBar
             var x = _lastFrameNo < 0 ? 0 : calcX(_lastFrameNo);
             setThumbPosition(x);
             setVisibleFramePosition();
+            ShowMarkers(_markers);
         }
 
         private void trackMouseMove(object sender, MouseEventArgs e)
@@ -252,7 +256,7 @@ namespace Golf.Player.TrackBar
         {
             if (x < 1)
                 return 0;
-            return Convert.ToInt32((x / Track.ActualWidth) * _maxFrameNo);
+            return Convert.ToInt32((xToWidth(x) / Track.ActualWidth) * _maxFrameNo);
         }
     }
 }

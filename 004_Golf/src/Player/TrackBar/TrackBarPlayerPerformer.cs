@@ -97,7 +97,7 @@ namespace Golf.Player.TrackBar
 
         public void Dispose()
         {
-             
+            Di.Get<IAppStore>().UnSubscribeCommand(Act.MARKER_WERE_CHANGED, RedrawMarkers);
         }
          
         public void Draw(int frameNumber, IDataFrame frame) => Draw(frameNumber);
