@@ -108,6 +108,14 @@ namespace Golf.Tests
             image = new int[64 * W * H];
             new CogHistoryDrawer(2, pack).DrawLine(image, vis, 1);
             Assert.All(image, pixel => Assert.Equal(0, pixel));
+
+            // Seen from column 8 on, the centre at 7.5 lies left of the image: its dot is not drawn at the end of the row above.
+            vis = new ImageVisiblePars(new Rectangle(8, 0, W, H), new Rectangle(0, 0, 8 * W, 8 * H), new Size(8 * W, 8 * H))
+                { SizeOfDataFrame = new Size(W, H), UnitDrawSize = new SizeF(8, 8) };
+            image = new int[64 * W * H];
+            new CogHistoryDrawer(2, pack).DrawLine(image, vis, 3);
+            Assert.Equal(from y in Enumerable.Range(80, 3) from x in new[] { 0, 1, 2, 4, 5, 6 } select y * 8 * W + x,
+                Enumerable.Range(0, image.Length).Where(i => image[i] == gray));
         }
 
         [Fact]

@@ -6,6 +6,7 @@
  * binds the chart to its data and starts the loop.
  */
 using System;
+using System.Threading;
 using System.Threading.Tasks;
 using Golf.Bl.Formula;
 using Golf.Bl.Sessions;
@@ -24,6 +25,7 @@ namespace Golf.Player
         private Task _drawTask;
         private int _lastDrawnFrameNo;
         private bool _askRedraw;
+        private readonly CancellationTokenSource _disposeSource = new CancellationTokenSource();
 
         public string Name => "Chart";
 
@@ -71,6 +73,8 @@ namespace Golf.Player
 
         public void Dispose()
         {
+            // The loop ends at its next pass, so it no longer draws on the disposed chart.
+            _disposeSource.Cancel();
             _chart?.Dispose();
             _drawTask = null;
         }
@@ -83,9 +87,9 @@ namespace Golf.Player
             }
 
             // LongRunning is used because the loop is meant to run for the performer's whole
-            // lifetime.
+            // lifetime, until Dispose.
             _drawTask = Task.Factory.StartNew(DrawAsync,
-                System.Threading.CancellationToken.None, TaskCreationOptions.LongRunning,
+                _disposeSource.Token, TaskCreationOptions.LongRunning,
                 TaskScheduler.Default);
         }
 
@@ -94,7 +98,7 @@ namespace Golf.Player
             _lastDrawnFrameNo = -1;
             try
             {
-                while (true)
+                while (!_disposeSource.IsCancellationRequested)
                 {
                     // Each pass also waits the 40 ms below. A hidden control is therefore checked
                     // about every 540 ms, a disabled one about every 140 ms, and an active one

@@ -113,9 +113,9 @@ namespace Golf.Chart.Balance
             for (; currentFrame < framesDuration; currentFrame++)
             {
                 x = (framesFromRangeArray[currentFrame].SessionTime - startTime) * scaleX;
-                if (x > sizes.Work.Right)
+                if (x > sizes.Work.Width)
                 {
-                    x = sizes.Work.Right;
+                    x = sizes.Work.Width;
                     stop = true;
                 }
 

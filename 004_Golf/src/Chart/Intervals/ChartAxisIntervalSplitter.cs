@@ -107,7 +107,7 @@ namespace Golf.Chart.Intervals {
         /// Walks the candidates in the given order, keeping the last one that still gives at least
         /// the ideal major-tick count. At the first candidate that gives fewer, it returns
         /// whichever of the two is closer to the ideal, and a tie takes the later one. If none
-        /// gives fewer, the first candidate is returned, and an empty array makes First throw.
+        /// gives fewer, the last (largest) candidate is returned, and an empty array makes Last throw.
         /// </summary>
         private double FindDistributor(double valueRange, double[] distributors, int idealGroupsCount)
         {
@@ -133,7 +133,7 @@ namespace Golf.Chart.Intervals {
                 prevDist = dist;
             }
 
-            return distributors.First();
+            return distributors.Last();
         }
 
         private double CalcPositionShift(double minValue, double shiftValue, double valueMinorStep, double positionStep)

@@ -110,6 +110,8 @@ namespace Golf.Player.Score
             _boardFlip = flipAct.Flip;
             _uiThread.Execute(() =>
             {
+                // Before a session brings its masks there is nothing to colour or show; Assign sets the flip.
+                if (_leftMask == null) return;
                 _control.Setup(_leftMask, _rightMask, flipAct.Flip);
                 _control.ShowPercent(_leftPercent, _boardFlip, _rAngle, _lAngle, _distance);
             });

@@ -87,6 +87,8 @@ namespace Golf.Player._2D
                         graphics.FillRectangle(new SolidBrush(Color.FromArgb(200, 255, 255, 255)),
                             new Rectangle((int)(xPos), (height - bitmap.Height) / 2, 8 * pitcherSize, bitmap.Height));
                     }
+                    // Only its copy in the wider image is shown.
+                    bitmap.Dispose();
 
                     return new Image2DData() { Bitmap = resultBitmap,UnitDrawSize = imageData.UnitDrawSize};
                 }

@@ -107,7 +107,7 @@ namespace Golf.Player._2D
             var data = _image2D?.PrepareBitmap(_lastFrame, _palette, _activeMask, _masks, bounds, 
                 _lastFrameNumber, DrawInfo, _student.Weight / 2.205, _currentSession, _appCurrent.Type);
             if (data != null)
-            _view.Paint((Bitmap) data.Bitmap);
+            using (data.Bitmap) _view.Paint((Bitmap) data.Bitmap);
         }
 
         private Rectangle CalcDisplayedRectangle(IDataFrame dataFrame)

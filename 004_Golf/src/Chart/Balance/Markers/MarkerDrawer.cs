@@ -224,6 +224,7 @@ namespace Golf.Chart.Balance.Markers
                     var position = e.GetPosition(_chartAreaControl);
                     if (IsPositionOutOfChart(position))
                     {
+                        _isMarkerMoved = false;
                         DeleteMarker(item.Id);
                         return;
                     }

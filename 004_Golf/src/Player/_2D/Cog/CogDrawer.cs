@@ -94,7 +94,7 @@ namespace Golf.Player._2D.Cog
 
                 if (dp.RotateDegree == 180)
                 {
-                    return vis.VizSize.Width - x + (vis.VizSize.Height - y - 1) * vis.VizSize.Width;
+                    return vis.VizSize.Width - x - 1 + (vis.VizSize.Height - y - 1) * vis.VizSize.Width;
                 }
 
                 if (dp.RotateDegree == 270)
@@ -106,7 +106,7 @@ namespace Golf.Player._2D.Cog
             {
                 if (dp.RotateDegree == 0)
                 {
-                    return vis.VizSize.Width - x + y * vis.VizSize.Width;
+                    return vis.VizSize.Width - x - 1 + y * vis.VizSize.Width;
                 }
 
                 if (dp.RotateDegree == 90)

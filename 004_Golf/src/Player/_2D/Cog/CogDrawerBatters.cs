@@ -518,7 +518,8 @@ namespace Golf.Player._2D.Cog
         /// Builds a six-point arrow outline: start, neck, wing, tip, wing, neck. Each wing pair is
         /// where the perpendicular to start-to-end, drawn through a base point, meets a circle
         /// around that base point. The quadratic below solves that intersection for x and takes y
-        /// from the perpendicular line.
+        /// from the perpendicular line; a level shaft (dy 0) has an upright perpendicular at the
+        /// base's x instead.
         /// </summary>
         private void DrawArrow(Image image, PointD start, PointD end, Color fillColor, Color outlineColor)
         {
@@ -561,6 +562,7 @@ namespace Golf.Player._2D.Cog
                 double wingX2 = (-wingB - rootTerm) / (2 * quadraticA);
                 double wingY1 = (-lineOffset - dx * wingX1) / dy;
                 double wingY2 = (-lineOffset - dx * wingX2) / dy;
+                if (dy == 0) { wingX1 = wingX2 = baseX; wingY1 = baseY - Math.Sqrt(radiusSquared); wingY2 = baseY + Math.Sqrt(radiusSquared); }
                 dx = endX - startX;
                 dy = endY - startY;
                 // The neck base is 6/7 along the shaft. A radius of length/16 makes it much
@@ -577,6 +579,7 @@ namespace Golf.Player._2D.Cog
                 double neckX2 = (-neckB - rootTerm) / (2 * quadraticA);
                 double neckY1 = (-lineOffset - dx * neckX1) / dy;
                 double neckY2 = (-lineOffset - dx * neckX2) / dy;
+                if (dy == 0) { neckX1 = neckX2 = baseX; neckY1 = baseY - Math.Sqrt(radiusSquared); neckY2 = baseY + Math.Sqrt(radiusSquared); }
                 // The vertices must stay in this order so the polygon walks around the outline
                 // without crossing itself. The 1 and 5 neck points pair with the 2 and 4 wing
                 // points on the same side.

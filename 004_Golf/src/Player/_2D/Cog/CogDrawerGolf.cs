@@ -409,8 +409,8 @@ namespace Golf.Player._2D.Cog
                 // Barb half-width squared is the shaft length squared / 32, i.e. about 0.18 of the
                 // length; the shoulders below use / 256, about 0.06.
                 double num10 = (num5 * num5 + num6 * num6) / 32.0;
-                // These terms divide by the Y difference, so a purely horizontal step gives
-                // infinities or NaN in the polygon.
+                // These terms divide by the Y difference; a purely horizontal step has an upright
+                // perpendicular instead, at the base point's x.
                 double num11 = 1.0 + num5 * num5 / num6 / num6;
                 double num12 = -2.0 * num7 + 2.0 * num5 * num9 / num6 / num6 + 2.0 * num5 * num8 / num6;
                 double num13 = num7 * num7 + num8 * num8 + num9 * num9 / num6 / num6 + 2.0 * num9 * num8 / num6 - num10;
@@ -419,6 +419,7 @@ namespace Golf.Player._2D.Cog
                 double newx2 = (-num12 - num14) / (2.0 * num11);
                 double newy = (-num9 - num5 * newx) / num6;
                 double newy2 = (-num9 - num5 * newx2) / num6;
+                if (num6 == 0) { newx = newx2 = num7; newy = num8 - Math.Sqrt(num10); newy2 = num8 + Math.Sqrt(num10); }
 
                 num5 = end.X - start.X;
                 num6 = end.Y - start.Y;
@@ -434,6 +435,7 @@ namespace Golf.Player._2D.Cog
                 double newx4 = (-num12 - num14) / (2.0 * num11);
                 double newy3 = (-num9 - num5 * newx3) / num6;
                 double newy4 = (-num9 - num5 * newx4) / num6;
+                if (num6 == 0) { newx3 = newx4 = num7; newy3 = num8 - Math.Sqrt(num10); newy4 = num8 + Math.Sqrt(num10); }
 
                 PointF[] array = new PointF[6];
                 array[0] = this.ToScreen(start);

@@ -49,6 +49,8 @@ namespace Golf.Player._2D.Cog
 
                     for (int j = 0; j < RADIUS; j++)
                     {
+                        // A column left or right of the image would land on the row before or after.
+                        if (intX + j < 0 || intX + j >= vis.VizSize.Width) continue;
                         var position1 = position2 + j;
                         output[position1] = blue;
                     }
