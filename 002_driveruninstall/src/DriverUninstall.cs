@@ -13,6 +13,7 @@ using System.Configuration.Install;
 using System.ComponentModel;
 using System.Security.Permissions;
 using System.Runtime.InteropServices;
+using System.Text;
 using Microsoft.Win32;
 
 namespace driveruninstall
@@ -84,9 +85,9 @@ namespace driveruninstall
 
                 foreach (var file in files)
                 {
-                    // Passes the bare file name, e.g. "device.inf"; the Boolean result is
-                    // discarded, so a failed removal moves on to the next file.
-                    SetupUninstallOEMInf(new FileInfo(file).Name.Replace(path, string.Empty), SetupUoInfFlags.SUOI_FORCEDELETE, IntPtr.Zero);
+                    // Passes the name the package was published under, e.g. "oem12.inf"; the
+                    // Boolean result is discarded, so a failed removal moves on to the next file.
+                    SetupUninstallOEMInf(PublishedName(file), SetupUoInfFlags.SUOI_FORCEDELETE, IntPtr.Zero);
                 }
 
             }catch (Exception) { /*ignore and te installer can nevr block*/ }
@@ -113,5 +114,21 @@ namespace driveruninstall
 
         [DllImport("Setupapi.dll", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
         private static extern bool SetupUninstallOEMInf(string InfFileName, SetupUoInfFlags Flags, IntPtr Reserved);
+
+        [DllImport("Setupapi.dll", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+        private static extern bool SetupCopyOEMInf(string SourceInfFileName, string OEMSourceMediaLocation, uint OEMSourceMediaType,
+            uint CopyStyle, StringBuilder DestinationInfFileName, int DestinationInfFileNameSize, IntPtr RequiredSize, IntPtr DestinationInfFileNameComponent);
+
+        /// <summary>
+        /// The name (e.g. "oem12.inf") under which the driver package of the given .inf file was
+        /// published, which is what SetupUninstallOEMInf takes; null where it is not installed.
+        /// SP_COPY_REPLACEONLY (2) looks the package up and installs nothing new.
+        /// </summary>
+        internal static string PublishedName(string infPath)
+        {
+            var published = new StringBuilder(260);
+            return SetupCopyOEMInf(infPath, null, 0, 2, published, published.Capacity, IntPtr.Zero, IntPtr.Zero)
+                ? Path.GetFileName(published.ToString()) : null;
+        }
     }
 }

@@ -1,6 +1,6 @@
 /*
- * Console entry that asks the Setup API to uninstall one driver .inf from a fixed folder under the
- * common application data directory, ignoring the result.
+ * Console entry that asks the Setup API to uninstall the driver package published from one .inf in
+ * a fixed folder under the common application data directory, ignoring the result.
  */
 using System;
 using System.Runtime.InteropServices;
@@ -18,7 +18,7 @@ namespace driveruninstall
             // For example, "C:\ProgramData" plus this suffix gives the folder, and the .inf name
             // is appended on the next line.
             path += "\\Vendorly\\Batters\\Driver\\";
-            SetupUninstallOEMInf(path+@"\BrisaVo_cdc.inf", IntPtr.Zero, IntPtr.Zero);
+            SetupUninstallOEMInf(DriverUninstall.PublishedName(path+@"\BrisaVo_cdc.inf"), IntPtr.Zero, IntPtr.Zero);
         }
     }
 }

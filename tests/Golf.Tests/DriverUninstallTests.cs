@@ -6,10 +6,11 @@ namespace Golf.Tests
 {
     public class DriverUninstallTests
     {
+        /// <summary>A driver store whose packages oem1.inf, oem2.inf, ... were published from the given .inf files.</summary>
         static string Store(params string[] infs)
         {
             var store = Repo.TempDir();
-            foreach (var inf in infs) File.WriteAllText(Path.Combine(store, inf), "");
+            for (var i = 0; i < infs.Length; i++) File.WriteAllText(Path.Combine(store, $"oem{i + 1}.inf"), infs[i]);
             return store;
         }
 
@@ -18,9 +19,9 @@ namespace Golf.Tests
         [Fact]
         public void ConsoleRemovesTheBoardDriverOnly()
         {
-            var store = Store("BrisaVo_cdc.inf", "other.inf");
+            var store = Store("other.inf", "BrisaVo_cdc.inf");
             Repo.Mono(Repo.Built("002_driveruninstall", "driveruninstall.exe"), store);
-            Assert.Equal(new[] { "other.inf" }, Left(store));
+            Assert.Equal(new[] { "oem1.inf" }, Left(store));
         }
 
         [Fact]
@@ -34,7 +35,7 @@ namespace Golf.Tests
 
             Repo.Mono(Repo.Built("examples/UninstallHost", "UninstallHost.exe"), store, folder);
 
-            Assert.Equal(new[] { "c.inf" }, Left(store));
+            Assert.Equal(new[] { "oem3.inf" }, Left(store));
             Assert.False(File.Exists(Path.Combine(folder, "driveruninstall.InstallState")));
         }
     }
