@@ -66,7 +66,7 @@ namespace Audio.Library.AudioDevices
         {
             if (CaptureDeviceList.Count == 0) return;
             // Capture runs once and reads the stored device index and threshold, so later changes
-            // apply only after StopRecording clears the capture.
+            // apply only after StopRecording or SetCurrentDeviceByIndex clears the capture.
             if (_capture == null)
             {
                 Capture();
@@ -136,6 +136,8 @@ namespace Audio.Library.AudioDevices
             if (_capture != null)
             {
                 _capture?.StopRecording();
+                _capture?.Dispose();
+                _capture = null;
             }
             if (index >= 0 && index < CaptureDeviceList.Count)
             {
