@@ -216,6 +216,8 @@ namespace Golf.Bl.Devices
             {
                 _logger.Log(@"There should be exactly two devices for this setup," +
                             string.Format(@" but now {0} devices connected.", tmp.Count));
+                if (tmp.Count < 2)
+                    throw new MexException(new UserMessage(@"SensorGripBaseball needs two devices, but " + tmp.Count + @" are connected. Please contact our support service."));
             }
             //BaseBall 
             int triggerDevice, firstDevice;
@@ -325,10 +327,10 @@ namespace Golf.Bl.Devices
                     _logger.Log(" ... this file is not (BBAT|CBAT|CLUB) driverFile, next"); continue; // parse only driversFiles
                 }
                 var indx = 1;
-                var s = i3[indx];
+                var s = indx < i3.Length ? i3[indx] : string.Empty;
 
                 var error = 0;
-                while (s[0] == 'S' && s[1] == 'N')
+                while (s.Length > 1 && s[0] == 'S' && s[1] == 'N')
                 {
                     var k = s.Substring(2);
                     var found2 = 0;
@@ -349,7 +351,7 @@ namespace Golf.Bl.Devices
                         _logger.Log(" ... device SN" + k + " is not connected, skip this file");
                         break;
                     }
-                    s = i3[++indx];
+                    s = ++indx < i3.Length ? i3[indx] : string.Empty;
                 }
                 if (error == 1) continue;
                 if (indx == 1)

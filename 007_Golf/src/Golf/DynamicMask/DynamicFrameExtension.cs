@@ -15,8 +15,8 @@ namespace Golf.DynamicMask
             var Gx = new double[] { -1, -2, -1, 0, 0, 0, 1, 2, 1};
             var Gy = new double[] { -1, 0, 1, -2, 0, 2, -1, 0, 1 };
 
-            var xgfFrame = frame.KernelFilter(Gx).GetArray().Select(a => a * a).ToArray();
-            var ygfFrame = frame.KernelFilter(Gy).GetArray().Select(a => a * a).ToArray();
+            var xgfFrame = frame.KernelFilter(Gx).GetArray().Select(a => (double)a * a).ToArray();
+            var ygfFrame = frame.KernelFilter(Gy).GetArray().Select(a => (double)a * a).ToArray();
 
             // The cast to ushort cuts off the fraction of the magnitude.
             var rFrame = xgfFrame.Zip(ygfFrame, (a,b) => (ushort)Math.Sqrt(a+b)).ToArray();
@@ -32,9 +32,9 @@ namespace Golf.DynamicMask
 
         public static IDataFrame KernelFilter(this IDataFrame frame, double[] kernel)
         {
-            // Each convolved value is cast to ushort, so negative gradients do not survive as
-            // negatives; Scale, Units and TimeStamp are copied to the result.
-            var newFrameVector = Matrix.Convolve(frame.GetArray().Select(x => (double)x).ToArray(), kernel, true).Select(d => (ushort)d).ToArray();
+            // Each convolved value is kept as its magnitude, cast to ushort, so a negative gradient
+            // does not wrap; Scale, Units and TimeStamp are copied to the result.
+            var newFrameVector = Matrix.Convolve(frame.GetArray().Select(x => (double)x).ToArray(), kernel, true).Select(d => (ushort)Math.Abs(d)).ToArray();
 
             return new Frame(frame.Size, newFrameVector)
             {

@@ -278,17 +278,17 @@ namespace Golf.DynamicMask {
         }
 
         private void FindPoints(LegsHolder legs, IDataFrame frame) {
-            if (_secondLegFirstTouchPoint == null) {
+            if (_firstLegHeelCenter == null) {
                 _secondLegFirstTouchPoint = legs.associatedObjectSecond?.CalculateObjectGravity();
                 // once the second leg touches down, take the first leg frame recorded FRAMES_BACK_TO_FULL_LEG frames earlier
-                if ( _secondLegFirstTouchPoint != null && _firstLegHistory.Count > FRAMES_BACK_TO_FULL_LEG )
+                if ( _secondLegFirstTouchPoint != null && _firstLegHistory.Count > 0 )
                 {
                     // The history is reversed so index 0 is the latest frame and index
-                    // FRAMES_BACK_TO_FULL_LEG is that many frames earlier. The Count check above
-                    // guarantees that index exists.
+                    // FRAMES_BACK_TO_FULL_LEG is that many frames earlier; with fewer frames
+                    // recorded the earliest one is taken.
                     _firstLegHistory.Reverse();
                     var objectGravityPoints =
-                        _firstLegHistory[FRAMES_BACK_TO_FULL_LEG].CalculateObjectsGravityVertical()
+                        _firstLegHistory[Math.Min(FRAMES_BACK_TO_FULL_LEG, _firstLegHistory.Count - 1)].CalculateObjectsGravityVertical()
                                                                  .Select(p => new PointD(p.X, p.Y))
                                                                  .ToList();
                     // Outside pitcher mode the second vertical gravity point is always used. In
@@ -304,9 +304,9 @@ namespace Golf.DynamicMask {
                         _firstLegHeelCenter = objectGravityPoints[1];
                     }
 
-                    // Clearing the history plus the null checks on _firstLegHeelCenter and
-                    // _secondLegFirstTouchPoint makes the heel centre a one-time capture for this
-                    // calculator instance.
+                    // Clearing the history plus the null check on _firstLegHeelCenter makes the
+                    // heel centre a one-time capture for this calculator instance; until then each
+                    // frame with the second leg down tries it.
                     _firstLegHistory.Clear();
                 }
             }
@@ -354,12 +354,12 @@ namespace Golf.DynamicMask {
         private double CalculateDistancePitcherBoard() {
             var secondTouchPoint = new Point<double>(_secondLegCentersInside[1].X, _secondLegCentersInside[1].Y);
 
-            // Both points share the same Y, so this is the horizontal gap |X - 40|. Note that the
-            // 0.8984375 factor is applied here and again on the next line.
+            // Both points share the same Y, so this is the horizontal gap |X - 40|, scaled once by
+            // the 0.8984375 factor.
             var distanceX = PointDistance(secondTouchPoint, new Point<double> ( 40, secondTouchPoint.Y )) * 0.8984375;
-            // Worked example: X = 30 gives 10 * 0.8984375 = 8.984375, then * 0.8984375 ≈ 8.072,
-            // then + 36.390625 + 2 ≈ 46.46.
-            return 36.390625 + distanceX * 0.8984375 + 2;
+            // Worked example: X = 30 gives 10 * 0.8984375 = 8.984375, then + 36.390625 + 2 =
+            // 47.375.
+            return 36.390625 + distanceX + 2;
         }
 
         private double PointDistance(Point<double> one, Point<double> two)

@@ -24,8 +24,8 @@ namespace Golf.DynamicMask
         #region Fields
         /// <summary>
         /// Count of frames stepped back from the second foot's first touch to find a frame where
-        /// the back foot is still fully loaded. The first-leg history must hold more than this many
-        /// frames before that lookup runs.
+        /// the back foot is still fully loaded. Where the first-leg history holds fewer frames, the
+        /// lookup takes the earliest one.
         /// </summary>
         private const int FRAMES_BACK_TO_FULL_LEG = 80;
 
@@ -343,24 +343,24 @@ namespace Golf.DynamicMask
         {
             // So we need to gather all frames for FRAMES_BACK_TO_FULL_LEG count. After that we start take these frames in revere order and check
             // whet frame has 2 not connected items on the board
-            if (_secondLegFirstTouchPoint == null)
+            if (_firstLegHeelCenter == null)
             {
                 // The front foot's centre on the frame where it first appears.
                 _secondLegFirstTouchPoint = legs.associatedObjectSecond?.CalculateObjectGravity();
 
-                // This runs only on the first frame in which the second foot appears, and only
-                // once enough back-foot history exists. Otherwise, the heel centre stays null and
-                // history keeps growing.
-                if (_secondLegFirstTouchPoint != null && _firstLegHistory.Count > FRAMES_BACK_TO_FULL_LEG)
+                // This runs on the first frame in which the second foot appears and some back-foot
+                // history exists. Otherwise, the heel centre stays null and the next frame tries
+                // again.
+                if (_secondLegFirstTouchPoint != null && _firstLegHistory.Count > 0)
                 {
                     // After reversing, index 0 is the newest frame. Index 80 is therefore the 81st
-                    // most recent back-foot frame.
+                    // most recent back-foot frame; with fewer frames the earliest one is taken.
                     _firstLegHistory.Reverse();
                     PointD firstCenter;
 
                     // The vertical split is read as exactly two sub-centres. The one taken as the
                     // heel depends on Y and handedness below.
-                    var buff = _firstLegHistory[FRAMES_BACK_TO_FULL_LEG].CalculateObjectsGravityVertical().Select(p => new PointD(p.X, p.Y)).ToList();
+                    var buff = _firstLegHistory[Math.Min(FRAMES_BACK_TO_FULL_LEG, _firstLegHistory.Count - 1)].CalculateObjectsGravityVertical().Select(p => new PointD(p.X, p.Y)).ToList();
                     var student = _repository.Get(s => s.Id == GolfConfig.App.CurrentStudentId);
                     var isRightLegCurrent = student.IsLeft;
 
@@ -428,7 +428,7 @@ namespace Golf.DynamicMask
             var denormCog = PointDistance(cog, new Point<double>(40, cog.Y));
             var denormalizedCOG = denormCog * 0.8984375;
             var csvPitcherPlateDistance = 36.390625;
-            var distance = csvPitcherPlateDistance + denormalizedCOG * 0.8984375 + 2.0;
+            var distance = csvPitcherPlateDistance + denormalizedCOG + 2.0;
             return distance;
         }
         /// <summary>

@@ -89,15 +89,15 @@ namespace Golf.DynamicMask
                         }
                     }
 
-                    // A step of 0 means the first kept column is already followed by a gap or is
-                    // the only one, so the frame is left unchanged.
-                    if (step > 0)
+                    // A step on the final column means there is no gap, so the frame is left
+                    // unchanged.
+                    if (step < last.Count - 1)
                     {
-                        var x1 = last[step - 1];
-                        var x2 = last[step];
+                        var x1 = last[step];
+                        var x2 = last[step + 1];
 
-                        // Splits midway between the last two columns of the first run. With
-                        // columns 3,4,5 then 9, step is 2 and the split is (4+5)/2 = 4.
+                        // Splits midway across the first gap. With columns 3,4,5 then 9, step is 2
+                        // and the split is (5+9)/2 = 7.
                         var width1 = (x1 + x2) / 2;
                         // A split at 0 or at the full width would leave one side empty, so the
                         // frame is left unchanged.

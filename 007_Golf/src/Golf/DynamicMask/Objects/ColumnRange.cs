@@ -44,7 +44,7 @@ namespace Golf.DynamicMask.Objects {
             int c = edge.end;
             if (col == a) {
                 // same columns
-                return start - Threshold >= c || !(end + Threshold < b);
+                return start - Threshold <= c && !(end + Threshold < b);
             } else if (col + 1 <= a && a <= col + Threshold) {
                 return (b.IsWithinRange(start - Threshold, end + Threshold) ||
                         c.IsWithinRange(start - Threshold, end + Threshold) ||

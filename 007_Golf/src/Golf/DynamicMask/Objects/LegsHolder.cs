@@ -141,11 +141,12 @@ namespace Golf.DynamicMask.Objects
         {
             PointD line1 = new PointD(end.X - start.X, end.Y - start.Y);
             PointD line2 = new PointD(end2.X - start2.X, end2.Y - start2.Y);
-            // A zero-length line makes the cosine NaN. Rounding can push it just past ±1, so Acos
-            // then gives NaN.
+            // A zero-length line makes the cosine NaN. Rounding can push it just past ±1, so it is
+            // held within ±1 for Acos.
             double angle = (line1.X * line2.X + line1.Y * line2.Y) /
                            (System.Math.Sqrt(line1.X * line1.X + line1.Y * line1.Y) *
                             System.Math.Sqrt(line2.X * line2.X + line2.Y * line2.Y));
+            angle = System.Math.Max(-1, System.Math.Min(1, angle));
 
             // Negating the cosine gives 180 minus the angle.
             if (reversed)
