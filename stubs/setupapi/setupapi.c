@@ -63,14 +63,6 @@ int32_t SetupCopyOEMInf(const char *sourceInfFileName, const char *oemSourceMedi
     return 1;
 }
 
-int32_t SetupCopyOEMInfA(const char *sourceInfFileName, const char *oemSourceMediaLocation, uint32_t oemSourceMediaType,
-    uint32_t copyStyle, char *destinationInfFileName, uint32_t destinationInfFileNameSize, uint32_t *requiredSize,
-    char **destinationInfFileNameComponent)
-{
-    return SetupCopyOEMInf(sourceInfFileName, oemSourceMediaLocation, oemSourceMediaType, copyStyle,
-        destinationInfFileName, destinationInfFileNameSize, requiredSize, destinationInfFileNameComponent);
-}
-
 int32_t SetupUninstallOEMInf(const char *infFileName, uint32_t flags, void *reserved)
 {
     const char *store = getenv("SETUPAPI_DRIVER_STORE");
