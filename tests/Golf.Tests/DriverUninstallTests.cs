@@ -20,7 +20,7 @@ namespace Golf.Tests
         public void ConsoleRemovesTheBoardDriverOnly()
         {
             var store = Store("other.inf", "BrisaVo_cdc.inf");
-            Repo.Mono(Repo.Built("002_driveruninstall", "driveruninstall.exe"), store);
+            Repo.Mono(Repo.Built("driveruninstall", "driveruninstall.exe"), store);
             Assert.Equal(new[] { "oem1.inf" }, Left(store));
         }
 
