@@ -119,8 +119,7 @@ namespace Audio.Library.AudioDevices
 
         public int GetCurrentDeviceIndex()
         {
-            var totalCount = CaptureDeviceList.Count;
-            for (int i = 0; i < totalCount; i++)
+            for (int i = 0; i < CaptureDeviceList.Count; i++)
             {
                 if (CaptureDeviceList[i].ID == CurrentDevice?.ID)
                 {
@@ -135,8 +134,8 @@ namespace Audio.Library.AudioDevices
         {
             if (_capture != null)
             {
-                _capture?.StopRecording();
-                _capture?.Dispose();
+                _capture.StopRecording();
+                _capture.Dispose();
                 _capture = null;
             }
             if (index >= 0 && index < CaptureDeviceList.Count)
