@@ -10,7 +10,7 @@ namespace driveruninstall
     class Program
     {
         [DllImport("Setupapi.dll", EntryPoint = "SetupUninstallOEMInf", SetLastError = false, CharSet = CharSet.Ansi, PreserveSig = true, CallingConvention = CallingConvention.StdCall)]
-        public static extern Boolean SetupUninstallOEMInf([In, MarshalAs(UnmanagedType.LPStr)] string CmdLineBuffer,[In]IntPtr hwnd, [In]IntPtr ModuleHandle);
+        public static extern Boolean SetupUninstallOEMInf([In, MarshalAs(UnmanagedType.LPStr)] string InfFileName,[In]IntPtr Flags, [In]IntPtr Reserved);
         static string path = string.Empty;
         static void Main(string[] args)
         {
