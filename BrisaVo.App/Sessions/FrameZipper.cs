@@ -12,7 +12,7 @@ namespace BrisaVo.App.Sessions
             var data = Zip(frame.ToArray());
             return new ZippedFrame(frame, data)
             {
-                ZipVersion = "NO_ZERO"
+                ZipVersion = ZipVersion.NO_ZERO
             };
         }
 
@@ -28,58 +28,57 @@ namespace BrisaVo.App.Sessions
 
         private ushort[] UnZip(ushort[] data, Size size)
         {
-            ushort[] array = new ushort[size.Capacity()];
-            int num = 0;
+            ushort[] cells = new ushort[size.Capacity()];
+            int cell = 0;
             for (int i = 0; i < data.Length; i++)
             {
                 if (data[i] == 0)
                 {
-                    num += data[i + 1];
+                    cell += data[i + 1];
                     i++;
                 }
                 else
                 {
-                    array[num] = data[i];
-                    num++;
+                    cells[cell] = data[i];
+                    cell++;
                 }
             }
-            return array;
+            return cells;
         }
 
         private ushort[] Zip(ushort[] data)
         {
-            ushort[] array = new ushort[data.Length * 2];
-            ushort num = 0;
-            int num2 = 0;
-            foreach (ushort num3 in data)
+            ushort[] zipped = new ushort[data.Length * 2];
+            ushort zeroRun = 0;
+            int count = 0;
+            foreach (ushort value in data)
             {
-                if (num3 == 0)
+                if (value == 0)
                 {
-                    num += 1;
+                    zeroRun += 1;
                     // A full counter is written as a run of its own, so longer runs do not wrap.
-                    if (num == ushort.MaxValue)
+                    if (zeroRun == ushort.MaxValue)
                     {
-                        array[num2 + 1] = num;
-                        num2 += 2;
-                        num = 0;
+                        zipped[count + 1] = zeroRun;
+                        count += 2;
+                        zeroRun = 0;
                     }
                 }
                 else
                 {
-                    if (num > 0)
+                    if (zeroRun > 0)
                     {
-                        array[num2 + 1] = num;
-                        num2 += 2;
-                        num = 0;
+                        zipped[count + 1] = zeroRun;
+                        count += 2;
+                        zeroRun = 0;
                     }
-                    array[num2] = num3;
-                    num2++;
+                    zipped[count] = value;
+                    count++;
                 }
             }
-            var array2 = new ushort[num2];
-            int num4 = array2.Length * 2;
-            Buffer.BlockCopy(array, 0, array2, 0, num4);
-            return array2;
+            var result = new ushort[count];
+            Buffer.BlockCopy(zipped, 0, result, 0, result.Length * 2);
+            return result;
         }
     }
 }
