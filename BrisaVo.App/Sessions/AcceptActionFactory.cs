@@ -79,21 +79,21 @@ namespace BrisaVo.App.Sessions
 
         private void ConvertToN(IMexDevice device, IDataFrame frame)
         {
-            double num;
+            double convert;
             var settings = device.Settings;
             if (settings.UseArea)
             {
-                num = 4.44822;
+                convert = 4.44822;
             }
             else
             {
-                num = settings.DevicePhysSize.Height * settings.DevicePhysSize.Width / (settings.DeviceSize.Height * settings.DeviceSize.Width) * 4.44822;
+                convert = settings.DevicePhysSize.Height * settings.DevicePhysSize.Width / (settings.DeviceSize.Height * settings.DeviceSize.Width) * 4.44822;
             }
             for (int i = 0; i < frame.Width; i++)
             {
                 for (int j = 0; j < frame.Height; j++)
                 {
-                    frame.Set(i, j, (ushort)(frame.Get(i, j) * num));
+                    frame.Set(i, j, (ushort)(frame.Get(i, j) * convert));
                 }
             }
             frame.Units = BrisaVoDataUnits.Newtons;
