@@ -102,11 +102,11 @@ namespace BrisaVo.App.Sessions
             this.FirmwareVersion = "N/A";
             this.SdkVersion = SdkConfig.Version;
             this.Selections = new DrawnMaskCollection(DrawnMask.CreateFullFrameMask(this.FrameSize));
-            List<CalibrationFrameType> list = (
+            List<CalibrationFrameType> frameTypes = (
                 from x in cal.GetCalFrames()
                 select x.Type).Distinct<CalibrationFrameType>().ToList<CalibrationFrameType>();
-            CalibrationFrameType calibrationFrameType = (list.Contains(CalibrationFrameType.OFFSET) ? CalibrationFrameType.OFFSET : list.FirstOrDefault());
-            this.ProcessCalibrationFrames(cal, calibrationFrameType);
+            CalibrationFrameType frameType = (frameTypes.Contains(CalibrationFrameType.OFFSET) ? CalibrationFrameType.OFFSET : frameTypes.FirstOrDefault());
+            this.ProcessCalibrationFrames(cal, frameType);
         }
 
         private void ProcessCalibrationFrames(ISensorCalibration cal, CalibrationFrameType frameType)
@@ -190,16 +190,16 @@ namespace BrisaVo.App.Sessions
 
         public double GetMaxPsi()
         {
-            double num = double.MinValue;
+            double maxPsi = double.MinValue;
             this._frames.ForEach((IDataFrame x) =>
             {
                 CalibrationFrame calibrationFrame = (CalibrationFrame)x;
-                if (calibrationFrame.Psi > num)
+                if (calibrationFrame.Psi > maxPsi)
                 {
-                    num = calibrationFrame.Psi;
+                    maxPsi = calibrationFrame.Psi;
                 }
             });
-            return num;
+            return maxPsi;
         }
 
         public List<CalibrationFrameType> GetFrameTypes()
@@ -222,7 +222,7 @@ namespace BrisaVo.App.Sessions
                 {
                     continue;
                 }
-                this._frames.Add((IDataFrame)calFrame);
+                this._frames.Add(calFrame);
             }
         }
 
