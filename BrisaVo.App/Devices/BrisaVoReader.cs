@@ -53,8 +53,8 @@ namespace BrisaVo.App.Devices
         /// </summary>
         protected BrisaVoReader(MxSerializationInfo info)
         {
-            var fabric = SdkServiceLocator.DeviceFactory();
-            _device = fabric.Create(info);
+            var factory = SdkServiceLocator.DeviceFactory();
+            _device = factory.Create(info);
 
             SettingsPack = (SettingsPack) info.GetValue("settingsPack");
         }
@@ -71,8 +71,8 @@ namespace BrisaVo.App.Devices
         public IMexDevice Clone()
         {
             var device = SdkServiceLocator.DeviceFactory().Create(_device);
-            var package = SettingsPack.Clone();
-            return new BrisaVoReader(device, package);
+            var pack = SettingsPack.Clone();
+            return new BrisaVoReader(device, pack);
         }
 
         public IDeviceInfo GetDeviceInfo()
