@@ -51,19 +51,19 @@ namespace BrisaVo.App.Tools
 
         public void SetAuthToken(string token)
         {
-            var cl = _client.Value;
-            var hrh = cl.DefaultRequestHeaders;
-            var v = hrh.Authorization?.Parameter;
+            var client = _client.Value;
+            var headers = client.DefaultRequestHeaders;
+            var current = headers.Authorization?.Parameter;
             // The header is compared first without the lock, so an unchanged token costs no
             // locking; the comparison is repeated inside the lock before the header is replaced.
-            if (v != token)
+            if (current != token)
             {
                 lock (_lock)
                 {
-                    v = hrh.Authorization?.Parameter;
-                    if (v != token)
+                    current = headers.Authorization?.Parameter;
+                    if (current != token)
                     {
-                        hrh.Authorization = new AuthenticationHeaderValue("Bearer", token);
+                        headers.Authorization = new AuthenticationHeaderValue("Bearer", token);
 
                     }
                 }
@@ -124,12 +124,12 @@ namespace BrisaVo.App.Tools
         public async Task<TResult> Upload<TResult>(string url, string filePath, IDictionary<string, string> args, CancellationToken cancellation)
         {
             var client = _client.Value;
-            var fn = Path.GetFileName(filePath);
+            var fileName = Path.GetFileName(filePath);
             // The file is opened read-only before any request is made, so a missing file throws
             // here, and the stream is disposed with the StreamContent.
             using (var content = new StreamContent(File.Open(filePath, FileMode.Open, FileAccess.Read)))
             {
-                var formData = new MultipartFormDataContent { { content, "file", fn } };
+                var formData = new MultipartFormDataContent { { content, "file", fileName } };
                 foreach (var item in args)
                 {
                     formData.Add(new StringContent(item.Value), item.Key);
