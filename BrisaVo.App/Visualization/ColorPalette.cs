@@ -64,22 +64,22 @@ namespace BrisaVo.App.Visualization
             };
             // The setting has the form "FullTypeName;AssemblyName". The assembly must already be
             // loaded, and the type must implement IColorPalette, or the default colours stay.
-            string cpalname = ConfigurationManager.AppSettings["colorpalette"];
-            if (!string.IsNullOrWhiteSpace(cpalname))
+            string paletteSetting = ConfigurationManager.AppSettings["colorpalette"];
+            if (!string.IsNullOrWhiteSpace(paletteSetting))
             {
-                var cpal = cpalname.Split(';');
-                if (cpal.Length == 2)
+                var parts = paletteSetting.Split(';');
+                if (parts.Length == 2)
                 {
-                    string type = cpal[0];
-                    string assemblyName = cpal[1];
+                    string type = parts[0];
+                    string assemblyName = parts[1];
                     var assembly = AppDomain.CurrentDomain.GetAssemblies().FirstOrDefault(a => a.FullName.StartsWith(assemblyName + ","));
                     var paletteType = assembly?.GetTypes().FirstOrDefault(t => t.FullName.Equals(type));
                     if (paletteType != null)
                     {
-                        var icpal = Activator.CreateInstance(paletteType) as IColorPalette;
-                        if (icpal != null)
+                        var palette = Activator.CreateInstance(paletteType) as IColorPalette;
+                        if (palette != null)
                         {
-                            this.colors = icpal.Colors;
+                            this.colors = palette.Colors;
                         }
                     }
                 }
@@ -154,7 +154,7 @@ namespace BrisaVo.App.Visualization
 
             // Example: range 0-50 gives Scale 100 and _sMaxValue 5000; range 0-500 gives Scale 1
             // and _sMaxValue 500.
-            Scale = maxValue > MAX_SCALED ? (ushort) 1 : (ushort) SCALE_FACTOR;
+            Scale = maxValue > MAX_SCALED ? (ushort) 1 : SCALE_FACTOR;
             _sMaxValue = Math.Max((int) (maxValue * Scale), 1);
             // The min is scaled with the same rule as the max so both index the same table.
             _sMinValue = maxValue > MAX_SCALED ? (int) minValue : (ushort) (minValue * SCALE_FACTOR);
