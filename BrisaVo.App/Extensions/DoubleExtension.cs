@@ -90,7 +90,7 @@ namespace BrisaVo.App.Extensions
         {
             if (value > DOUBLE_TO_USHORT_MAX_VALUE)
             {
-                return 65535;
+                return ushort.MaxValue;
             }
 
             value = value < 0d ? 0d : value;

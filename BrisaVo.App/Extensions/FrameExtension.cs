@@ -76,7 +76,7 @@ namespace BrisaVo.App.Extensions
             var height = frame.Height;
             var width = frame.Width;
             // Starts at the ushort maximum, so 65535 comes back when the mask selects no cell.
-            ushort min = 65535;
+            ushort min = ushort.MaxValue;
             for (int x = 0; x < width; x++)
             {
                 for (int y = 0; y < height; y++)

@@ -23,7 +23,7 @@ namespace BrisaVo.App.Extensions
             // Values above 65535 return 65535 rather than reaching Convert.ToUInt16.
             if (value > INT_TO_USHORT_MAX_VALUE)
             {
-                return 65535;
+                return ushort.MaxValue;
             }
 
             value = value < 0 ? 0 : value;
