@@ -83,7 +83,7 @@ namespace BrisaVo.App.Settings
 
         public override AbstractSettings CloneSettings()
         {
-            var v = new ChartPreferences
+            return new ChartPreferences
             {
                 PeriodSec = PeriodSec,
                 ZoomCoef = ZoomCoef,
@@ -94,7 +94,6 @@ namespace BrisaVo.App.Settings
                 UseFixedMin = UseFixedMin,
                 QaProfile = QaProfile
             };
-            return v;
         }
 
       public override void GetObjectData(MxSerializationInfo info)
