@@ -30,7 +30,7 @@ namespace BrisaVo.App.Tools.Logs
 
       public int Count { get; private set; }
 
-      private readonly Stopwatch _w = new Stopwatch();
+      private readonly Stopwatch _stopwatch = new Stopwatch();
         private long _lastTicks;
         private long _max;
 
@@ -40,29 +40,29 @@ namespace BrisaVo.App.Tools.Logs
             // Count rises on Start, so a section that is started but never stopped is still
             // counted.
             Count++;
-            _w.Start();
+            _stopwatch.Start();
         }
 
         public void Stop()
         {
-            _w.Stop();
+            _stopwatch.Stop();
 
             // The stopwatch keeps summing across pairs, so the latest section is the total now
             // minus the total at the previous Stop; totals of 1000 and then 2100 ticks give a
             // section of 1100.
-            var ts = _w.ElapsedTicks - _lastTicks;
-            if (ts > _max)
-            _max = ts;
-            _lastTicks = _w.ElapsedTicks;
+            var section = _stopwatch.ElapsedTicks - _lastTicks;
+            if (section > _max)
+            _max = section;
+            _lastTicks = _stopwatch.ElapsedTicks;
 
         }
 
         public double GetCountPerSecond()
         {
-            var s = _w.Elapsed.TotalSeconds;
+            var seconds = _stopwatch.Elapsed.TotalSeconds;
             // The division is in double, so with no elapsed time it gives NaN or infinity instead
             // of throwing.
-            return Count / s;
+            return Count / seconds;
         }
 
         public string GetFullReport()
@@ -71,7 +71,7 @@ namespace BrisaVo.App.Tools.Logs
             var maxSec = TimeSpan.FromTicks(_max).TotalSeconds;
 
             return string.Format("Count={0:###,###,###,##0} Elapsed={1:#0.0000}s PerSecond={2:#0.00} Max={3:#0.0000}",
-                    Count, _w.Elapsed.TotalSeconds, GetCountPerSecond(), maxSec);
+                    Count, _stopwatch.Elapsed.TotalSeconds, GetCountPerSecond(), maxSec);
 
         }
 
@@ -79,7 +79,7 @@ namespace BrisaVo.App.Tools.Logs
         {
             Count = 0;
             _lastTicks = 0;
-            _w.Reset();
+            _stopwatch.Reset();
         }
     }
 }
