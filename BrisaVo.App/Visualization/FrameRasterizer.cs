@@ -14,26 +14,26 @@ namespace BrisaVo.App.Visualization
         /// outbuf and colours it. Flip and rotate are not applied here.
         /// </summary>
         public static void rasterizeWoFlipAndRotate(IDataFrame f, DrawPreferences2D drawPrefs, ColorPalette palette, int[] outbuf, Size size,
-            FrameMask activeMask, double studentWeight = 0.0, List<ColoredRectangle> getCustomRectangles = null, Rectangle? activeArea = null)
+            FrameMask activeMask, double studentWeight = 0.0, List<ColoredRectangle> customRectangles = null, Rectangle? activeArea = null)
         {
             if (drawPrefs.UseBlur)
             {
-                Frame f2 = new Frame(f.Size, f.TimeStamp, f.GainDelay);
+                Frame blurred = new Frame(f.Size, f.TimeStamp, f.GainDelay);
                 if (activeMask == null)
                 {
-                    (new GaussianBlur()).UbGaussSmoothing8U(f, f2, drawPrefs.BlurCoefficient);
+                    (new GaussianBlur()).UbGaussSmoothing8U(f, blurred, drawPrefs.BlurCoefficient);
                 }
                 else
                 {
-                    (new GaussianBlur()).UbGaussSmoothing8U(f, f2, drawPrefs.BlurCoefficient, activeMask);
+                    (new GaussianBlur()).UbGaussSmoothing8U(f, blurred, drawPrefs.BlurCoefficient, activeMask);
                 }
-                f2.Scale = f.Scale;
-                f2.Units = f.Units;
-                f = f2;
+                blurred.Scale = f.Scale;
+                blurred.Units = f.Units;
+                f = blurred;
             }
             Zoom.Process(f, outbuf, size.Height, size.Width, drawPrefs.UseInterpolation, activeMask);
             FillColors(outbuf, size, new Size(f.Width, f.Height),
-                drawPrefs.DrawGrid, f.Scale, palette, activeMask, getCustomRectangles, activeArea, studentWeight);
+                drawPrefs.DrawGrid, f.Scale, palette, activeMask, customRectangles, activeArea, studentWeight);
         }
 
         /// <summary>
