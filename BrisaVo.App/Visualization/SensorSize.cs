@@ -27,13 +27,13 @@ namespace BrisaVo.App.Visualization
             }
             else // Use device values
             {
-                var ds = device.Settings;
+                var settings = device.Settings;
 
                 // Width and height is multiplied by this value
-                var wm = ds.DevicePhysSize.Width / ds.DeviceSize.Width;
-                var hm = ds.DevicePhysSize.Height / ds.DeviceSize.Height;
-                // Taking 1 / (hm / wm) gives the cell width-to-height ratio wm / hm.
-                SensorAspectMultiplier = 1 / (hm / wm);
+                var cellWidth = settings.DevicePhysSize.Width / settings.DeviceSize.Width;
+                var cellHeight = settings.DevicePhysSize.Height / settings.DeviceSize.Height;
+                // Taking 1 / (cellHeight / cellWidth) gives the cell width-to-height ratio cellWidth / cellHeight.
+                SensorAspectMultiplier = 1 / (cellHeight / cellWidth);
             }
         }
     }
