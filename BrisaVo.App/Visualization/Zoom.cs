@@ -69,22 +69,22 @@ namespace BrisaVo.App.Visualization
             double dy = 0; // Next zoomed block height
             // Writes go through this raw pointer, so output must hold at least height * width
             // ints; a shorter array is not caught by a bounds check.
-            fixed (int* pinput = output)
+            fixed (int* poutput = output)
             {
                 // The corner frame is (frm.Width + 1) by (frm.Height + 1), so the two loops below
                 // run once per source cell, and (x, y) names both the cell and its top-left corner
                 // point.
-                Frame between_senses_frame = activeMask == null
+                Frame cornerFrame = activeMask == null
                     ? GetBetweenSenselsFrame(frm)
                     : GetBetweenSenselsFrame(frm, activeMask);
-                for (var y = 0; y < between_senses_frame.Height - 1; y++)
+                for (var y = 0; y < cornerFrame.Height - 1; y++)
                 {
-                    for (var x = 0; x < between_senses_frame.Width - 1; x++)
+                    for (var x = 0; x < cornerFrame.Width - 1; x++)
                     {
-                        int a = between_senses_frame.Get(x, y);
-                        int b = between_senses_frame.Get(x + 1, y);
-                        int c = between_senses_frame.Get(x, y + 1);
-                        int d = between_senses_frame.Get(x + 1, y + 1);
+                        int a = cornerFrame.Get(x, y);
+                        int b = cornerFrame.Get(x + 1, y);
+                        int c = cornerFrame.Get(x, y + 1);
+                        int d = cornerFrame.Get(x + 1, y + 1);
 
                         // dy is the last row offset of this block: the ratio plus the fraction
                         // left over from the previous block row, minus one, clamped so the block
@@ -108,7 +108,7 @@ namespace BrisaVo.App.Visualization
                             double f = aa;
                             for (dm = 0, v = iy; dm <= dy; dm++, v++)
                             {
-                                int* fc = &pinput[v * width + ix];
+                                int* fc = &poutput[v * width + ix];
                                 double f1 = f;
                                 // g is the step per output column on row dm: it blends the top
                                 // edge difference b - a and the bottom edge difference d - c by
@@ -134,7 +134,7 @@ namespace BrisaVo.App.Visualization
                             // dy, so the blocks after it stay aligned.
                             for (dm = 0, v = iy; dm <= dy; dm++, v++)
                             {
-                                int* fc = &pinput[v * width + ix];
+                                int* fc = &poutput[v * width + ix];
                                 for (dv = 0; dv <= dx; dv++)
                                 {
                                     *fc++ = 0;
