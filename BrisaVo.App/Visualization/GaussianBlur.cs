@@ -246,17 +246,17 @@ namespace BrisaVo.App.Visualization
             }
             // The values are recomputed on every call anyway, so a different sigma with the same
             // length still gets the right weights.
-            double sum2 = 0.0;
+            double sum = 0.0;
             for (int i = 0; i < off + 1; i++)
             {
                 kernel[off - i] = kernel[off + i] = Gauss_1D(sigma, i);
                 // Sums every tap once, counting the centre only once, so the weights are
                 // normalised to 1 next.
-                sum2 += kernel[off - i] + (i != 0 ? kernel[off + i] : 0.0);
+                sum += kernel[off - i] + (i != 0 ? kernel[off + i] : 0.0);
             }
             for (int i = 0; i < len; i++)
             {
-                kernel[i] /= sum2;
+                kernel[i] /= sum;
             }
 
             return len;
