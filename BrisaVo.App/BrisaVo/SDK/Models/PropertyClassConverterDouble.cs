@@ -33,7 +33,7 @@ namespace BrisaVo.SDK.Models
                 return "MIN";
             }
 
-            return DoubleToString((double)value);
+            return DoubleToString(theValue);
         }
 
         public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
