@@ -64,9 +64,9 @@ namespace BrisaVo.App.Sessions
         /// </summary>
         private static ushort[] ParseData(object obj)
         {
-            var toList = obj as List<ushort>;
-            if (toList != null)
-                return toList.ToArray();
+            var list = obj as List<ushort>;
+            if (list != null)
+                return list.ToArray();
 
             return (ushort[])obj;
         }
