@@ -38,11 +38,11 @@ namespace BrisaVo.App.Acts.Store
             return Task.Run(() => DispatchImpl(act));
         }
 
-        private void DispatchImpl(IAct action)
+        private void DispatchImpl(IAct act)
         {
             _actConsumer.Consume(new List<IAct>
             {
-                action
+                act
             });
         }
     }
