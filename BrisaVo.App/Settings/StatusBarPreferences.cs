@@ -89,18 +89,18 @@ namespace BrisaVo.App.Settings
             StatTime = 1;
         }
 
-        protected StatusBarPreferences( StatusBarPreferences pfis )
+        protected StatusBarPreferences( StatusBarPreferences prefs )
         {
-            MinValue = pfis.MinValue;
-            MaxValue = pfis.MaxValue;
-            AvgPressure = pfis.AvgPressure;
-            AbsoluteTime = pfis.AbsoluteTime;
-            SenselMax = pfis.SenselMax;
-            SenselMin = pfis.SenselMin;
-            TotalPressure = pfis.TotalPressure;
-            ContactArea = pfis.ContactArea;
-            ActiveSenselsCount = pfis.ActiveSenselsCount;
-            StatTime = pfis.StatTime;
+            MinValue = prefs.MinValue;
+            MaxValue = prefs.MaxValue;
+            AvgPressure = prefs.AvgPressure;
+            AbsoluteTime = prefs.AbsoluteTime;
+            SenselMax = prefs.SenselMax;
+            SenselMin = prefs.SenselMin;
+            TotalPressure = prefs.TotalPressure;
+            ContactArea = prefs.ContactArea;
+            ActiveSenselsCount = prefs.ActiveSenselsCount;
+            StatTime = prefs.StatTime;
         }
 
         protected StatusBarPreferences( MxSerializationInfo info )
