@@ -75,12 +75,12 @@ namespace Golf.Model.Analytics
 
             // Finds the frame that reached that extreme on either side of the middle. These are
             // the latest one before the hit and the first one after it.
-            var cr = session.Frames.Where(x => x.TimeStamp.IsBetween(startFrame.TimeStamp, hitFrame.TimeStamp)).Last(x => x.Cog.X.IsEqualTo(countX * 0.5 + backCog) || x.Cog.X.IsEqualTo(countX * 0.5 - backCog));
-            var bf = session.Frames.Where(x => x.TimeStamp.IsBetween(hitFrame.TimeStamp, endFrame.TimeStamp)).First(x => x.Cog.X.IsEqualTo(countX * 0.5 + frontCog) || x.Cog.X.IsEqualTo(countX * 0.5 - frontCog));
+            var backCogFrame = session.Frames.Where(x => x.TimeStamp.IsBetween(startFrame.TimeStamp, hitFrame.TimeStamp)).Last(x => x.Cog.X.IsEqualTo(countX * 0.5 + backCog) || x.Cog.X.IsEqualTo(countX * 0.5 - backCog));
+            var frontCogFrame = session.Frames.Where(x => x.TimeStamp.IsBetween(hitFrame.TimeStamp, endFrame.TimeStamp)).First(x => x.Cog.X.IsEqualTo(countX * 0.5 + frontCog) || x.Cog.X.IsEqualTo(countX * 0.5 - frontCog));
 
             // Which side the golfer loaded on the backswing. This decides whether the balance
             // percentages use TotalBack or its complement.
-            var leftBack = cr.Cog.X < (session.FrameSize.Width) * 0.5;
+            var leftBack = backCogFrame.Cog.X < (session.FrameSize.Width) * 0.5;
 
             // The reference body weight is the average over the first second of the window.
             var trueWeight = session.Frames.Where(x => x.TimeStamp.IsBetween(startFrame.TimeStamp, startFrame.TimeStamp + 1)).Average(x => x.TotalWeight);
@@ -99,21 +99,21 @@ namespace Golf.Model.Analytics
             var preMinRatio = preMinWeight/trueWeight;
             var postMinRatio = postMinWeight/trueWeight;
             var backWeightBalance = leftBack ? 100*preMinWeightFrame.TotalBack/preMinWeightFrame.TotalWeight : 100-100*preMinWeightFrame.TotalBack/preMinWeightFrame.TotalWeight;
-            var frontWeightBalance = leftBack ? 100*bf.TotalBack/bf.TotalWeight : 100-100*bf.TotalBack/bf.TotalWeight;
+            var frontWeightBalance = leftBack ? 100*frontCogFrame.TotalBack/frontCogFrame.TotalWeight : 100-100*frontCogFrame.TotalBack/frontCogFrame.TotalWeight;
             var backTime = hitFrame.TimeStamp-preMinWeightFrame.TimeStamp;
-            var frontTime = bf.TimeStamp - hitFrame.TimeStamp;
+            var frontTime = frontCogFrame.TimeStamp - hitFrame.TimeStamp;
             var swingTime = backTime+frontTime;
 
             // Cells are converted to device units with stepX and stepY. The later metre and feet
             // conversions treat the result as inches.
-            var swingCogRangeIn = Math.Sqrt(Math.Pow((bf.Cog.X-preMinWeightFrame.Cog.X)*stepX, 2)+Math.Pow((bf.Cog.Y-preMinWeightFrame.Cog.Y)*stepY, 2));
+            var swingCogRangeIn = Math.Sqrt(Math.Pow((frontCogFrame.Cog.X-preMinWeightFrame.Cog.X)*stepX, 2)+Math.Pow((frontCogFrame.Cog.Y-preMinWeightFrame.Cog.Y)*stepY, 2));
             var swingCogRangeMeter = swingCogRangeIn*0.0254;
             // Divides inches per second by 12 to get feet per second.
             var swingSpeedFeetSec = swingCogRangeIn/swingTime/12;
             var swingSpeedMeterSec = swingSpeedFeetSec*0.3048;
             // Atan gives an angle between -90 and 90 degrees, so it cannot tell forward from
             // backward.
-            var swingCogAngle = Math.Atan((bf.Cog.Y-preMinWeightFrame.Cog.Y)/(bf.Cog.X-preMinWeightFrame.Cog.X))*180/Math.PI;
+            var swingCogAngle = Math.Atan((frontCogFrame.Cog.Y-preMinWeightFrame.Cog.Y)/(frontCogFrame.Cog.X-preMinWeightFrame.Cog.X))*180/Math.PI;
 
             return new SwingAnalyzeResult(SwingAnalyzeStatus.Ok)
             {
