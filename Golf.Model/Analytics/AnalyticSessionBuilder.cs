@@ -18,7 +18,7 @@ namespace Golf.Model.Analytics
 
         public AnalyticSession Build(Golf.Model.Sessions.ISession session)
         {
-            var sessionGolf = new AnalyticSession
+            var analyticSession = new AnalyticSession
             {
                 FrameSize = session.FrameSize,
                 DeviceSize = session.Device.Settings.FramePhysSize,
@@ -32,7 +32,7 @@ namespace Golf.Model.Analytics
             // The session needs at least one frame, since GetFrame(0) is read even when the loop
             // would not run.
             var basicTime = session.GetFrame(0).TimeStamp;
-            var calculatorWeight = new WeightCalculator(session.Device.Settings);
+            var weightCalculator = new WeightCalculator(session.Device.Settings);
 
             for (int i = 0; i < session.FramesCount; i++)
             {
@@ -40,8 +40,8 @@ namespace Golf.Model.Analytics
                 var cog = _cogCalculator.Calc(frame, fullMask, 1);
                 // The mask whose first value is true gives the front weight, and the one whose
                 // first value is false gives the back weight.
-                var leftWeight = calculatorWeight.Calc(frame, leftMask);
-                var rightWeight = calculatorWeight.Calc(frame, rightMask);
+                var leftWeight = weightCalculator.Calc(frame, leftMask);
+                var rightWeight = weightCalculator.Calc(frame, rightMask);
 
                 var analyticFrame = new AnalyticFrame
                 {
@@ -51,10 +51,10 @@ namespace Golf.Model.Analytics
                     TotalFront = leftWeight,
                     TotalBack = rightWeight
                 };
-                sessionGolf.Frames.Add(analyticFrame);
+                analyticSession.Frames.Add(analyticFrame);
             }
 
-            return sessionGolf;
+            return analyticSession;
             
         }
 
