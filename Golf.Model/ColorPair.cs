@@ -28,15 +28,15 @@ namespace Golf.Model
         };
 
         public string BackgroundColor { get; set; }
-        public string ForeroundColor { get; set; }
+        public string ForegroundColor { get; set; }
 
         /// <summary>
         /// Picks the first background colour no existing label uses; once all are taken it wraps
         /// back to the first colour.
         /// </summary>
-        public static ColorPair GetNextColorPair(IList<MarkerLabel> existingsCollection)
+        public static ColorPair GetNextColorPair(IList<MarkerLabel> existingLabels)
         {
-            var existing = existingsCollection.Select(x => x.Color).ToList();
+            var existing = existingLabels.Select(x => x.Color).ToList();
             return GetNextColorPair(BackgroundColors.FirstOrDefault(x => !existing.Contains(x))
                 ?? BackgroundColors.First());
         }
@@ -50,7 +50,7 @@ namespace Golf.Model
             return new ColorPair()
             {
                 BackgroundColor = color,
-                ForeroundColor = getForegroundColor(color),
+                ForegroundColor = getForegroundColor(color),
             };
         }
 

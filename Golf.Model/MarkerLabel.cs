@@ -69,9 +69,9 @@ namespace Golf.Model
             return list;
         }
         
-        public static MarkerLabel Create(IList<MarkerLabel> existingsCollection)
+        public static MarkerLabel Create(IList<MarkerLabel> existingLabels)
         {
-            return Create(existingsCollection, null, 0);
+            return Create(existingLabels, null, 0);
         }
 
         /// <summary>
@@ -79,29 +79,27 @@ namespace Golf.Model
         /// asked for above 9 is kept as given, so duplicates are possible. The colour is the first
         /// unused one, and a null name becomes "Marker #n", where n is the list count plus one.
         /// </summary>
-        public static MarkerLabel Create(IList<MarkerLabel> existingsCollection, string name, int shortCut)
+        public static MarkerLabel Create(IList<MarkerLabel> existingLabels, string name, int shortCut)
         {
             // With shortcuts 1 to 9 all taken, the loop ends at 9 and gives back a shortcut that
             // is already in use.
             while (shortCut < 9)
             {
-                if (existingsCollection.All(x => x.ShortCut != shortCut))
+                if (existingLabels.All(x => x.ShortCut != shortCut))
                 {
                     break;
                 }
                 shortCut++;
             }
 
-            var color = ColorPair.GetNextColorPair(existingsCollection);
-            var label = new MarkerLabel
+            var color = ColorPair.GetNextColorPair(existingLabels);
+            return new MarkerLabel
             {
-                Name = name ?? $"Marker #{(existingsCollection.Count + 1)}",
+                Name = name ?? $"Marker #{(existingLabels.Count + 1)}",
                 Color = color.BackgroundColor,
                 Id = IdGenerator.NextId(),
                 ShortCut = shortCut,
             };
-
-            return label;
         }
     }
 }

@@ -83,7 +83,7 @@ namespace Golf.Chart.Balance.Markers
                 ColorConverter.ConvertFromString(color.BackgroundColor);
             if (backgroundColor == null) return null;
             var foregroundColor =
-                ColorConverter.ConvertFromString(color.ForeroundColor);
+                ColorConverter.ConvertFromString(color.ForegroundColor);
             if (foregroundColor == null) return null;
             var closestTime = FindClosestTime(times, sessionTime);
             var x = sizes.Work.Left + ((closestTime - times[0].SessionTime) * scaleX);
