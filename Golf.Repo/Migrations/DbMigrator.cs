@@ -29,8 +29,8 @@ namespace Golf.Repo.Migrations
     {
       return new IMigration []
       {
-        new InitMigriation(),
-        new Migriation20180417SessionChangeDate()
+        new InitMigration(),
+        new Migration20180417SessionChangeDate()
       }
       .Where(x => x.Version > dbVersion)
       .OrderBy(x => x.Version)

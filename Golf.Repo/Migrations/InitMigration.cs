@@ -3,7 +3,7 @@ namespace Golf.Repo.Migrations
   using MongoDB.Bson;
   using BrisaVo.Repo.Migrations;
 
-  public class InitMigriation : IMigration
+  public class InitMigration : IMigration
   {
     public int Version => 1;
 

@@ -3,10 +3,10 @@ namespace Golf.Repo.Migrations
   using BrisaVo.Repo.Migrations;
   using MongoDB.Bson;
 
-  public class Migriation20180417SessionChangeDate : IMigration
+  public class Migration20180417SessionChangeDate : IMigration
   {
     /// <summary>
-    /// Version encodes a date plus one digit, so it sorts after InitMigriation's version 1.
+    /// Version encodes a date plus one digit, so it sorts after InitMigration's version 1.
     /// </summary>
     public int Version => 201804170;
 
