@@ -49,14 +49,14 @@ namespace Golf.Repo.Core
         /// </summary>
         public BsonDocument DeleteById(string id)
         {
-            var doc = GetList();
-            var session = doc.FirstOrDefault(x => x["id"] == id);
-            if (session == null)
+            var list = GetList();
+            var element = list.FirstOrDefault(x => x["id"] == id);
+            if (element == null)
             {
                 return null;
             }
-            doc.Remove(session);
-            return session.AsBsonDocument;
+            list.Remove(element);
+            return element.AsBsonDocument;
         }
 
         /// <summary>
