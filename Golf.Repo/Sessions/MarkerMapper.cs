@@ -27,15 +27,13 @@ namespace Golf.Repo.Sessions
 
         private Marker toDm(BsonDocument doc)
         {
-            var result = new Marker(doc.GetValue("id", "0").AsString)
+            return new Marker(doc.GetValue("id", "0").AsString)
             {
                 FrameNo = doc.GetValue("FrameNo", 0).AsInt32,
                 TimeInSeconds  = doc.GetValue("TimeInSeconds", 0.0).AsDouble,
                 Time = doc.GetValue("Time").ToLocalTime(),
                 Label = _labelMapper.ToDomainModel(doc.GetValue("Label").AsBsonDocument),
             };
-
-            return result;
         }
 
         public BsonArray ToPm(IEnumerable<Marker> markers)

@@ -19,25 +19,23 @@ namespace Golf.Repo.Students
 
         private BalanceTarget toDm(BsonDocument doc)
         {
-            var result = new BalanceTarget(doc.GetValue("id", "0").AsString)
+            return new BalanceTarget(doc.GetValue("id", "0").AsString)
             {
                 Percent = doc.GetValue("Percent", 0.0).AsDouble,
             };
-
-            return result;
         }
 
-        public BsonArray ToPm(IList<BalanceTarget> markers)
+        public BsonArray ToPm(IList<BalanceTarget> targets)
         {
-            return new BsonArray(markers.Select(toPm));
+            return new BsonArray(targets.Select(toPm));
         }
 
-        private BsonDocument toPm(BalanceTarget marker)
+        private BsonDocument toPm(BalanceTarget target)
         {
             return new BsonDocument
             {
-                {"id", marker.Id},
-                {"Percent", marker.Percent}
+                {"id", target.Id},
+                {"Percent", target.Percent}
                 
             };
         }
