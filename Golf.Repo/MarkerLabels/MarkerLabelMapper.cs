@@ -22,14 +22,14 @@ namespace Golf.Repo.MarkerLabels
         /// <summary>
         /// Null color and name are stored as empty strings; the id is written as is.
         /// </summary>
-        public BsonDocument ToPm(MarkerLabel marker)
+        public BsonDocument ToPm(MarkerLabel label)
         {
             return new BsonDocument
             {
-                {"id", marker.Id},
-                {"Color", marker.Color??""},
-                {"Name", marker.Name??""},
-                {"ShortCut", marker.ShortCut}
+                {"id", label.Id},
+                {"Color", label.Color??""},
+                {"Name", label.Name??""},
+                {"ShortCut", label.ShortCut}
             };
         }
     }
