@@ -12,10 +12,10 @@ namespace Golf.Repo.Sessions
 
         private readonly BaseRepository _repo;
 
-        public SessionComponentRepository(IStorage storage, SessionComponentMapper recordMapper)
+        public SessionComponentRepository(IStorage storage, SessionComponentMapper componentMapper)
         {
             _repo = new BaseRepository(storage, TAG);
-            _mapper = recordMapper;
+            _mapper = componentMapper;
         }
 
         /// <summary>
@@ -30,10 +30,10 @@ namespace Golf.Repo.Sessions
         /// <summary>
         /// Needs a set Id; the marker-only constructor leaves it null.
         /// </summary>
-        public void Save(SessionComponents record)
+        public void Save(SessionComponents components)
         {
-            var doc = _repo.GetOrCreate(record.Id);
-            _mapper.ToPm(record, doc);
+            var doc = _repo.GetOrCreate(components.Id);
+            _mapper.ToPm(components, doc);
 
             _repo.Save();
         }

@@ -23,9 +23,9 @@ namespace Golf.Repo.Sessions
       IStorage            storage,
       SessionRecordMapper recordMapper,
       IEnv                env,
-      ISettingsStorage    rrr)
+      ISettingsStorage    settingsStorage)
     {
-      rrr.Get("UPLOAD_SERVER_URL", "haha");
+      settingsStorage.Get("UPLOAD_SERVER_URL", "haha");
       _repo     = new BaseRepository(storage, TAG);
       _mapper   = recordMapper;
       _env      = env;
