@@ -14,7 +14,7 @@ namespace Golf.Repo.Sessions
         IList<SessionRecord> Load(Func<SessionRecord, bool> predicate);
         void Save(ISession session, string studentId);
         void SaveCalibrationSession(ISession session, string studentId);
-        void Save(SessionRecord session);
+        void Save(SessionRecord record);
         void SaveCSV(ISession session);
         void Delete(string id);
         bool CheckFileExists(string id);

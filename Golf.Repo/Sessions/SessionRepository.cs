@@ -249,9 +249,7 @@ namespace Golf.Repo.Sessions
 
       var toFile = Path.Combine(folderApp, fname);
 
-      var toFile_mex = new MexFile { Path = toFile };
-      
-      using var sw = File.CreateText(toFile_mex.Path);
+      using var sw = File.CreateText(toFile);
 
       var strData = "";
       int isImpact = 0;
@@ -292,9 +290,9 @@ namespace Golf.Repo.Sessions
       }
 
 
-      for (var men = 0; men < session.Markers.Count; men++)
+      for (var markerIndex = 0; markerIndex < session.Markers.Count; markerIndex++)
       {
-        var marker = session.Markers[men];
+        var marker = session.Markers[markerIndex];
         strData = marker.Label.Name + "," + marker.FrameNo.ToString() + "," + marker.Time.ToString() + "," + marker.TimeInSeconds.ToString();
         sw.WriteLine(strData);
 
@@ -329,8 +327,8 @@ namespace Golf.Repo.Sessions
           {
             // Dividing by Scale gives scaled readings; whether this is integer division depends on
             // the types of Get and Scale.
-            var s2 = frame.Get(x, y)/frame.Scale;
-            strData = strData + s2.ToString() + ",";
+            var scaledValue = frame.Get(x, y)/frame.Scale;
+            strData = strData + scaledValue.ToString() + ",";
           }
           sw.WriteLine(strData);
           strData = "";
@@ -365,9 +363,9 @@ namespace Golf.Repo.Sessions
       }
     }
 
-    public void Save(SessionRecord session)
+    public void Save(SessionRecord record)
     {
-      _recordRepository.Save(session);
+      _recordRepository.Save(record);
     }
 
     public SessionRecord GetRecord(string id)
