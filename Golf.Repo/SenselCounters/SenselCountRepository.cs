@@ -79,11 +79,11 @@ namespace Golf.Repo.SenselCounters
     /// </summary>
     public void CopyStatsTo(string serialNumber, string destFolder)
     {
-      var fileName = GetFilePath(serialNumber);
-      if (File.Exists(fileName))
+      var filePath = GetFilePath(serialNumber);
+      if (File.Exists(filePath))
       {
-        var destFile = Path.Combine(destFolder, Path.GetFileName(fileName));
-        File.Copy(fileName, destFile, true);
+        var destFile = Path.Combine(destFolder, Path.GetFileName(filePath));
+        File.Copy(filePath, destFile, true);
       }
     }
 
@@ -96,9 +96,9 @@ namespace Golf.Repo.SenselCounters
         var rowParts = row.Split(new [] { ',' }, StringSplitOptions.RemoveEmptyEntries);
         if (rowParts.Length >= 2)
         {
-          var attVal = rowParts[0];
+          var attributeName = rowParts[0];
           // Add throws on a repeated attribute name, which Get reports as a deserialization error.
-          values.Add(attVal, rowParts.Skip(1).ToArray());
+          values.Add(attributeName, rowParts.Skip(1).ToArray());
         }
       }
       return ParseStats(values);

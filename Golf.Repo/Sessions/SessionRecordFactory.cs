@@ -44,11 +44,11 @@ namespace Golf.Repo.Sessions
             // With no frames, start and end times stay unset.
             if (record.FramesCount > 0)
             {
-                var firstData = session.GetFrame(0);
-                var lastData = session.GetFrame(session.FramesCount - 1);
+                var firstFrame = session.GetFrame(0);
+                var lastFrame = session.GetFrame(session.FramesCount - 1);
 
-                record.StartTimeRecording = firstData.TimeStamp;
-                record.EndTimeRecording = lastData.TimeStamp;
+                record.StartTimeRecording = firstFrame.TimeStamp;
+                record.EndTimeRecording = lastFrame.TimeStamp;
             }
 
             if (session.IsCalibration)
