@@ -39,7 +39,7 @@ namespace Golf.Repo.Configs
             DiModelConfig.RegisterInstance();
             // Runs before Storage is built, so the backup holds the file as it was before any
             // migration or write.
-            testBackUp();
+            makeBackUp();
             Di.RegisterInstance<IStorage>(new Storage(new DbMigrator(), LocalDb));
             Di.RegisterInstance<ISettingsStorage>(new SettingsStorage("settings.json"));
         }
@@ -48,13 +48,13 @@ namespace Golf.Repo.Configs
         /// </summary>
         public static void CloseAppBackUp()
         {
-            testBackUp();
+            makeBackUp();
         }
         /// <summary>
         /// Copies the data file into the backup folder under a timestamped name; logs and skips
         /// when the file is absent.
         /// </summary>
-        private static void testBackUp()
+        private static void makeBackUp()
         {
             var workDir = Di.Get<IFolder>().GetApp();
             // Plain concatenation, not Path.Combine: the leading backslash in BackUpFolder would
