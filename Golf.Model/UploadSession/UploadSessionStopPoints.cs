@@ -12,11 +12,11 @@ namespace Golf.Model.UploadSession
     {
         public IDictionary<string, DateTime> UserIdToLastTime { get; } = new Dictionary<string, DateTime>();
         /// <summary>
-        /// Throws if the name is already present, unlike Update.
+        /// Throws if the user id is already present, unlike Update.
         /// </summary>
-        public void Add(string name, DateTime localTime)
+        public void Add(string userId, DateTime localTime)
         {
-            UserIdToLastTime.Add(name, localTime);
+            UserIdToLastTime.Add(userId, localTime);
         }
 
         /// <summary>
