@@ -29,14 +29,14 @@ namespace Golf.Upload
 
 						while (limit > 0)
 						{
-							var readed = source.Read(buffer, 0, BUFFER_SIZE);
+							var bytesRead = source.Read(buffer, 0, BUFFER_SIZE);
 
-							if (readed == 0)
+							if (bytesRead == 0)
 								break;
 
-							dest.Write(buffer, 0, readed);
-							limit -= readed;
-							destPosition += readed;
+							dest.Write(buffer, 0, bytesRead);
+							limit -= bytesRead;
+							destPosition += bytesRead;
 
 							if (destPosition >= BYTES_FOR_DELAY)
 							{

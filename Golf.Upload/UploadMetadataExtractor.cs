@@ -18,13 +18,13 @@ namespace Golf.Upload
 
 		public UploadSessionMetadata Extract(string sessionId)
 		{
-			var session = _sessionRepository.GetRecord(sessionId);
+			var record = _sessionRepository.GetRecord(sessionId);
 
-			var student = _studentRepository.Get(x => x.Id == session.Student.Id);
+			var student = _studentRepository.Get(x => x.Id == record.Student.Id);
 
 			return new UploadSessionMetadata
 			{
-				Session = session,
+				Session = record,
 				Student = student
 			};
 		}

@@ -52,11 +52,11 @@ namespace Golf.Upload
 
 		public void MarkAsUploaded(string sessionId)
 		{
-			var session = _sessionRepository.GetRecord(sessionId);
+			var record = _sessionRepository.GetRecord(sessionId);
 
 			var uploadStopPoints = _uploadRepository.Get();
 
-			uploadStopPoints.Update(session);
+			uploadStopPoints.Update(record);
 
 			_uploadRepository.Save(uploadStopPoints);
 		}
