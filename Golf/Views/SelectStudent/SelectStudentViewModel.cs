@@ -158,11 +158,11 @@ namespace Golf.Views.SelectStudent
         {
             if (_currentStudent == null)
                 return;
-            var students = _repository.Get(x => x.Id == _currentStudent.Id);
-            _dispatcher.Dispatch(new StudentSelectedAct(students));
+            var student = _repository.Get(x => x.Id == _currentStudent.Id);
+            _dispatcher.Dispatch(new StudentSelectedAct(student));
             var args = new EditStudentArgs
             {
-                StudentId = students.Id,
+                StudentId = student.Id,
                 Title = "EDIT PLAYER"
                 
             };
@@ -183,9 +183,9 @@ namespace Golf.Views.SelectStudent
 
         private void selectStudent()
         {
-            var students = _repository.Get(x => x.Id == _currentStudent.Id);
-            _dispatcher.Dispatch(new StudentSelectedAct(students));
-            var device = students.IsLeft
+            var student = _repository.Get(x => x.Id == _currentStudent.Id);
+            _dispatcher.Dispatch(new StudentSelectedAct(student));
+            var device = student.IsLeft
                 ? _appSettings.LeftBoard
                 : _appSettings.RightBoard;
             LiveDevice.Instance.SelectCurrent(device);
