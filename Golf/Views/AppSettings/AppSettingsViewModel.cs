@@ -264,8 +264,7 @@ namespace Golf.Views.AppSettings
 
         private void ReplaceMxd()
         {
-            var vn = _viewNavigator;
-            if (vn is IViewNavigatorDialogExtension viewNav)
+            if (_viewNavigator is IViewNavigatorDialogExtension viewNav)
             {
                 viewNav.ShowDialog<UploadMxdViewModel>(null, t =>
                 {
