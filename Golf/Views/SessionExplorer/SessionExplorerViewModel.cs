@@ -104,9 +104,9 @@ namespace Golf.Views.SessionExplorer
 
         private void SessionWasCropped(IAct act)
         {
-            var a = (SessionWasCropped)act;
+            var cropped = (SessionWasCropped)act;
             ReloadSessions();
-            CurrentSession = SessionsList.First(x => x.Id == a.Session.Id);
+            CurrentSession = SessionsList.First(x => x.Id == cropped.Session.Id);
         }
 
 
