@@ -109,21 +109,20 @@ public class BigSizePitcherStatisticViewModel : BaseViewModel
             formulaPack.Calc(0);
             var values = formulaPack.GetSessionValues();
             // Direction is shown without sign; the side comes from TypeCenterAngle.
-            var azimut = Math.Abs(Math.Round(values.CenterAngle));
-            var azimut_ = values.LandingAngle;
-            var len = Math.Round(values.Distance);
+            var centerAngle = Math.Abs(Math.Round(values.CenterAngle));
+            var landingAngle = values.LandingAngle;
+            var distance = Math.Round(values.Distance);
 
             var height = values.DistanceHeightPercent;
 
-            var player_num = values.SecondLegLanding;   
+            var landing = values.SecondLegLanding;   
 
-            var pitch_type = values.TypeCenterAngle;
+            var angleType = values.TypeCenterAngle;
 
-            var value = $"{pitch_type} {azimut}°";
-            Val1 = value;
-            Val2 = $"{Math.Round(azimut_)}°";
+            Val1 = $"{angleType} {centerAngle}°";
+            Val2 = $"{Math.Round(landingAngle)}°";
             // Distance is in inches: 75 becomes 6' 3". Height is a fraction, 0.42 shows as 42 %.
-            Val3 = $"{(int)len / 12}' {(int)len % 12}\" {(int)(height * 100)} %";
-            Val4 = player_num;
+            Val3 = $"{(int)distance / 12}' {(int)distance % 12}\" {(int)(height * 100)} %";
+            Val4 = landing;
         }
 }
