@@ -111,9 +111,9 @@ namespace Golf.Tools
         /// </summary>
         public IChildView GetChild<T>() where T : IViewModel
         {
-            foreach (var sr in GetChildViewContainer().Children)
+            foreach (var element in GetChildViewContainer().Children)
             {
-                var child = sr as ChildView;
+                var child = element as ChildView;
                 if (child != null && typeof(T).IsAssignableFrom(child.DataContext.GetType()))
                     return child;
             }
@@ -123,9 +123,9 @@ namespace Golf.Tools
         public IList<IChildView> GetChildren()
         {
             IList<IChildView> res = new List<IChildView>();
-            foreach (var sr in GetChildViewContainer().Children)
+            foreach (var element in GetChildViewContainer().Children)
             {
-                var child = sr as IChildView;
+                var child = element as IChildView;
                 if (child != null)
                 {
                     res.Add(child);
@@ -267,13 +267,13 @@ namespace Golf.Tools
                 };
         }
 
-        private ControlViewModel LinkControlToViewModel(ContentControl window)
+        private ControlViewModel LinkControlToViewModel(ContentControl control)
         {
-            var viewModel = window.DataContext as ControlViewModel;
+            var viewModel = control.DataContext as ControlViewModel;
             if (viewModel == null)
                 return null;
 
-            viewModel.View = window;
+            viewModel.View = control;
             return viewModel;
         }
 
@@ -290,12 +290,12 @@ namespace Golf.Tools
             viewModel.Arguments = args;
         }
 
-        private void linkArgs(ContentControl window, object args)
+        private void linkArgs(ContentControl control, object args)
         {
             if (args == null)
                 return;
 
-            var viewModel = window.DataContext as ControlViewModel;
+            var viewModel = control.DataContext as ControlViewModel;
             if (viewModel == null)
                 return;
 
@@ -321,8 +321,8 @@ namespace Golf.Tools
             // happens later, not before this returns.
             Application.Current.Dispatcher.InvokeAsync(() =>
             {
-                var ss = (ShellView)Application.Current.MainWindow;
-                ss?.Global.InvalidateVisual();
+                var shell = (ShellView)Application.Current.MainWindow;
+                shell?.Global.InvalidateVisual();
             });
         }
 
