@@ -17,7 +17,7 @@ namespace Golf.Tools
 
         public void Register(Key key, Action act) { _keysToCommand.Add(key, act); }
 
-        public void Register(Key key, string actCode) { Register(key, (IAct)new Act(actCode)); }
+        public void Register(Key key, string actCode) { Register(key, new Act(actCode)); }
 
         public void Register(Key key, IAct act) { _keysToCommand.Add(key, () => _dispatcher.Dispatch(act)); }
 
