@@ -54,7 +54,7 @@ namespace Golf.Tools.ViewArrange
         private IEnumerable<ViewCoordinate> fitSide(ChildViewByBuckets byBuckets, Size screen)
         {
             const int SIDE_WIDTH = 250;
-            var height = byBuckets.Bottom.Any() ? screen.Height - 50 : screen.Height;
+            var height = byBuckets.Bottom.Any() ? screen.Height - ArrangeViewSizes.BOTTOM_HEIGHT : screen.Height;
             var sideSize = new Size(SIDE_WIDTH, height);
             var locationY = 0;
             var locationX = 0;
@@ -130,7 +130,7 @@ namespace Golf.Tools.ViewArrange
             var smallHeight = ArrangeViewSizes.SMALL_MIN_SIZE;
             var width = bigWidth / byBuckets.Small.Count;
             var locationY = bigHeight;
-            var locationX = byBuckets.Side.Any() ? 250 : 0;
+            var locationX = byBuckets.Side.Any() ? ArrangeViewSizes.SIDE_WIDTH : 0;
             var smallSize = new Size(width, smallHeight);
             foreach (var view in byBuckets.Small)
             {
@@ -178,13 +178,13 @@ namespace Golf.Tools.ViewArrange
             {
                 if (hasNormal)
                 {
-                    return Convert.ToInt32((screen.Width - 250) * 2.0 / 3.0);
+                    return Convert.ToInt32((screen.Width - ArrangeViewSizes.SIDE_WIDTH) * 2.0 / 3.0);
                 }
                 if (hasSmall)
                 {
-                    return Convert.ToInt32(screen.Width - 250);
+                    return Convert.ToInt32(screen.Width - ArrangeViewSizes.SIDE_WIDTH);
                 }
-                return screen.Width - 250;
+                return screen.Width - ArrangeViewSizes.SIDE_WIDTH;
             }
             if (hasNormal)
             {
@@ -207,9 +207,9 @@ namespace Golf.Tools.ViewArrange
             {
                 if (hasSmall && !hasNormal)
                 {
-                    return Convert.ToInt32(size.Height - 50 - ArrangeViewSizes.SMALL_MIN_SIZE);
+                    return Convert.ToInt32(size.Height - ArrangeViewSizes.BOTTOM_HEIGHT - ArrangeViewSizes.SMALL_MIN_SIZE);
                 }
-                return Convert.ToInt32(size.Height - 50);
+                return Convert.ToInt32(size.Height - ArrangeViewSizes.BOTTOM_HEIGHT);
             }
             if (hasSmall && !hasNormal)
             {
