@@ -31,7 +31,7 @@ namespace Golf.Tools.ViewArrange
             var parentSize = new Size(Convert.ToInt32(parent.ActualWidth), Convert.ToInt32(parent.ActualHeight));
 
             views = views
-                .Where(isGood)
+                .Where(isVisible)
                 .ToList();
 
             getCoordinates(views, forceUpdate, parentSize)
@@ -100,7 +100,7 @@ namespace Golf.Tools.ViewArrange
             return savedCoordinates;
         }
 
-        private bool isGood(object obj)
+        private bool isVisible(object obj)
         {
             var view = obj as IChildView;
             return view != null && view.IsVisible;
