@@ -25,8 +25,7 @@ namespace Golf.Tools.ViewArrange
             var val = _settingsStorage.Get(key);
             if (val != null)
             {
-                var viewCoordinatess = JsonConvert.DeserializeObject<ChildViewSizeLocationsDbm>(val);
-                return viewCoordinatess;
+                return JsonConvert.DeserializeObject<ChildViewSizeLocationsDbm>(val);
             }
             return null;
         }
