@@ -22,11 +22,11 @@ namespace Golf.Tools.ViewArrange
 
         public ChildViewByBuckets(IList<IChildView> painters)
         {
-            Big = getFeatures(painters, ChildViewProportion.Big);
-            Normal = getFeatures(painters, ChildViewProportion.Normal);
-            Small = getFeatures(painters, ChildViewProportion.Small);
-            Side = getFeatures(painters, ChildViewProportion.Side);
-            Bottom = getFeatures(painters, ChildViewProportion.Bottom);
+            Big = getByProportion(painters, ChildViewProportion.Big);
+            Normal = getByProportion(painters, ChildViewProportion.Normal);
+            Small = getByProportion(painters, ChildViewProportion.Small);
+            Side = getByProportion(painters, ChildViewProportion.Side);
+            Bottom = getByProportion(painters, ChildViewProportion.Bottom);
         }
 
         public IList<IChildView> Big { get; }
@@ -39,7 +39,7 @@ namespace Golf.Tools.ViewArrange
 
         public IList<IChildView> Bottom { get; }
 
-        private IList<IChildView> getFeatures(IEnumerable<IChildView> painters, ChildViewProportion proportion)
+        private IList<IChildView> getByProportion(IEnumerable<IChildView> painters, ChildViewProportion proportion)
         {
             return painters
                 .Where(x => x.Proportion == proportion)
