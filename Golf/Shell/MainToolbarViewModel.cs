@@ -30,12 +30,12 @@ namespace Golf.Shell
         public MainToolbarViewModel(Action<Action> changeModeExecutor = null)
         {
             if (InDesignMode()) return;
-            var cmexecutor = changeModeExecutor ?? ((a) => { a(); });
+            var executeModeChange = changeModeExecutor ?? ((a) => { a(); });
 
             ManualMode = new ToolbarTextButtonProps
             {
                 Command = new Command(() => {
-                    cmexecutor(() => {
+                    executeModeChange(() => {
                         _dispatcher.Dispatch(new ChangeModeAct(AppMode.Manual));
                     });
                 })
@@ -43,7 +43,7 @@ namespace Golf.Shell
             AutoMode = new ToolbarTextButtonProps
             {
                 Command = new Command(() => {
-                    cmexecutor(() => {
+                    executeModeChange(() => {
                         _dispatcher.Dispatch(new ChangeModeAct(AppMode.Auto));
                     });
                 })
@@ -51,7 +51,7 @@ namespace Golf.Shell
             ReviewMode = new ToolbarTextButtonProps
             {
                 Command = new Command(() => {
-                    cmexecutor(() => {
+                    executeModeChange(() => {
                         _dispatcher.Dispatch(new ChangeModeAct(AppMode.Review));
                     });
                 })
@@ -59,7 +59,7 @@ namespace Golf.Shell
             CalibrationMode = new ToolbarTextButtonProps
             {
                 Command = new Command(() => {
-                    cmexecutor(() => {
+                    executeModeChange(() => {
                         _dispatcher.Dispatch(new ChangeModeAct(AppMode.Calibration));
                     });
                 })
@@ -155,18 +155,18 @@ namespace Golf.Shell
         public ImageButtonProps FlipVertically { get; set; }
         public ImageButtonProps FlipHorizontally { get; set; }
 
-        private string _currentStudent;
-        private string _currentStudentTeam;
+        private string _playerName;
+        private string _teamName;
 
         public string TeamName
         {
-            get { return _currentStudentTeam; }
-            set { SetProperty(ref _currentStudentTeam, value); }
+            get { return _teamName; }
+            set { SetProperty(ref _teamName, value); }
         }
         public string PlayerName
         {
-            get { return _currentStudent; }
-            set { SetProperty(ref _currentStudent, value); }
+            get { return _playerName; }
+            set { SetProperty(ref _playerName, value); }
         }
 
         public bool IsDeviceConnected
