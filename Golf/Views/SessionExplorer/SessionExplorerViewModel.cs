@@ -151,7 +151,7 @@ namespace Golf.Views.SessionExplorer
                 }
                 catch (MexException e)
                 {
-                    if ((int)e.ErrorCode == 4001)
+                    if (e.ErrorCode == ErrorCode.CorruptedFile)
                     {
                         _logger.Error(e, $"Session Id={CurrentSession.Id}");
                         _messageDialog.Warning("Session file is corrupted and cannot be open.",true);
