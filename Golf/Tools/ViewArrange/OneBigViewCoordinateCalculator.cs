@@ -199,11 +199,11 @@ namespace Golf.Tools.ViewArrange
 
         private int getBigHeight(ChildViewByBuckets byBuckets, Size size)
         {
-            var hasSide = byBuckets.Bottom.Any();
+            var hasBottom = byBuckets.Bottom.Any();
             var hasSmall = byBuckets.Small.Any();
             var hasNormal = byBuckets.Normal.Any();
 
-            if (hasSide)
+            if (hasBottom)
             {
                 if (hasSmall && !hasNormal)
                 {
