@@ -236,7 +236,7 @@ namespace Golf.Tools
             if (viewModel == null)
                 return;
 
-            viewModel.CloseView = new Action(window.Close);
+            viewModel.CloseView = window.Close;
             viewModel.View = view;
 
             // Exceptions from the Loaded and Closed commands are logged and swallowed, so a
