@@ -396,59 +396,59 @@ namespace Golf.Player._2D.Cog
             {
                 graphics.CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.GammaCorrected;
                 graphics.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.High;
-                double num = start.X;
-                double num2 = start.Y;
-                double num3 = end.X;
+                double startX = start.X;
+                double startY = start.Y;
+                double endX = end.X;
 
-                double num4 = end.Y;
-                double num5 = num3 - num;
-                double num6 = num4 - num2;
-                double num7 = num + 3.0 * num5 / 4.0;
-                double num8 = num2 + 3.0 * num6 / 4.0;
-                double num9 = -(num5 * num7 + num6 * num8);
+                double endY = end.Y;
+                double dx = endX - startX;
+                double dy = endY - startY;
+                double baseX = startX + 3.0 * dx / 4.0;
+                double baseY = startY + 3.0 * dy / 4.0;
+                double lineOffset = -(dx * baseX + dy * baseY);
                 // Barb half-width squared is the shaft length squared / 32, i.e. about 0.18 of the
                 // length; the shoulders below use / 256, about 0.06.
-                double num10 = (num5 * num5 + num6 * num6) / 32.0;
+                double radiusSquared = (dx * dx + dy * dy) / 32.0;
                 // These terms divide by the Y difference; a purely horizontal step has an upright
                 // perpendicular instead, at the base point's x.
-                double num11 = 1.0 + num5 * num5 / num6 / num6;
-                double num12 = -2.0 * num7 + 2.0 * num5 * num9 / num6 / num6 + 2.0 * num5 * num8 / num6;
-                double num13 = num7 * num7 + num8 * num8 + num9 * num9 / num6 / num6 + 2.0 * num9 * num8 / num6 - num10;
-                double num14 = Math.Sqrt(num12 * num12 - 4.0 * num11 * num13);
-                double newx = (-num12 + num14) / (2.0 * num11);
-                double newx2 = (-num12 - num14) / (2.0 * num11);
-                double newy = (-num9 - num5 * newx) / num6;
-                double newy2 = (-num9 - num5 * newx2) / num6;
-                if (num6 == 0) { newx = newx2 = num7; newy = num8 - Math.Sqrt(num10); newy2 = num8 + Math.Sqrt(num10); }
+                double quadraticA = 1.0 + dx * dx / dy / dy;
+                double quadraticB = -2.0 * baseX + 2.0 * dx * lineOffset / dy / dy + 2.0 * dx * baseY / dy;
+                double quadraticC = baseX * baseX + baseY * baseY + lineOffset * lineOffset / dy / dy + 2.0 * lineOffset * baseY / dy - radiusSquared;
+                double rootTerm = Math.Sqrt(quadraticB * quadraticB - 4.0 * quadraticA * quadraticC);
+                double wingX1 = (-quadraticB + rootTerm) / (2.0 * quadraticA);
+                double wingX2 = (-quadraticB - rootTerm) / (2.0 * quadraticA);
+                double wingY1 = (-lineOffset - dx * wingX1) / dy;
+                double wingY2 = (-lineOffset - dx * wingX2) / dy;
+                if (dy == 0) { wingX1 = wingX2 = baseX; wingY1 = baseY - Math.Sqrt(radiusSquared); wingY2 = baseY + Math.Sqrt(radiusSquared); }
 
-                num5 = end.X - start.X;
-                num6 = end.Y - start.Y;
-                num7 = num + 6.0 * num5 / 7.0;
-                num8 = num2 + 6.0 * num6 / 7.0;
-                num9 = -(num5 * num7 + num6 * num8);
-                num10 = (num5 * num5 + num6 * num6) / 256.0;
-                num11 = 1.0 + num5 * num5 / num6 / num6;
-                num12 = -2.0 * num7 + 2.0 * num5 * num9 / num6 / num6 + 2.0 * num5 * num8 / num6;
-                num13 = num7 * num7 + num8 * num8 + num9 * num9 / num6 / num6 + 2.0 * num9 * num8 / num6 - num10;
-                num14 = Math.Sqrt(num12 * num12 - 4.0 * num11 * num13);
-                double newx3 = (-num12 + num14) / (2.0 * num11);
-                double newx4 = (-num12 - num14) / (2.0 * num11);
-                double newy3 = (-num9 - num5 * newx3) / num6;
-                double newy4 = (-num9 - num5 * newx4) / num6;
-                if (num6 == 0) { newx3 = newx4 = num7; newy3 = num8 - Math.Sqrt(num10); newy4 = num8 + Math.Sqrt(num10); }
+                dx = end.X - start.X;
+                dy = end.Y - start.Y;
+                baseX = startX + 6.0 * dx / 7.0;
+                baseY = startY + 6.0 * dy / 7.0;
+                lineOffset = -(dx * baseX + dy * baseY);
+                radiusSquared = (dx * dx + dy * dy) / 256.0;
+                quadraticA = 1.0 + dx * dx / dy / dy;
+                quadraticB = -2.0 * baseX + 2.0 * dx * lineOffset / dy / dy + 2.0 * dx * baseY / dy;
+                quadraticC = baseX * baseX + baseY * baseY + lineOffset * lineOffset / dy / dy + 2.0 * lineOffset * baseY / dy - radiusSquared;
+                rootTerm = Math.Sqrt(quadraticB * quadraticB - 4.0 * quadraticA * quadraticC);
+                double neckX1 = (-quadraticB + rootTerm) / (2.0 * quadraticA);
+                double neckX2 = (-quadraticB - rootTerm) / (2.0 * quadraticA);
+                double neckY1 = (-lineOffset - dx * neckX1) / dy;
+                double neckY2 = (-lineOffset - dx * neckX2) / dy;
+                if (dy == 0) { neckX1 = neckX2 = baseX; neckY1 = baseY - Math.Sqrt(radiusSquared); neckY2 = baseY + Math.Sqrt(radiusSquared); }
 
-                PointF[] array = new PointF[6];
-                array[0] = this.ToScreen(start);
-                array[1] = this.ToScreen(new PointD(newx3, newy3));
-                array[2] = this.ToScreen(new PointD(newx, newy));
-                array[3] = this.ToScreen(end);
-                array[4] = this.ToScreen(new PointD(newx2, newy2));
-                array[5] = this.ToScreen(new PointD(newx4, newy4));
+                PointF[] polygon = new PointF[6];
+                polygon[0] = this.ToScreen(start);
+                polygon[1] = this.ToScreen(new PointD(neckX1, neckY1));
+                polygon[2] = this.ToScreen(new PointD(wingX1, wingY1));
+                polygon[3] = this.ToScreen(end);
+                polygon[4] = this.ToScreen(new PointD(wingX2, wingY2));
+                polygon[5] = this.ToScreen(new PointD(neckX2, neckY2));
 
                 Brush brush = new SolidBrush(fillColor);
                 Pen pen = new Pen(borderColor, 1f);
-                graphics.FillPolygon(brush, array);
-                graphics.DrawPolygon(pen, array);
+                graphics.FillPolygon(brush, polygon);
+                graphics.DrawPolygon(pen, polygon);
             }
             finally
             {
