@@ -42,52 +42,52 @@ namespace Golf.Player._2D.Cog
             if (position - 1 > 0)
             {
                 var prev = this.formulaPack.Get(position - 1).ObjectCogs;
-                var left = this.formulaPack.Get(position).ObjectCogs;
+                var current = this.formulaPack.Get(position).ObjectCogs;
                 // Points are paired by index, so arrows are drawn only when both frames report the
                 // same number of points.
-                if (prev.Count == left.Count)
+                if (prev.Count == current.Count)
                 {
                     for (int i = 0; i < prev.Count; i++)
                     {
                         var prevPoint = new PointD(prev[i].X, prev[i].Y);
-                        var leftPoint = new PointD(left[i].X, left[i].Y);
+                        var currentPoint = new PointD(current[i].X, current[i].Y);
                         if (flipH)
                         {
                             prevPoint.X = frame.Width - prevPoint.X;
-                            leftPoint.X = frame.Width - leftPoint.X;
+                            currentPoint.X = frame.Width - currentPoint.X;
                         }
                         if (flipV)
                         {
                             prevPoint.Y = frame.Height - prevPoint.Y;
-                            leftPoint.Y = frame.Height - leftPoint.Y;
+                            currentPoint.Y = frame.Height - currentPoint.Y;
                         }
                         // Negative coordinates are treated as absent points; the check runs after
                         // flipping, so a flipped point can also fall out here.
-                        if (prevPoint.X >= 0 && prevPoint.Y >= 0 && leftPoint.X >= 0 && leftPoint.Y >= 0)
+                        if (prevPoint.X >= 0 && prevPoint.Y >= 0 && currentPoint.X >= 0 && currentPoint.Y >= 0)
                         {
                             // When a bound's setting is missing or not an integer, the lower
                             // bound falls back to -1 and the upper to 60000.
-                            if (!int.TryParse(ConfigurationManager.AppSettings["MinDistanceBetweenCirclesCm"], out int testDist)) testDist = -1;
-                            if (!int.TryParse(ConfigurationManager.AppSettings["MaxDistanceBetweenCirclesCm"], out int checkDist)) checkDist = 60000;
+                            if (!int.TryParse(ConfigurationManager.AppSettings["MinDistanceBetweenCirclesCm"], out int minDistance)) minDistance = -1;
+                            if (!int.TryParse(ConfigurationManager.AppSettings["MaxDistanceBetweenCirclesCm"], out int maxDistance)) maxDistance = 60000;
 
                             // This is the squared distance in data-frame units, compared against
                             // the setting divided by 1000; e.g. a step of (0.1, 0.2) gives 0.05.
-                            var sign = (leftPoint.X - prevPoint.X) * (leftPoint.X - prevPoint.X) + (leftPoint.Y - prevPoint.Y) * (leftPoint.Y - prevPoint.Y);
+                            var distanceSquared = (currentPoint.X - prevPoint.X) * (currentPoint.X - prevPoint.X) + (currentPoint.Y - prevPoint.Y) * (currentPoint.Y - prevPoint.Y);
                             // With the fallbacks, squared distances between -0.001 and 60 get an
                             // arrow, so larger jumps draw nothing.
-                            if (sign > testDist / 1000.0 && sign < checkDist / 1000.0)
+                            if (distanceSquared > minDistance / 1000.0 && distanceSquared < maxDistance / 1000.0)
                             {
                                 // The arrow tip is stretched to ten times the real step plus 5
                                 // units along each moving axis, so small moves stay visible; e.g.
                                 // a step of +2 in X puts the tip at prev.X + 25.
-                                leftPoint.X = prevPoint.X + 5 * Math.Sign(leftPoint.X - prevPoint.X) + (leftPoint.X - prevPoint.X) * 10;
-                                leftPoint.Y = prevPoint.Y + 5 * Math.Sign(leftPoint.Y - prevPoint.Y) + (leftPoint.Y - prevPoint.Y) * 10;
+                                currentPoint.X = prevPoint.X + 5 * Math.Sign(currentPoint.X - prevPoint.X) + (currentPoint.X - prevPoint.X) * 10;
+                                currentPoint.Y = prevPoint.Y + 5 * Math.Sign(currentPoint.Y - prevPoint.Y) + (currentPoint.Y - prevPoint.Y) * 10;
 
                                 // Color.FromName returns a colour with zero ARGB for an unknown or
                                 // missing name, so an unset key yields a fully transparent arrow.
-                                Color prevColor = Color.FromName(ConfigurationManager.AppSettings["TraceColorMax"]);
-                                Color actColor = Color.FromName(ConfigurationManager.AppSettings["TraceColorMin"]);
-                                this.DrawArrow(image, prevPoint, leftPoint, prevColor, actColor);
+                                Color fillColor = Color.FromName(ConfigurationManager.AppSettings["TraceColorMax"]);
+                                Color borderColor = Color.FromName(ConfigurationManager.AppSettings["TraceColorMin"]);
+                                this.DrawArrow(image, prevPoint, currentPoint, fillColor, borderColor);
                             }
 
 
@@ -129,10 +129,10 @@ namespace Golf.Player._2D.Cog
 
             var gravityPoints = this.formulaPack.Get(position).GravityPoints?.Select(x => x.Clone()).ToList();
 
-            var c1Cogs = this.formulaPack.Get(position).InsideLegsCenters?.Select(x => x.Clone()).ToList();
+            var insideLegCogs = this.formulaPack.Get(position).InsideLegsCenters?.Select(x => x.Clone()).ToList();
 
             gravityPoints?.ForEach(p => this.ShiftToPixelCenter(p));
-            c1Cogs?.ForEach(p => this.ShiftToPixelCenter(p));
+            insideLegCogs?.ForEach(p => this.ShiftToPixelCenter(p));
 
             // Mirroring is applied after the half-pixel shift, so a shifted X of 10.5 on a
             // 640-wide frame becomes 629.5.
@@ -143,7 +143,7 @@ namespace Golf.Player._2D.Cog
                 if (firstLegCog != null) firstLegCog.X = this.dataFrame.Width - firstLegCog.X;
                 if (cog != null) cog.X = this.dataFrame.Width - cog.X;
                 gravityPoints?.ForEach(p => p.X = this.dataFrame.Width - p.X);
-                c1Cogs?.ForEach(p => p.X = this.dataFrame.Width - p.X);
+                insideLegCogs?.ForEach(p => p.X = this.dataFrame.Width - p.X);
             }
 
             if (flipV)
@@ -153,24 +153,24 @@ namespace Golf.Player._2D.Cog
                 if (firstLegCog != null) firstLegCog.Y = this.dataFrame.Height - firstLegCog.Y;
                 if (cog != null) cog.Y = this.dataFrame.Height - cog.Y;
                 gravityPoints?.ForEach(p => p.Y = this.dataFrame.Height - p.Y);
-                c1Cogs?.ForEach(p => p.Y = this.dataFrame.Height - p.Y);
+                insideLegCogs?.ForEach(p => p.Y = this.dataFrame.Height - p.Y);
             }
 
             // Inside-leg points come as one or two pairs; any other count draws no connecting
             // line, though the points themselves are still drawn below.
-            if (preferences.ShowInsideLegCoGLine && c1Cogs != null && (c1Cogs.Count == 2 || c1Cogs.Count == 4))
+            if (preferences.ShowInsideLegCoGLine && insideLegCogs != null && (insideLegCogs.Count == 2 || insideLegCogs.Count == 4))
             {
-                this.DrawLine(bmp, c1Cogs[0], c1Cogs[1], Color.DeepPink, false);
+                this.DrawLine(bmp, insideLegCogs[0], insideLegCogs[1], Color.DeepPink, false);
 
-                if (c1Cogs.Count == 4)
+                if (insideLegCogs.Count == 4)
                 {
-                    this.DrawLine(bmp, c1Cogs[2], c1Cogs[3], Color.DeepPink, false);
+                    this.DrawLine(bmp, insideLegCogs[2], insideLegCogs[3], Color.DeepPink, false);
                 }
             }
 
-            if (preferences.ShowInsideLegCoG && c1Cogs != null)
+            if (preferences.ShowInsideLegCoG && insideLegCogs != null)
             {
-                foreach (PointD d in c1Cogs)
+                foreach (PointD d in insideLegCogs)
                 {
                     this.DrawInsideLegCog(bmp, d);
                 }
@@ -199,20 +199,20 @@ namespace Golf.Player._2D.Cog
                 // Looks up the first marker labelled StartOFBallFlight; the trace is drawn only
                 // when its frame number is above zero.
                 IList<Golf.Model.Marker> markers = session.Markers;
-                int position1 = -1;
+                int markedFrame = -1;
                 if (markers.Count > 0)
                 {
                     for (int i = 0; i < markers.Count; i++)
                     {
                         if (markers[i].Label.Name == "StartOFBallFlight")
                         {
-                            position1 = markers[i].FrameNo;
+                            markedFrame = markers[i].FrameNo;
                             break;
                         }
                     }
-                    if (position1 > 0)
+                    if (markedFrame > 0)
                     {
-                        this.DrawCogTrace(session, bmp, position1, f, flipH, flipV);
+                        this.DrawCogTrace(session, bmp, markedFrame, f, flipH, flipV);
                     }
                 }
             }
@@ -225,25 +225,25 @@ namespace Golf.Player._2D.Cog
             if (preferences.ShowHistoryPlayerCoG)
             {
                 IList<Golf.Model.Marker> markers = session.Markers;
-                int position1 = -1;
+                int markedFrame = -1;
                 if (markers.Count > 0)
                 {
                     for (int i = 0; i < markers.Count; i++)
                     {
                         if (markers[i].Label.Name == "StartOFBallFlight")
                         {
-                            position1 = markers[i].FrameNo;
+                            markedFrame = markers[i].FrameNo;
                             break;
                         }
                     }
-                    if (position1 > 0)
+                    if (markedFrame > 0)
                     {
                         // The history point is flipped but not shifted to the pixel centre, unlike
                         // the current player point.
-                        PointD cog1 = this.formulaPack.Get(position1).Cog?.Clone();
-                        if (flipH && cog1 != null) cog1.X = f.Width - cog1.X;
-                        if (flipV && cog1 != null) cog1.Y = f.Height - cog1.Y;
-                        this.DrawHistoryCog(bmp, cog1);
+                        PointD markedCog = this.formulaPack.Get(markedFrame).Cog?.Clone();
+                        if (flipH && markedCog != null) markedCog.X = f.Width - markedCog.X;
+                        if (flipV && markedCog != null) markedCog.Y = f.Height - markedCog.Y;
+                        this.DrawHistoryCog(bmp, markedCog);
                     }
                 }
 
@@ -258,24 +258,24 @@ namespace Golf.Player._2D.Cog
             {
                 if (position - i > 0 && position - i < session.FramesCount)
                 {
-                    var f1 = this.formulaPack.Get(position - i).CogTrue?.Clone();
+                    var start = this.formulaPack.Get(position - i).CogTrue?.Clone();
                     // The pair reaches one frame ahead, so at the last allowed index it asks for
                     // frame FramesCount.
-                    var f2 = this.formulaPack.Get(position - i + 1).CogTrue?.Clone();
-                    if (f1 != null && f2 != null)
+                    var end = this.formulaPack.Get(position - i + 1).CogTrue?.Clone();
+                    if (start != null && end != null)
                     {
                         if (flipH)
                         {
-                            f1.X = frame.Width - f1.X;
-                            f2.X = frame.Width - f2.X;
+                            start.X = frame.Width - start.X;
+                            end.X = frame.Width - end.X;
                         }
                         if (flipV)
                         {
-                            f1.Y = frame.Height - f1.Y;
-                            f2.Y = frame.Height - f2.Y;
+                            start.Y = frame.Height - start.Y;
+                            end.Y = frame.Height - end.Y;
                         }
 
-                        this.DrawTraceLine(image, f1, f2, Color.FromArgb(100, 100, 100), false);
+                        this.DrawTraceLine(image, start, end, Color.FromArgb(100, 100, 100), false);
                     }
                 }
             }
