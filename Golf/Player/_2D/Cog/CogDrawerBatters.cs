@@ -478,10 +478,8 @@ namespace Golf.Player._2D.Cog
                     };
                 }
 
-                Pen linePen = pen;
-
                 graphics.DrawLines(
-                    linePen,
+                    pen,
                     new[]
                     {
                         ToScreen(start),
@@ -596,7 +594,7 @@ namespace Golf.Player._2D.Cog
             {
                 if (graphics != null)
                 {
-                    ((IDisposable) graphics).Dispose();
+                    graphics.Dispose();
                 }
             }
         }
