@@ -240,9 +240,9 @@ namespace Golf.Player._2D.Cog
 
             if (appSetting.ShowInsideLegCoG && insideLegCogs != null)
             {
-                foreach (PointD insideLegsCenterOriginal in insideLegCogs)
+                foreach (PointD insideLegCog in insideLegCogs)
                 {
-                    DrawInsideLegCog(bmp, insideLegsCenterOriginal);
+                    DrawInsideLegCog(bmp, insideLegCog);
                 }
             }
 
