@@ -46,7 +46,7 @@ namespace Golf.Player._2D
             _cogDrawerInsideLeg = new CogDrawerInsideLeg(settings, formulaPack);
         }
 
-        public Image2DData PrepareBitmap(IDataFrame frame, ColorPalette palette, FrameMask activeMask, DrawnMaskCollection selections, Rectangle displayRectangle, int position, bool drawCogInsideLeg, double studentWeight, ISession session, AppCurrentType appState)
+        public Image2DData PrepareBitmap(IDataFrame frame, ColorPalette palette, FrameMask activeMask, DrawnMaskCollection selections, Rectangle displayRectangle, int position, bool drawCogInsideLeg, double studentWeight, ISession session, AppCurrentType appType)
         {
             var appSetting = AppSetting.Create();
             var flipHorizontal = appSetting.BoardFlipHorizontal;
@@ -55,16 +55,16 @@ namespace Golf.Player._2D
 
             var bitmap = PrepareBitmap(imageData);
 
-            switch (appState)
+            switch (appType)
             {
                 case AppCurrentType.Sessions:
                 {
                     var width = bitmap.Width * 4 / 3;
                     var height = bitmap.Height * 2;
-                    var pitcherSize = bitmap.Width / frame.Width;
+                    var cellSize = bitmap.Width / frame.Width;
                     var sign = flipHorizontal ? -1 : 1;
                     var dxPix = sign > 0 ? 6 : 2;
-                    double xPos = (width - sign * bitmap.Width) / 2 - dxPix * pitcherSize;
+                    double xPos = (width - sign * bitmap.Width) / 2 - dxPix * cellSize;
                     var resultBitmap = new Bitmap(width, height);
                     using (var graphics = Graphics.FromImage(resultBitmap))
                     {
@@ -79,13 +79,13 @@ namespace Golf.Player._2D
                         if (drawCogInsideLeg)
                             _cogDrawerInsideLeg.DrawPitcher(frame, displayRectangle.Size, bitmap, position, imageData, flipHorizontal, flipVertical, session);
 
-                        var dancoko = Color.FromArgb(255, 44, 44, 44);
-                        MakeTransparent(bitmap, dancoko, 2);
+                        var transparentColor = Color.FromArgb(255, 44, 44, 44);
+                        MakeTransparent(bitmap, transparentColor, 2);
 
                         graphics.DrawImage(bitmap, new Rectangle((width - bitmap.Width) / 2, (height - bitmap.Height) / 2, bitmap.Width, bitmap.Height));
 
                         graphics.FillRectangle(new SolidBrush(Color.FromArgb(200, 255, 255, 255)),
-                            new Rectangle((int)(xPos), (height - bitmap.Height) / 2, 8 * pitcherSize, bitmap.Height));
+                            new Rectangle((int)(xPos), (height - bitmap.Height) / 2, 8 * cellSize, bitmap.Height));
                     }
                     // Only its copy in the wider image is shown.
                     bitmap.Dispose();
