@@ -129,10 +129,10 @@ namespace Golf.Player._2D
             var vis = CalculateVisiblePars(_settings, displayRectangle, frame.Size, GetAlphabets(), sensorSize);
             var cutted = _frameOffsetter.ApplyOffsetAndCut(frame, vis.VisiblePartOfDataFrame.Location, vis.VisiblePartOfDataFrame.Size);
             var cuttedMask = activeMask?.applyOffsetAndCut(vis.VisiblePartOfDataFrame.Location, vis.VisiblePartOfDataFrame.Size);
-            var white = Enumerable.Repeat(palette.getArgbColor(12), vis.VizSize.Capacity()).ToArray();
-            FrameRasterizer.rasterizeWoFlipAndRotate(cutted, _settings, palette, white, vis.VizSize, cuttedMask, 
+            var pixels = Enumerable.Repeat(palette.getArgbColor(12), vis.VizSize.Capacity()).ToArray();
+            FrameRasterizer.rasterizeWoFlipAndRotate(cutted, _settings, palette, pixels, vis.VizSize, cuttedMask, 
                 studentWeight, null);
-            var buffer = FillBuffer(_settings, white, vis.VizSize);
+            var buffer = FillBuffer(_settings, pixels, vis.VizSize);
             if (_settings.DrawText)
                 DrawPressure(buffer, cutted, cuttedMask, vis, _settings);
             vis.Buffer = buffer;
@@ -190,14 +190,14 @@ namespace Golf.Player._2D
             return rasterAlphabets;
         }
 
-        private unsafe byte[] FillBuffer(DrawPreferences2D dp, int[] outbuf, Size visSize)
+        private unsafe byte[] FillBuffer(DrawPreferences2D dp, int[] pixels, Size visSize)
         {
-            var buf = new byte[outbuf.Length << 2];
+            var buf = new byte[pixels.Length << 2];
 
-            var pixelStockWidth = visSize.Width;
+            var width = visSize.Width;
             var height = visSize.Height;
 
-            fixed (int* pintbuf = outbuf)
+            fixed (int* pintbuf = pixels)
             {
                 fixed (byte* bp = buf)
                 {
@@ -207,14 +207,14 @@ namespace Golf.Player._2D
                         if (dp.RotateDegree == 0)
                         {
                             for (int ih = 0, ii = 0; ih < height; ih++)
-                                for (var iw = 0; iw < pixelStockWidth; iw++, ii++)
-                                    intbuf[ii] = outbuf[ih * pixelStockWidth + iw];
+                                for (var iw = 0; iw < width; iw++, ii++)
+                                    intbuf[ii] = pixels[ih * width + iw];
                         }
                         else
                         {
                             for (int ih = height - 1, ii = 0; ih >= 0; ih--)
-                                for (var iw = pixelStockWidth - 1; iw >= 0; iw--, ii++)
-                                    intbuf[ii] = outbuf[ih * pixelStockWidth + iw];
+                                for (var iw = width - 1; iw >= 0; iw--, ii++)
+                                    intbuf[ii] = pixels[ih * width + iw];
                         }
                     }
                     else
@@ -222,15 +222,15 @@ namespace Golf.Player._2D
                         if (dp.RotateDegree == 0)
                         {
                             for (int ih = 0, ii = 0; ih < height; ih++)
-                                for (var iw = pixelStockWidth - 1; iw >= 0; iw--, ii++)
-                                    intbuf[ii] = outbuf[ih * pixelStockWidth + iw];
+                                for (var iw = width - 1; iw >= 0; iw--, ii++)
+                                    intbuf[ii] = pixels[ih * width + iw];
 
                         }
                         else
                         {
                             for (int ih = height - 1, ii = 0; ih >= 0; ih--)
-                                for (var iw = 0; iw < pixelStockWidth; iw++, ii++)
-                                    intbuf[ii] = outbuf[ih * pixelStockWidth + iw];
+                                for (var iw = 0; iw < width; iw++, ii++)
+                                    intbuf[ii] = pixels[ih * width + iw];
                         }
                     }
                 }
