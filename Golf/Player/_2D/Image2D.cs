@@ -253,40 +253,40 @@ namespace Golf.Player._2D
             int additCut = 0;
             int additOut = 0;
 
-            var lbd = new Point(Math.Max((int)(displayRectangle.X / unitSize.Width - additOut), 0),
+            var firstCell = new Point(Math.Max((int)(displayRectangle.X / unitSize.Width - additOut), 0),
                                Math.Max((int)(displayRectangle.Y / unitSize.Height - additOut), 0));
-            var rbd = (settings.RotateDegree % 180 == 0)
+            var lastCell = (settings.RotateDegree % 180 == 0)
                             ? new Point((int)Math.Min(displayRectangle.Right / unitSize.Width + additCut + additOut, frameSize.Width - 1),
                                 (int)Math.Min(displayRectangle.Bottom / unitSize.Height + additCut + additOut, frameSize.Height - 1))
                             : new Point((int)Math.Min(displayRectangle.Right / unitSize.Width + additCut + additOut, frameSize.Height - 1),
                                 (int)Math.Min(displayRectangle.Bottom / unitSize.Height + additCut + additOut, frameSize.Width - 1));
-            Point poli = new Point((int)(lbd.X * unitSize.Width), (int)(lbd.Y * unitSize.Height));
-            Point poru = new Point((int)((rbd.X + 1) * unitSize.Width + additCut), (int)((rbd.Y + 1) * unitSize.Height + additCut));
-            Rectangle rc2 = Rectangle.Empty;
+            Point startPixel = new Point((int)(firstCell.X * unitSize.Width), (int)(firstCell.Y * unitSize.Height));
+            Point endPixel = new Point((int)((lastCell.X + 1) * unitSize.Width + additCut), (int)((lastCell.Y + 1) * unitSize.Height + additCut));
+            Rectangle visiblePart = Rectangle.Empty;
 
-            var width = rbd.X - lbd.X + 1;
-            var height = rbd.Y - lbd.Y + 1;
+            var width = lastCell.X - firstCell.X + 1;
+            var height = lastCell.Y - firstCell.Y + 1;
 
-            var maxBmpWidth = Math.Min(sizeAfterRotating.Width - poli.X, poru.X - poli.X);
-            var maxBmpHeight = Math.Min(sizeAfterRotating.Height - poli.Y, poru.Y - poli.Y);
+            var maxBmpWidth = Math.Min(sizeAfterRotating.Width - startPixel.X, endPixel.X - startPixel.X);
+            var maxBmpHeight = Math.Min(sizeAfterRotating.Height - startPixel.Y, endPixel.Y - startPixel.Y);
 
-            var screenRectangle = new Rectangle(poli.X, poli.Y, maxBmpWidth, maxBmpHeight);
+            var screenRectangle = new Rectangle(startPixel.X, startPixel.Y, maxBmpWidth, maxBmpHeight);
 
             if (settings.Flip)
             {
                 switch (settings.RotateDegree)
                 {
                     case 0:
-                        rc2 = new Rectangle((frameSize.Width - rbd.X - 1), lbd.Y, width, height);
+                        visiblePart = new Rectangle((frameSize.Width - lastCell.X - 1), firstCell.Y, width, height);
                         break;
                     case 90:
-                        rc2 = new Rectangle(frameSize.Width - rbd.Y - 1, frameSize.Height - rbd.X - 1, height, width);
+                        visiblePart = new Rectangle(frameSize.Width - lastCell.Y - 1, frameSize.Height - lastCell.X - 1, height, width);
                         break;
                     case 180:
-                        rc2 = new Rectangle(lbd.X, frameSize.Height - rbd.Y - 1, width, height);
+                        visiblePart = new Rectangle(firstCell.X, frameSize.Height - lastCell.Y - 1, width, height);
                         break;
                     case 270:
-                        rc2 = new Rectangle(lbd.Y, lbd.X, height, width);
+                        visiblePart = new Rectangle(firstCell.Y, firstCell.X, height, width);
                         break;
                 }
             }
@@ -295,16 +295,16 @@ namespace Golf.Player._2D
                 switch (settings.RotateDegree)
                 {
                     case 0:
-                        rc2 = new Rectangle(lbd.X, lbd.Y, width, height);
+                        visiblePart = new Rectangle(firstCell.X, firstCell.Y, width, height);
                         break;
                     case 90:
-                        rc2 = new Rectangle(lbd.Y, frameSize.Height - rbd.X - 1, height, width);
+                        visiblePart = new Rectangle(firstCell.Y, frameSize.Height - lastCell.X - 1, height, width);
                         break;
                     case 180:
-                        rc2 = new Rectangle(frameSize.Width - rbd.X - 1, frameSize.Height - rbd.Y - 1, width, height);
+                        visiblePart = new Rectangle(frameSize.Width - lastCell.X - 1, frameSize.Height - lastCell.Y - 1, width, height);
                         break;
                     case 270:
-                        rc2 = new Rectangle(frameSize.Width - rbd.Y - 1, lbd.X, height, width);
+                        visiblePart = new Rectangle(frameSize.Width - lastCell.Y - 1, firstCell.X, height, width);
                         break;
                 }
             }
@@ -314,7 +314,7 @@ namespace Golf.Player._2D
 
             var fontsize = GetFontSize(unitSize.Width, alphabets);
 
-            return new ImageVisiblePars(rc2, screenRectangle, sizeAfterOffset)
+            return new ImageVisiblePars(visiblePart, screenRectangle, sizeAfterOffset)
             {
                 Size = new Size(resultSize.Width, resultSize.Height),
                 UnitDrawSize = unitSize,
