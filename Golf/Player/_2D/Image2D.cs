@@ -180,11 +180,11 @@ namespace Golf.Player._2D
             for (var fontSize = MIN_FONT_SIZE; fontSize <= MAX_FONT_SIZE; fontSize++)
             {
                 rasterAlphabets[fontSize] = new Symbol[11];
-                var f = new Font("Small Fonts", fontSize, GraphicsUnit.Pixel);
+                var font = new Font("Small Fonts", fontSize, GraphicsUnit.Pixel);
                 if (fontSize < 9)
                     rasterAlphabets[fontSize] = Symbol.getSymbols(Symbol.SmallFont6);
                 else
-                    rasterAlphabets[fontSize] = Symbol.getSymbols(f, Symbol.alphabet);
+                    rasterAlphabets[fontSize] = Symbol.getSymbols(font, Symbol.alphabet);
             }
 
             return rasterAlphabets;
@@ -436,23 +436,23 @@ namespace Golf.Player._2D
             var str = data < 1000 ? (data).ToString("#0.#", CultureInfo.InvariantCulture) : ((int)data).ToString();
 
             //calculate width
-            Symbol[] cSymbols = vis.Alphabet;
-            var w1 = cSymbols[0].getWidth(); //number width
-            var w2 = cSymbols[10].getWidth(); //symbol "." width
+            Symbol[] symbols = vis.Alphabet;
+            var digitWidth = symbols[0].getWidth(); //number width
+            var pointWidth = symbols[10].getWidth(); //symbol "." width
 
             int dx;
             if (str.Contains("."))
-                dx = (str.Length - 1) * w1 + w2;
+                dx = (str.Length - 1) * digitWidth + pointWidth;
             else
-                dx = str.Length * w1;
+                dx = str.Length * digitWidth;
 
             if (dx >= width || vis.FontSize >= height)
             {
                 if (str.Contains("."))
                 {
-                    var dat = (int)(data + 0.5);
-                    str = dat.ToString();
-                    dx = str.Length * w1;
+                    var rounded = (int)(data + 0.5);
+                    str = rounded.ToString();
+                    dx = str.Length * digitWidth;
                 }
 
                 if (dx >= width || vis.FontSize >= height)
@@ -462,10 +462,10 @@ namespace Golf.Player._2D
             x0 += (width - dx) / 2;
             y0 += (height - vis.FontSize) / 2;
 
-            foreach (char num1 in str)
+            foreach (char character in str)
             {
-                var ch = Symbol.getAlphabetInd(num1);
-                Symbol symbol = cSymbols[ch];
+                var index = Symbol.getAlphabetInd(character);
+                Symbol symbol = symbols[index];
                 symbol.PrintSymbol(buf, vis.Screen.Width, vis.Screen.Height, x0, y0);
                 x0 += symbol.getWidth();
             }
