@@ -129,10 +129,10 @@ namespace Golf.Player
             {
                 if (fullSession.Markers[i].Label.Name == "Click")
                 {
-                    var framNo = fullSession.Markers[i].FrameNo - (fullSession.FramesCount - cutSession.FramesCount);
+                    var frameNo = fullSession.Markers[i].FrameNo - (fullSession.FramesCount - cutSession.FramesCount);
                     // A click in the part cut away stays with the full session.
-                    if (framNo < 0) continue;
-                    AddMarker(cutSession, framNo, "Click");
+                    if (frameNo < 0) continue;
+                    AddMarker(cutSession, frameNo, "Click");
                 }
             }
         }
