@@ -886,34 +886,34 @@ namespace Golf.Player
         private void AddTwoDefaultCalibrationMasks(ISession session)
         {
             int x, y;
-            int firstXWhile = 15;
-            int secondYFrom = 0, secondYWhile = 15;
-            int firstYWhile = 5;
+            int xTo = 15;
+            int yFrom = 0, secondYEnd = 15;
+            int firstYTo = 5;
 
-            int firstYFrom;
+            int xFrom;
             switch (session.Device.GetDeviceInfo().ProductId)
             {
                 case 14:
                 case 15:
                 case 18:
-                    firstYFrom = 10;
+                    xFrom = 10;
                     break;
                 default:
-                    firstYFrom = 12;
+                    xFrom = 12;
                     break;
             }
 
             var firstMask = new DrawnMask(session.FrameSize,AppColor.Blue.Compatible(), "DefaultFirst");
             var secondMask = new DrawnMask(session.FrameSize, AppColor.Yellow.Compatible(), "DefaultSecond");
 
-            for (x = firstYFrom; x <= firstXWhile; x++)
+            for (x = xFrom; x <= xTo; x++)
             {
-                for (y = secondYFrom; y <= firstYWhile; y++)
+                for (y = yFrom; y <= firstYTo; y++)
                 {
                     firstMask.Set(x, y, true);
                 }
 
-                for (; y < secondYWhile; y++)
+                for (; y < secondYEnd; y++)
                 {
                     secondMask.Set(x, y, true);
                 }
