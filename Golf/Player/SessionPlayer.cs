@@ -500,8 +500,8 @@ namespace Golf.Player
 
         private void Replay(IAct act)
         {
-            var buffAct = (StartReplayAct)act;
-            ReplayAsync(buffAct.IsForward, buffAct.IsInfinity)
+            var replayAct = (StartReplayAct)act;
+            ReplayAsync(replayAct.IsForward, replayAct.IsInfinity)
                 .ContinueWith(t => _logger.Error(t.Exception), TaskContinuationOptions.OnlyOnFaulted);
         }
 
