@@ -78,7 +78,7 @@ namespace Golf.Player
             var appCurrent = Di.Get<IAppCurrent>();
             _formulaPack = new DynamicFormulaPack(appCurrent.Type);
 
-            var subscriber = (ICommandSubscriber)store;
+            ICommandSubscriber subscriber = store;
             subscriber.SubscribeCommand("SETTINGS_PACK_CHANGED", Refresh);
             subscriber.SubscribeCommand("STUDENT_SELECTED", StudentSelected);
             subscriber.SubscribeCommand(Act.DRAW_PREV, DrawPrevHandler);
