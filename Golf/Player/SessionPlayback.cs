@@ -158,7 +158,7 @@ namespace Golf.Player
                     {
                         // Cancelling the token ends this delay with TaskCanceledException, which
                         // the handler below absorbs.
-                        await Task.Delay(Convert.ToInt32(duration), cancellationToken).ConfigureAwait(false);
+                        await Task.Delay(duration, cancellationToken).ConfigureAwait(false);
                         lastTimeStamp = _session.Data.GetFrameInfo(_session.CurrentFrameNo).TimeStamp;
                     }
 
