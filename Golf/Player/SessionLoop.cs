@@ -21,14 +21,14 @@ namespace Golf.Player
         public ISessionData DataRaw { get; private set; }
 
         private readonly ISession _session;
-        private readonly int _framesLimit;
+        private readonly int _loopSeconds;
         private readonly object _lock=new object();
 
         public SessionLoop(IFormulaPack formulaPack, ISession session,int loopSize)
         {
             _formulaPack = formulaPack;
             _session = session;
-            _framesLimit = loopSize;
+            _loopSeconds = loopSize;
         }
 
         public void AcceptFrames(IEnumerable<IDataFrame> frames)
@@ -40,7 +40,7 @@ namespace Golf.Player
                 // A loop size of zero or less disables trimming. With loopSize 10, frames
                 // accumulate until the duration exceeds 10 s; then frames 0 through FramesCount-1
                 // are removed at once rather than the oldest ones only.
-                if (_framesLimit > 0 && _session.GetDurationInSec() > _framesLimit)
+                if (_loopSeconds > 0 && _session.GetDurationInSec() > _loopSeconds)
                 {
                     _session.Remove(new Range(0, _session.FramesCount - 1));
                     // The formula pack is cleared together with the frames, so its state starts
