@@ -41,21 +41,19 @@ namespace Golf.Player._2D.Cog
         {
             var img = Math.Min(vis.UnitDrawSize.Height, vis.UnitDrawSize.Width) < 8 ? Resources.CenterOfGravity2DSmall_Image : Resources.CenterOfGravity2D_Image;
             var x = Math.Max(0, x0 - img.Width / 2);
-            var tmpx = Math.Min(vis.Size.Width, x0 + img.Width / 2);
+            var lastX = Math.Min(vis.Size.Width, x0 + img.Width / 2);
             var y = Math.Max(0, y0 - img.Height / 2);
         
-            var tmpy = Math.Min(vis.Size.Height, y0 + img.Height / 2);
+            var lastY = Math.Min(vis.Size.Height, y0 + img.Height / 2);
         
-            var roi = new Rectangle(Math.Max(0, (img.Width / 2 - x0)), Math.Max(0, (img.Height / 2 - y0)), tmpx - x + 1, tmpy - y + 1);
+            var roi = new Rectangle(Math.Max(0, (img.Width / 2 - x0)), Math.Max(0, (img.Height / 2 - y0)), lastX - x + 1, lastY - y + 1);
             var imageData = img.LockBits(roi, ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
             var data = (int*)imageData.Scan0;
 
-            if (buffer.Length < roi.Width * roi.Height * 4 / 1)
+            if (buffer.Length < roi.Width * roi.Height * 4)
             {
                 return;
             }
-
-            var tmp = buffer.Length;
 
             fixed (byte* p = buffer)
             {
@@ -67,7 +65,7 @@ namespace Golf.Player._2D.Cog
                         if ((value & 0xff000000) != 0)
                         {
                             var index = GetPlaneCoords(x + i, y + j, dp, vis) << 2;
-                            if (index >= tmp)
+                            if (index >= buffer.Length)
                                 continue;
                             *(int*)&p[index] = value;
                         }
