@@ -33,7 +33,7 @@ namespace Golf.Player._2D.Cog
         
             var offset = vis.UnitDrawSize.Width / 2.0f;
 
-            var blue = Color.Gray.ToArgb();
+            var gray = Color.Gray.ToArgb();
             foreach (var p in centers.Where(x => x != null))
             {
                 var x = (p.X - vis.VisiblePartOfDataFrame.X) / vis.SizeOfDataFrame.Width * vis.VizSize.Width;
@@ -44,15 +44,15 @@ namespace Golf.Player._2D.Cog
 
                 for (int i = 0; i < RADIUS; i++)
                 {
-                    var position2 = ((intY + i) * vis.VizSize.Width + intX);
-                    if (output.Length <= position2 + RADIUS || position2 < 0) break;
+                    var rowStart = ((intY + i) * vis.VizSize.Width + intX);
+                    if (output.Length <= rowStart + RADIUS || rowStart < 0) break;
 
                     for (int j = 0; j < RADIUS; j++)
                     {
                         // A column left or right of the image would land on the row before or after.
                         if (intX + j < 0 || intX + j >= vis.VizSize.Width) continue;
-                        var position1 = position2 + j;
-                        output[position1] = blue;
+                        var index = rowStart + j;
+                        output[index] = gray;
                     }
                 }
             }
