@@ -65,9 +65,9 @@ namespace Golf.Player.Score
 
         public void ShowPercent(double rate, bool flip, double rightAngle, double leftAngle, double distance)
         {
-            var rr = ToInt32(rate);
-            LeftRate = flip ? 100 - rr : rr;
-            RightRate = flip ? rr : 100 - rr;
+            var roundedRate = ToInt32(rate);
+            LeftRate = flip ? 100 - roundedRate : roundedRate;
+            RightRate = flip ? roundedRate : 100 - roundedRate;
             LeftAngle = $"{180 - (flip ? rightAngle: leftAngle)}°";
             RightAngle = $"{180 - (flip ? leftAngle : rightAngle)}°";
             Distance = $"Distance: {(distance - (distance % 12)) / 12}′ {distance % 12}″";
