@@ -71,8 +71,7 @@ namespace Golf.Player.Score
             _leftMask = maskCollection.Count > 1 ? maskCollection[1] : maskCollection[0];
             _rightMask = maskCollection.Count > 2 ? maskCollection[2] : maskCollection[0];
 
-            var appsetting = AppSetting.Create();
-            _boardFlip = appsetting.BoardFlipHorizontal;
+            _boardFlip = AppSetting.Create().BoardFlipHorizontal;
 
             _control.Setup(_leftMask, _rightMask, _boardFlip);
         }
