@@ -28,9 +28,9 @@ namespace Golf.Player.SensorGripBaseballView
             AppendUi(parentControl);
             _uiThread = Di.Get<IUiThread>();
 
-            var app_store = Di.Get<IAppStore>();
+            var store = Di.Get<IAppStore>();
 
-            app_store.SubscribeCommand("BOARD_FLIP_CHANGED", FlipDevice);
+            store.SubscribeCommand("BOARD_FLIP_CHANGED", FlipDevice);
         }
 
         #endregion
@@ -109,11 +109,11 @@ namespace Golf.Player.SensorGripBaseballView
             }
 
             var state = Di.Get<IAppStore>().GetState();
-            var ts = _pack.Get(frameNumber).SessionTime;
+            var sessionTime = _pack.Get(frameNumber).SessionTime;
 
             if (state.Mode == AppMode.TakingMenu)
             {
-                _control.ShowCalibration(ts);
+                _control.ShowCalibration(sessionTime);
 
                 _uiThread.Execute(() => {
                     ((ChildView)_parentControl).TitleControl.Content = "PROGRESS";
@@ -128,11 +128,11 @@ namespace Golf.Player.SensorGripBaseballView
             _distance = _pack.Get(frameNumber).Distance;
             var lead = _pack.Get(frameNumber).PressureLeft;
             var power = _pack.Get(frameNumber).PressureRight;
-            _lead_pct = 10000 * lead / _leadMax;
-            _power_pct = 10000 * power / _powerMax;
+            _leadPercent = 10000 * lead / _leadMax;
+            _powerPercent = 10000 * power / _powerMax;
 
             _control.ShowScore();
-            _control.ShowPercent(_leftPercent, _lead_pct, _power_pct, _distance);
+            _control.ShowPercent(_leftPercent, _leadPercent, _powerPercent, _distance);
 
             _uiThread.Execute(() => {
                 ((ChildView)_parentControl).TitleControl.Content = "BALANCE";
@@ -173,8 +173,8 @@ namespace Golf.Player.SensorGripBaseballView
         private double _distance;
         private int _leadMax;
         private int _powerMax;
-        private double _lead_pct;
-        private double _power_pct;
+        private double _leadPercent;
+        private double _powerPercent;
 
         #endregion
     }
