@@ -63,10 +63,10 @@ namespace Golf.Player.AutoStart
             if (IsDisabled)
                 return;
 
-            var f = _pack.Get(frameNumber);
+            var formulaFrame = _pack.Get(frameNumber);
 
-            var pressure = f.AutoPressureTotal;
-            var totalPressure = f.PressureTotal;
+            var pressure = formulaFrame.AutoPressureTotal;
+            var totalPressure = formulaFrame.PressureTotal;
 
             CheckToStopSession(pressure, totalPressure, frame);
         }
@@ -87,8 +87,7 @@ namespace Golf.Player.AutoStart
                 if (_lowPressureCounter > MAX_LOW_PRESSURE_CHECKS)
                 {
                     IsActive = false;
-                    var sessionId = -1;
-                    _dispatcher.Dispatch(new AutoStopAct(sessionId, true));
+                    _dispatcher.Dispatch(new AutoStopAct(-1, true));
                     System.Threading.Thread.Sleep(1000);
                     _dispatcher.Dispatch(new ChangeModeAct(AppMode.OPEN_SESSION));
                     System.Threading.Thread.Sleep(3000);
