@@ -221,7 +221,7 @@ namespace Golf.Player.TrackBar
             MouseMove += trackMouseMove;
         }
 
-        private double xToWidth(double x)
+        private double clampToTrack(double x)
         {
             if (x < 0)
                 return 0;
@@ -241,7 +241,7 @@ namespace Golf.Player.TrackBar
 
         private void setThumbPosition(double x)
         {
-            x = xToWidth(x);
+            x = clampToTrack(x);
             ProgressLine.Width = x;
             EmptyLine.Width = Track.ActualWidth - x;
             Canvas.SetLeft(EmptyLine, x);
@@ -256,7 +256,7 @@ namespace Golf.Player.TrackBar
         {
             if (x < 1)
                 return 0;
-            return Convert.ToInt32((xToWidth(x) / Track.ActualWidth) * _maxFrameNo);
+            return Convert.ToInt32((clampToTrack(x) / Track.ActualWidth) * _maxFrameNo);
         }
     }
 }
