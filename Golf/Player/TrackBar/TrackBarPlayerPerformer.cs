@@ -48,7 +48,7 @@ namespace Golf.Player.TrackBar
         }
 
 
-        private void RedrawMarkers(IAct obj)
+        private void RedrawMarkers(IAct act)
         {
             _uiThread.Execute(() => _view.ShowMarkers(_session.Markers));
         }
