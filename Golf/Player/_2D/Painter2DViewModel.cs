@@ -170,38 +170,38 @@ namespace Golf.Player._2D
     {
         public Toolbar2DTextButton()
         {
-            Binding binding = new Binding
+            Binding isSelectedBinding = new Binding
             {
                 Source = this,
                 Path = new PropertyPath("Props.IsSelected", new object[0]),
                 Mode = BindingMode.TwoWay,
                 UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
             };
-            BindingOperations.SetBinding(this, Toolbar2DTextButton.IsSelectedProperty, binding);
-            Binding binding2 = new Binding
+            BindingOperations.SetBinding(this, Toolbar2DTextButton.IsSelectedProperty, isSelectedBinding);
+            Binding isEnabledBinding = new Binding
             {
                 Source = this,
                 Path = new PropertyPath("Props.IsEnabled", new object[0]),
                 Mode = BindingMode.TwoWay,
                 UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
             };
-            BindingOperations.SetBinding(this, Button.IsEnabledProperty, binding2);
-            Binding binding3 = new Binding
+            BindingOperations.SetBinding(this, Button.IsEnabledProperty, isEnabledBinding);
+            Binding commandBinding = new Binding
             {
                 Source = this,
                 Path = new PropertyPath("Props.Command", new object[0]),
                 Mode = BindingMode.TwoWay,
                 UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
             };
-            BindingOperations.SetBinding(this, Button.CommandProperty, binding3);
-            Binding binding4 = new Binding
+            BindingOperations.SetBinding(this, Button.CommandProperty, commandBinding);
+            Binding visibilityBinding = new Binding
             {
                 Source = this,
                 Path = new PropertyPath("Props.Visibility", new object[0]),
                 Mode = BindingMode.TwoWay,
                 UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
             };
-            BindingOperations.SetBinding(this, Button.VisibilityProperty, binding4);
+            BindingOperations.SetBinding(this, Button.VisibilityProperty, visibilityBinding);
         }
 
         public static readonly DependencyProperty IsSelectedProperty = DependencyProperty.Register("IsSelected", typeof(bool), typeof(Toolbar2DTextButton), new FrameworkPropertyMetadata(false));
