@@ -47,21 +47,21 @@ namespace Golf.Bl.Devices
             _dispatcher = Di.Get<IDispatcher>();
             _logger = Di.Get<ILogger>();
             #region dynamic plug/unplug device handler
-            Task.Run(() => Test());
+            Task.Run(() => WatchDeviceArrival());
 
             #endregion
         }
 
-        private void Test()
+        private void WatchDeviceArrival()
         {
-            ManagementEventWatcher w = null;
-            WqlEventQuery q;
-            q = new WqlEventQuery("SELECT * FROM Win32_DeviceChangeEvent WHERE EventType = 2");
-            w = new ManagementEventWatcher();
-            w.EventArrived += new EventArrivedEventHandler(watcher_EventArrived);
-            w.Query = q;
-            w.Start();
-            w.WaitForNextEvent();
+            ManagementEventWatcher watcher = null;
+            WqlEventQuery query;
+            query = new WqlEventQuery("SELECT * FROM Win32_DeviceChangeEvent WHERE EventType = 2");
+            watcher = new ManagementEventWatcher();
+            watcher.EventArrived += new EventArrivedEventHandler(watcher_EventArrived);
+            watcher.Query = query;
+            watcher.Start();
+            watcher.WaitForNextEvent();
         }
 
         private void watcher_EventArrived(object sender, EventArrivedEventArgs e)
@@ -291,9 +291,9 @@ namespace Golf.Bl.Devices
 
             _logger.Log($"We found {tmp.Count} devices");
 
-            for (var frame = 0; frame < tmp.Count; frame++)
+            for (var i = 0; i < tmp.Count; i++)
             {
-                _logger.Log($"{frame} device = {tmp[frame].SerialNumber.Code}, port = {tmp[frame].Port}");
+                _logger.Log($"{i} device = {tmp[i].SerialNumber.Code}, port = {tmp[i].Port}");
             }
             var mxdLoader = SdkServiceLocator.MxdFileLoader();
 
@@ -319,42 +319,42 @@ namespace Golf.Bl.Devices
                 var thePort = "";
                 var thePid = 0;
                 _logger.Log("parsing " + fileName + " ...");
-                var i3 = fileName.Split('_');
-                if (i3[0].Equals("CBAT") == false &&
-                    i3[0].Equals("BBAT") == false &&
-                    i3[0].Equals("CLUB") == false)
+                var nameParts = fileName.Split('_');
+                if (nameParts[0].Equals("CBAT") == false &&
+                    nameParts[0].Equals("BBAT") == false &&
+                    nameParts[0].Equals("CLUB") == false)
                 {
                     _logger.Log(" ... this file is not (BBAT|CBAT|CLUB) driverFile, next"); continue; // parse only driversFiles
                 }
-                var indx = 1;
-                var s = indx < i3.Length ? i3[indx] : string.Empty;
+                var partIndex = 1;
+                var part = partIndex < nameParts.Length ? nameParts[partIndex] : string.Empty;
 
                 var error = 0;
-                while (s.Length > 1 && s[0] == 'S' && s[1] == 'N')
+                while (part.Length > 1 && part[0] == 'S' && part[1] == 'N')
                 {
-                    var k = s.Substring(2);
-                    var found2 = 0;
+                    var serial = part.Substring(2);
+                    var deviceFound = 0;
                     for (var j = 0; j < tmp.Count; j++)
                     {
-                        if (int.Parse(k).ToString() == tmp[j].SerialNumber.Code)
+                        if (int.Parse(serial).ToString() == tmp[j].SerialNumber.Code)
                         {
                             if (thePort.Length > 0) thePort += "|";
                             thePort += tmp[j].Port;
                             thePid = tmp[j].ProductId;
-                            found2 = 1;
+                            deviceFound = 1;
                             break;
                         }
                     }
-                    if (found2 == 0)
+                    if (deviceFound == 0)
                     {
                         error = 1;
-                        _logger.Log(" ... device SN" + k + " is not connected, skip this file");
+                        _logger.Log(" ... device SN" + serial + " is not connected, skip this file");
                         break;
                     }
-                    s = ++indx < i3.Length ? i3[indx] : string.Empty;
+                    part = ++partIndex < nameParts.Length ? nameParts[partIndex] : string.Empty;
                 }
                 if (error == 1) continue;
-                if (indx == 1)
+                if (partIndex == 1)
                 {
                     _logger.Log(" ... file has incorrect name (no SN section), skip this file"); continue;
                 }
