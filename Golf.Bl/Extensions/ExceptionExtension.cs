@@ -15,18 +15,18 @@ namespace Golf.Bl.Extensions
             var aggEx = exception as AggregateException;
             if (aggEx != null)
             {
-                var tmpException = "";
+                var message = "";
                 var isFirst = true;
                 foreach (var ex in aggEx.InnerExceptions)
                 {
                     if (isFirst)
                         isFirst = false;
                     else
-                        tmpException += "\r\n";
+                        message += "\r\n";
 
-                    tmpException += ex.ExceptionToString();
+                    message += ex.ExceptionToString();
                 }
-                return tmpException;
+                return message;
             }
 
             return exception.ToString();
