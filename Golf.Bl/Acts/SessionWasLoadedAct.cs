@@ -7,7 +7,7 @@ namespace Golf.Bl.Acts
     {
         public ISession Session { get; }
 
-        public string Code => "SESSION_WAS_LOADED";
+        public string Code => Act.SESSION_WAS_LOADED;
 
         public SessionWasLoadedAct(ISession session)
         {

@@ -5,7 +5,7 @@ namespace Golf.Bl.Acts
 {
     public struct SettingsPackChangedAct : _Acts_.IAct
     {
-        public string Code => "SETTINGS_PACK_CHANGED";
+        public string Code => Act.SETTINGS_PACK_CHANGED;
 
         public _Settings_.SettingsPack Pack { get; set; }
 
