@@ -38,18 +38,18 @@ namespace Golf.DynamicMask.Objects {
             }
         }
 
-        public bool Сheck(ColumnRange edge) {
-            int a = edge.col;
-            int b = edge.start;
-            int c = edge.end;
-            if (col == a) {
+        public bool Touches(ColumnRange edge) {
+            int edgeCol = edge.col;
+            int edgeStart = edge.start;
+            int edgeEnd = edge.end;
+            if (col == edgeCol) {
                 // same columns
-                return start - Threshold <= c && !(end + Threshold < b);
-            } else if (col + 1 <= a && a <= col + Threshold) {
-                return (b.IsWithinRange(start - Threshold, end + Threshold) ||
-                        c.IsWithinRange(start - Threshold, end + Threshold) ||
-                        start.IsWithinRange(b - Threshold, c + Threshold) ||
-                        end.IsWithinRange(b - Threshold, c + Threshold));
+                return start - Threshold <= edgeEnd && !(end + Threshold < edgeStart);
+            } else if (col + 1 <= edgeCol && edgeCol <= col + Threshold) {
+                return (edgeStart.IsWithinRange(start - Threshold, end + Threshold) ||
+                        edgeEnd.IsWithinRange(start - Threshold, end + Threshold) ||
+                        start.IsWithinRange(edgeStart - Threshold, edgeEnd + Threshold) ||
+                        end.IsWithinRange(edgeStart - Threshold, edgeEnd + Threshold));
             }
             return false;
         }
@@ -77,10 +77,10 @@ namespace Golf.DynamicMask.Objects {
         object ICloneable.Clone() => Clone();
 
         /// <summary>
-        /// Overwrites any earlier reading for row x.
+        /// Overwrites any earlier reading for the row.
         /// </summary>
-        public void SetPressure(int x, ushort pressure) {
-            pressures[x] = pressure;
+        public void SetPressure(int row, ushort pressure) {
+            pressures[row] = pressure;
         }
     }
 }

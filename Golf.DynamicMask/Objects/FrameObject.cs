@@ -41,7 +41,7 @@ namespace Golf.DynamicMask.Objects
         public bool TryMerge(FrameObject line)
         {
             // Does the line's edge meet one of our edges?
-            var anyActiveEdge = activeEdges.Any(c => c.Сheck(line.currentEdge));
+            var anyActiveEdge = activeEdges.Any(c => c.Touches(line.currentEdge));
             if (anyActiveEdge == false) return false;
 
             var clone = new ColumnRange(line.currentEdge);
