@@ -27,7 +27,7 @@ namespace Golf.DynamicMask.Objects
     /// </summary>
     public class LegsHolder
     {
-        private const double INCHES_TO_CENTIMETERS = 0.393701;
+        private const double CENTIMETERS_TO_INCHES = 0.393701;
         /// <summary>
         /// The constructor ignores legsState, so this instance differs from others only by being
         /// shared.
@@ -68,7 +68,7 @@ namespace Golf.DynamicMask.Objects
             if (units == Units.Inches)
             {
                 // Multiplying centimetres by 0.393701 converts them to inches.
-                result *= INCHES_TO_CENTIMETERS;
+                result *= CENTIMETERS_TO_INCHES;
             }
 
             return System.Math.Round(result);
@@ -112,25 +112,25 @@ namespace Golf.DynamicMask.Objects
                                     System.Math.Pow(one.Y * disY - two.Y * disY, 2)) / 10;
         }
 
-        public double LeftAngle(bool b)
+        public double LeftAngle(bool notRotated)
         {
             // Needs exactly four inner centres: indices 0 and 1 belong to the left foot, 2 and 3
             // to the right. Any other count gives 0.
             if (this.insideLegsCenters.Count == 4)
             {
                 return AngleBetweenTwoLines(this.insideLegsCenters[1], this.insideLegsCenters[0],
-                    leftGravityCenter, rightGravityCenter, !b);
+                    leftGravityCenter, rightGravityCenter, !notRotated);
             }
 
             return 0;
         }
 
-        public double RightAngle(bool b)
+        public double RightAngle(bool notRotated)
         {
             if (this.insideLegsCenters.Count == 4)
             {
                 return AngleBetweenTwoLines(this.insideLegsCenters[3], this.insideLegsCenters[2],
-                    rightGravityCenter, leftGravityCenter, !b);
+                    rightGravityCenter, leftGravityCenter, !notRotated);
             }
 
             return 0;
@@ -143,20 +143,19 @@ namespace Golf.DynamicMask.Objects
             PointD line2 = new PointD(end2.X - start2.X, end2.Y - start2.Y);
             // A zero-length line makes the cosine NaN. Rounding can push it just past ±1, so it is
             // held within ±1 for Acos.
-            double angle = (line1.X * line2.X + line1.Y * line2.Y) /
+            double cosine = (line1.X * line2.X + line1.Y * line2.Y) /
                            (System.Math.Sqrt(line1.X * line1.X + line1.Y * line1.Y) *
                             System.Math.Sqrt(line2.X * line2.X + line2.Y * line2.Y));
-            angle = System.Math.Max(-1, System.Math.Min(1, angle));
+            cosine = System.Math.Max(-1, System.Math.Min(1, cosine));
 
             // Negating the cosine gives 180 minus the angle.
             if (reversed)
             {
-                angle = -angle;
+                cosine = -cosine;
             }
 
-            double inDegrees = System.Math.Acos(angle) * 180 / System.Math.PI;
-            double output = System.Math.Round(inDegrees);
-            return output;
+            double inDegrees = System.Math.Acos(cosine) * 180 / System.Math.PI;
+            return System.Math.Round(inDegrees);
         }
     }
 }
