@@ -284,13 +284,13 @@ namespace Golf.DynamicMask.Objects
         public bool Match(FrameObject obj)
         {
             // Is any object's line inside leg`s bounds?
-            var fitsLeftLeg =
+            var fits =
                 (obj.minY.IsWithinRange(_currentMinY - MaxFrameDelta, _currentMaxY + MaxFrameDelta)
                  || obj.maxY.IsWithinRange(_currentMinY - MaxFrameDelta, _currentMaxY + MaxFrameDelta))
                 &&
                 (obj.minX.IsWithinRange(_currentMinX - MaxFrameDelta, _currentMaxX + MaxFrameDelta)
                  || obj.maxX.IsWithinRange(_currentMinX - MaxFrameDelta, _currentMaxX + MaxFrameDelta));
-            return fitsLeftLeg;
+            return fits;
         }
     }
 }
