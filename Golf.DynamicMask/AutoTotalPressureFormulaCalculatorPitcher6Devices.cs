@@ -26,25 +26,25 @@ namespace Golf.DynamicMask
         public void Calc(FormulaCalcTarget target)
         {
 
-            var scale = target.Frame;
-            var dataFrame = scale.GetArray();
+            var frame = target.Frame;
+            var array = frame.GetArray();
 
             double left = 0;
             double right = 0;
 
-            for (var col = 0; col < scale.Width; col++)
+            for (var col = 0; col < frame.Width; col++)
             {
-                for (var row = 0; row < scale.Height; row++)
+                for (var row = 0; row < frame.Height; row++)
                 {
                     if (col > 111)
                     {
                         // Cell values are divided by the frame scale, so sums are in scaled units
                         // rather than raw counts.
-                        left += dataFrame[(row * scale.Width) + col] / scale.Scale;
+                        left += array[(row * frame.Width) + col] / frame.Scale;
                     }
                     else if (col < 112)
                     {
-                        right += dataFrame[(row * scale.Width) + col] / scale.Scale;
+                        right += array[(row * frame.Width) + col] / frame.Scale;
                     }
                 }
             }
