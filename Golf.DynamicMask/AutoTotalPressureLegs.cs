@@ -70,7 +70,7 @@ namespace Golf.DynamicMask
 
             else if (objects.Count <= 2)
             {
-                List<LegMask> _prev = new List<LegMask>();
+                List<LegMask> legMaskList = new List<LegMask>();
                 foreach (var obj in objects)
                 {
                     LegMask mask = null;
@@ -82,7 +82,7 @@ namespace Golf.DynamicMask
                         {
                             mask = prev;
                             prev.Update(obj);
-                            _prev.Add(prev);
+                            legMaskList.Add(prev);
                             break;
                         }
                     }
@@ -91,9 +91,9 @@ namespace Golf.DynamicMask
                     {
                         // An unmatched object gets 1 if nothing is assigned yet, else the number
                         // opposite the first assigned mask.
-                        var newNumber = _prev.Count == 0 ? 1 : _prev[0]
+                        var newNumber = legMaskList.Count == 0 ? 1 : legMaskList[0]
                             .number == 1 ? 2 : 1;
-                        _prev.Add(new LegMask(obj, newNumber));
+                        legMaskList.Add(new LegMask(obj, newNumber));
                     }
                     else
                     {
@@ -102,24 +102,24 @@ namespace Golf.DynamicMask
                 }
                 // An unclaimed earlier mask is carried forward while the total does not exceed the
                 // object count, and its number becomes the state.
-                if (_previousLegState.Count > 0 && _previousLegState.Count + _prev.Count <= objects.Count)
+                if (_previousLegState.Count > 0 && _previousLegState.Count + legMaskList.Count <= objects.Count)
                 {
                     result = (LegsState)_previousLegState[0].number;
-                    _prev.Add(_previousLegState[0]);
+                    legMaskList.Add(_previousLegState[0]);
                 }
 
-                _previousLegState = _prev;
+                _previousLegState = legMaskList;
 
                 // With one tracked mask, its number picks which side of the holder is filled.
-                if (_prev.Count == 1 && result == LegsState.NoLegs)
+                if (legMaskList.Count == 1 && result == LegsState.NoLegs)
                 {
-                    result = (LegsState) _prev[0].number;
+                    result = (LegsState) legMaskList[0].number;
                     switch (result)
                     {
                         case LegsState.FirstLeg :
-                            return new LegsHolder(result){associatedObjectFirst = _prev[0].currentObject, legMask1 = _prev[0]};
+                            return new LegsHolder(result){associatedObjectFirst = legMaskList[0].currentObject, legMask1 = legMaskList[0]};
                         case LegsState.SecondLeg:
-                            return new LegsHolder(result){associatedObjectSecond = _prev[0].currentObject, legMask2 = _prev[0]};
+                            return new LegsHolder(result){associatedObjectSecond = legMaskList[0].currentObject, legMask2 = legMaskList[0]};
                     }
                 }
                 else
@@ -187,28 +187,28 @@ namespace Golf.DynamicMask
         private List<FrameObject> FindObjects(IDataFrame dataFrame)
         {
             var frameVector = dataFrame.GetArray();
-            var X = dataFrame.Width;
-            var Y = dataFrame.Height;
+            var width = dataFrame.Width;
+            var height = dataFrame.Height;
 
             var objects = new List<FrameObject>();
 
-            for (var x = 0; x < X; x++)
+            for (var x = 0; x < width; x++)
             {
                 var newFrameObject = new FrameObject();
                 var lineFrameObjects = new List<FrameObject>();
 
-                for (var y = 0; y < Y; y++)
+                for (var y = 0; y < height; y++)
                 {
                     // Indexed as x + y * Width, the same row-major layout as the calculators.
-                    var rw = x + (y * X);
+                    var index = x + (y * width);
 
-                    if (frameVector[rw] > 0)
+                    if (frameVector[index] > 0)
                     {
-                        if (!newFrameObject.AddToLine(x, y, frameVector[rw]))
+                        if (!newFrameObject.AddToLine(x, y, frameVector[index]))
                         {
                             lineFrameObjects.Add(newFrameObject);
                             newFrameObject = new FrameObject();
-                            newFrameObject.AddToLine(x, y, frameVector[rw]);
+                            newFrameObject.AddToLine(x, y, frameVector[index]);
                         }
                     }
                 }
@@ -278,7 +278,7 @@ namespace Golf.DynamicMask
                 }
             }
             // The runs of the last column become points too.
-            objects.ForEach(o => o.RightEdgeUpdate(X));
+            objects.ForEach(o => o.RightEdgeUpdate(width));
             return objects;
         }
         
