@@ -56,7 +56,7 @@ namespace Golf.DynamicMask
                 // Sums each column (index modulo width is the x) and keeps the x of every column
                 // whose sum is at least frame.Scale. With width 4, indices 0..7 fall into columns
                 // 0,1,2,3,0,1,2,3.
-                var last = array
+                var loadedColumns = array
                     .Select((el, i) => new
                     {
                         // x
@@ -75,15 +75,15 @@ namespace Golf.DynamicMask
                     .Select(a => a.Index)
                     .ToList();
 
-                if (last != null && last.Any())
+                if (loadedColumns != null && loadedColumns.Any())
                 {
                     // Walks the run of consecutive column indices from the start of the list; step
                     // stops on the last column before the first gap, or on the final column if
                     // there is no gap.
                     var step = 0;
-                    for (step = 0; step < last.Count - 1; step++)
+                    for (step = 0; step < loadedColumns.Count - 1; step++)
                     {
-                        if (last[step + 1] - last[step] != 1)
+                        if (loadedColumns[step + 1] - loadedColumns[step] != 1)
                         {
                             break;
                         }
@@ -91,20 +91,20 @@ namespace Golf.DynamicMask
 
                     // A step on the final column means there is no gap, so the frame is left
                     // unchanged.
-                    if (step < last.Count - 1)
+                    if (step < loadedColumns.Count - 1)
                     {
-                        var x1 = last[step];
-                        var x2 = last[step + 1];
+                        var x1 = loadedColumns[step];
+                        var x2 = loadedColumns[step + 1];
 
                         // Splits midway across the first gap. With columns 3,4,5 then 9, step is 2
                         // and the split is (5+9)/2 = 7.
-                        var width1 = (x1 + x2) / 2;
+                        var splitX = (x1 + x2) / 2;
                         // A split at 0 or at the full width would leave one side empty, so the
                         // frame is left unchanged.
-                        if (width1 > 0 && width1 < frame.Size.Width)
+                        if (splitX > 0 && splitX < frame.Size.Width)
                         {
-                            var rect1 = new Rectangle(0, 0, width1, frame.Size.Height);
-                            var rect2 = new Rectangle(width1, 0, frame.Size.Width, frame.Size.Height);
+                            var rect1 = new Rectangle(0, 0, splitX, frame.Size.Height);
+                            var rect2 = new Rectangle(splitX, 0, frame.Size.Width, frame.Size.Height);
 
                             var mask1 = new FrameMask(frame.Size, rect1);
                             var mask2 = new FrameMask(frame.Size, rect2);
