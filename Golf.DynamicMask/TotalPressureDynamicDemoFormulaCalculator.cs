@@ -206,8 +206,8 @@ namespace Golf.DynamicMask {
             var res = new List<PointD>();
             // A missing or non-numeric "trashhold" setting falls back to -1, so every point with
             // positive pressure is counted.
-            if (!int.TryParse(ConfigurationManager.AppSettings["trashhold"], out var thr)) {
-                thr = -1;
+            if (!int.TryParse(ConfigurationManager.AppSettings["trashhold"], out var threshold)) {
+                threshold = -1;
             }
             var count = 0;
             foreach (var frameObject in objects)
@@ -216,7 +216,7 @@ namespace Golf.DynamicMask {
                 var PointX = 0;
                 var PointY = 0;
                 foreach ( var point in frameObject.points.Values ) {
-                    if ( point.Pressure > thr ) {
+                    if ( point.Pressure > threshold ) {
                         PointX += point.X * point.Pressure;
                         PointY += point.Y * point.Pressure;
                         pressure += point.Pressure;
@@ -372,10 +372,10 @@ namespace Golf.DynamicMask {
             // The two 32 terms cancel, leaving point.Y - secondPoint.Y, so the Y axis is flipped
             // before Atan2. The result is in degrees. For example, point (0,0) to (10,10) gives
             // Atan2(-10,10) = -45°, negated to 45.
-            var yy = 32 - secondPoint.Y - (32 - point.Y);
-            var xx = secondPoint.X - point.X;
+            var dy = 32 - secondPoint.Y - (32 - point.Y);
+            var dx = secondPoint.X - point.X;
 
-            return -Math.Atan2(yy, xx) * 180 / Math.PI;
+            return -Math.Atan2(dy, dx) * 180 / Math.PI;
         }
 
         public static LegsHolder UpdateLegs(List<FrameObject> objects)
@@ -482,7 +482,7 @@ namespace Golf.DynamicMask {
             // 100 give 75, and the second leg gets 25.
             var firstPercent = (int)(100f * objects[firstLeg].fullPressure / objects.Sum(o => o.fullPressure));
 
-            var legs = new LegsHolder(currentLegState) {
+            return new LegsHolder(currentLegState) {
                 first = firstPercent,
                 second = 100 - firstPercent,
                 associatedObjectFirst = objects[firstLeg],
@@ -490,8 +490,6 @@ namespace Golf.DynamicMask {
                 legMask1 = _previousLegState[firstLeg],
                 legMask2 = _previousLegState[firstLeg == 0 ? 1 : 0]
             };
-
-            return legs;
         }
 
         public static List<PointD> GetCenterOfGravityPoints(IEnumerable<FrameObject> result)
