@@ -15,13 +15,13 @@ namespace Golf.DynamicMask
             var Gx = new double[] { -1, -2, -1, 0, 0, 0, 1, 2, 1};
             var Gy = new double[] { -1, 0, 1, -2, 0, 2, -1, 0, 1 };
 
-            var xgfFrame = frame.KernelFilter(Gx).GetArray().Select(a => (double)a * a).ToArray();
-            var ygfFrame = frame.KernelFilter(Gy).GetArray().Select(a => (double)a * a).ToArray();
+            var xSquares = frame.KernelFilter(Gx).GetArray().Select(a => (double)a * a).ToArray();
+            var ySquares = frame.KernelFilter(Gy).GetArray().Select(a => (double)a * a).ToArray();
 
             // The cast to ushort cuts off the fraction of the magnitude.
-            var rFrame = xgfFrame.Zip(ygfFrame, (a,b) => (ushort)Math.Sqrt(a+b)).ToArray();
+            var magnitudes = xSquares.Zip(ySquares, (a,b) => (ushort)Math.Sqrt(a+b)).ToArray();
 
-            return new Frame(frame.Size, rFrame)
+            return new Frame(frame.Size, magnitudes)
             {
                 Scale = frame.Scale,
                 Units = frame.Units,
