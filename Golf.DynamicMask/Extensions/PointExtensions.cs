@@ -24,7 +24,7 @@ namespace Golf.DynamicMask.Extensions
             return System.Math.Sqrt(System.Math.Pow((one.X - two.X), 2) + System.Math.Pow(one.Y - two.Y, 2));
         }
 
-        public static PointF ToPointD(this PointF point)
+        public static PointF ToPointF(this PointF point)
         {
             // The PointF overload copies the point, and the empty point maps to itself.
             if (point == PointF.Empty) return PointF.Empty;
