@@ -39,7 +39,7 @@ namespace Golf.DynamicMask
         private PointD _secondLegFirstTouchPoint;
         private readonly Func<ISession> _sessionFunc;
         private List<PointD> _secondLegCentersInside;
-        private PointD _secondLegHellCenter;
+        private PointD _secondLegHeelCenter;
         private PointD _secondLegToeCenter;
         private readonly IAppCurrent _app;
         private IStudentRepository _repository;
@@ -140,31 +140,31 @@ namespace Golf.DynamicMask
 
                 // Abs values keep the angle between 0 and 90 degrees. The sign is added below from
                 // handedness and from whether the heel lies above or below the toe.
-                var secondLegLandingAngle = CalculateLandingAngle(_secondLegHellCenter, _secondLegToeCenter);
+                var secondLegLandingAngle = CalculateLandingAngle(_secondLegHeelCenter, _secondLegToeCenter);
 
                 //if second leg is right leg
                 if (isRightLegCurrent)
                 {
-                    if (_secondLegHellCenter.Y < _secondLegToeCenter.Y)
+                    if (_secondLegHeelCenter.Y < _secondLegToeCenter.Y)
                         target.FormulaFrame.LandingAngle = secondLegLandingAngle;
                     else
                         target.FormulaFrame.LandingAngle = -secondLegLandingAngle;
                 }
                 else
                 {
-                    if (_secondLegHellCenter.Y < _secondLegToeCenter.Y)
+                    if (_secondLegHeelCenter.Y < _secondLegToeCenter.Y)
                         target.FormulaFrame.LandingAngle = -secondLegLandingAngle;
                     else
                         target.FormulaFrame.LandingAngle = secondLegLandingAngle;
                 }
             }
 
-            if (_secondLegHellCenter != null && _firstLegHeelCenter != null)
+            if (_secondLegHeelCenter != null && _firstLegHeelCenter != null)
             {
-                target.FormulaFrame.SecondLegCog = _secondLegHellCenter;
+                target.FormulaFrame.SecondLegCog = _secondLegHeelCenter;
 
                 var firstCogPoint = _firstLegHeelCenter;
-                var secondCogPoint = _secondLegHellCenter;
+                var secondCogPoint = _secondLegHeelCenter;
 
                 // in RightLeg mode for right-handed player determine whether player
                 // pivot his center of gravity on his front foot or not
@@ -401,13 +401,13 @@ namespace Golf.DynamicMask
                     // is the heel.
                     if (_secondLegCentersInside[0].X >= _secondLegCentersInside[1].X)
                     {
-                        _secondLegHellCenter = _secondLegCentersInside[0];
+                        _secondLegHeelCenter = _secondLegCentersInside[0];
                         _secondLegToeCenter = _secondLegCentersInside[1];
                     }
                     else
                     {
                         _secondLegToeCenter = _secondLegCentersInside[0];
-                        _secondLegHellCenter = _secondLegCentersInside[1];
+                        _secondLegHeelCenter = _secondLegCentersInside[1];
                     }
                     SecondLegLanding = legs.legMask2.Landing;
                 }
