@@ -458,33 +458,28 @@ namespace Golf.DynamicMask
             // The two 32.0 terms cancel, so height is point.Y − secondPoint.Y. The sign is flipped
             // so that screen-down Y reads as a positive angle.
             var height = 32.0 - secondPoint.Y - (32.0 - point.Y);
-            var weight = secondPoint.X - point.X;
-            var degrees = -(Math.Atan2(height, weight) * 180) / Math.PI;
-            return degrees;
+            var width = secondPoint.X - point.X;
+            return -(Math.Atan2(height, width) * 180) / Math.PI;
         }
 
-        public double CalculateLandingAngle(PointD Fpoint, PointD Spoint)
+        public double CalculateLandingAngle(PointD firstPoint, PointD secondPoint)
         {
-            var height = Math.Abs(Fpoint.Y - Spoint.Y);
-            var weight = Math.Abs(Fpoint.X - Spoint.X);
+            var height = Math.Abs(firstPoint.Y - secondPoint.Y);
+            var width = Math.Abs(firstPoint.X - secondPoint.X);
 
             // For example, |dy| = 3 and |dx| = 3 gives 45 degrees. A zero dx with a non-zero dy
             // gives 90.
-            var degrees = (Math.Atan2(height, weight) * 180) / Math.PI;
-
-            return degrees;
+            return (Math.Atan2(height, width) * 180) / Math.PI;
         }
 
-        public double CalculateCenterAngle(PointD Fpoint, PointD Spoint)
+        public double CalculateCenterAngle(PointD firstPoint, PointD secondPoint)
         {
             // Same geometry as the landing angle, applied to the two heel centres. OPEN or CLOSED
             // is decided separately from their Y order.
-            var height = Math.Abs(Fpoint.Y - Spoint.Y);
-            var weight = Math.Abs(Fpoint.X - Spoint.X);
+            var height = Math.Abs(firstPoint.Y - secondPoint.Y);
+            var width = Math.Abs(firstPoint.X - secondPoint.X);
 
-            var degrees = (Math.Atan2(height, weight) * 180) / Math.PI;
-
-            return degrees;
+            return (Math.Atan2(height, width) * 180) / Math.PI;
         }
 
         /// <summary>
