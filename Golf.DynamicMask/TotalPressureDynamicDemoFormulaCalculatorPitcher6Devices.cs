@@ -428,8 +428,7 @@ namespace Golf.DynamicMask
             var denormCog = PointDistance(cog, new Point<double>(40, cog.Y));
             var denormalizedCOG = denormCog * 0.8984375;
             var csvPitcherPlateDistance = 36.390625;
-            var distance = csvPitcherPlateDistance + denormalizedCOG + 2.0;
-            return distance;
+            return csvPitcherPlateDistance + denormalizedCOG + 2.0;
         }
         /// <summary>
         /// This is horizontal distance from the board edge at column 63 to the front foot's second
@@ -439,13 +438,11 @@ namespace Golf.DynamicMask
         private double CalculateDistancePitcherBoard6Devices()
         {
             // The Y values are equal, so the point distance reduces to |X − 63|.
-            var inside = _secondLegCentersInside[1].X;
             var cog = new Point<double>(_secondLegCentersInside[1].X, _secondLegCentersInside[1].Y);
             var denormCog = PointDistance(cog, new Point<double>(63, cog.Y));
             var denormalizedCOG = denormCog * 0.72244;
             double csvPitcherPlateDistance = 39;
-            var distance = csvPitcherPlateDistance + denormalizedCOG;
-            return distance;
+            return csvPitcherPlateDistance + denormalizedCOG;
         }
 
         private double PointDistance(Point<double> one, Point<double> two)
