@@ -360,19 +360,19 @@ namespace Golf.DynamicMask
 
                     // The vertical split is read as exactly two sub-centres. The one taken as the
                     // heel depends on Y and handedness below.
-                    var buff = _firstLegHistory[Math.Min(FRAMES_BACK_TO_FULL_LEG, _firstLegHistory.Count - 1)].CalculateObjectsGravityVertical().Select(p => new PointD(p.X, p.Y)).ToList();
+                    var subCenters = _firstLegHistory[Math.Min(FRAMES_BACK_TO_FULL_LEG, _firstLegHistory.Count - 1)].CalculateObjectsGravityVertical().Select(p => new PointD(p.X, p.Y)).ToList();
                     var student = _repository.Get(s => s.Id == GolfConfig.App.CurrentStudentId);
                     var isRightLegCurrent = student.IsLeft;
 
                     if (isRightLegCurrent)
                     {
-                        if (buff[0].Y < buff[1].Y) firstCenter = buff[0];
-                        else firstCenter = buff[1];
+                        if (subCenters[0].Y < subCenters[1].Y) firstCenter = subCenters[0];
+                        else firstCenter = subCenters[1];
                     }
                     else
                     {
-                        if (buff[0].Y < buff[1].Y) firstCenter = buff[1];
-                        else firstCenter = buff[0];
+                        if (subCenters[0].Y < subCenters[1].Y) firstCenter = subCenters[1];
+                        else firstCenter = subCenters[0];
                     }
 
                     _firstLegHeelCenter = firstCenter;
@@ -389,13 +389,13 @@ namespace Golf.DynamicMask
             {
                 // The horizontal split is read as two sub-centres. The second must lie left of
                 // column 64 to be accepted; otherwise, a later frame is tried.
-                var list = legs.associatedObjectSecond.CalculateObjectsGravityHorizontal().Select(p => new PointD(p.X, p.Y)).ToList();
+                var subCenters = legs.associatedObjectSecond.CalculateObjectsGravityHorizontal().Select(p => new PointD(p.X, p.Y)).ToList();
 
-                if (list[1].X < 64)
+                if (subCenters[1].X < 64)
                 {
                     // get cog objects and convert to list of points
 
-                    _secondLegCentersInside = list;
+                    _secondLegCentersInside = subCenters;
 
                     // The sub-centre with the larger X is taken as the heel. With equal X, index 0
                     // is the heel.
@@ -503,8 +503,8 @@ namespace Golf.DynamicMask
             {
                 foreach (var item in objects)
                 {
-                    var no = IsOnSecondBoard(item) ? 2 : 1;
-                    var mask = new LegMask(item, no);
+                    var legNumber = IsOnSecondBoard(item) ? 2 : 1;
+                    var mask = new LegMask(item, legNumber);
                     _previousLegState.Add(mask);
                 }
             }
@@ -597,13 +597,13 @@ namespace Golf.DynamicMask
 
                 // This is the share of total pressure in whole percent, truncated. For example,
                 // 300 of 700 gives 42, leaving 58 for the other foot.
-                var p = (int)(100f * objects[firstLeg].fullPressure / objects.Sum(o => o.fullPressure));
+                var firstPercent = (int)(100f * objects[firstLeg].fullPressure / objects.Sum(o => o.fullPressure));
 
                 //find legs
                 return new LegsHolder(state)
                 {
-                    first = p,
-                    second = 100 - p,
+                    first = firstPercent,
+                    second = 100 - firstPercent,
                     associatedObjectFirst = objects[firstLeg],
                     associatedObjectSecond = objects.Find(o => (o != objects[firstLeg])),
                     legMask1 = _previousLegState[firstLeg],
@@ -654,7 +654,7 @@ namespace Golf.DynamicMask
             //go from left to right and from top to bottom
             for (int x = 0; x < width; x++)
             {
-                FrameObject currentFrame = new FrameObject();
+                FrameObject lineObject = new FrameObject();
                 List<FrameObject> currentObjects = new List<FrameObject>();
 
                 for (int y = 0; y < height; y++)
@@ -667,23 +667,23 @@ namespace Golf.DynamicMask
                     }
 
                     //try to add to last frame
-                    bool result = currentFrame.AddToLine(x, y, array[pixelInd]);
+                    bool result = lineObject.AddToLine(x, y, array[pixelInd]);
                     //if fail then close frame, push to current objects, and create new one
                     if (result == false)
                     {
-                        currentObjects.Add(currentFrame);
+                        currentObjects.Add(lineObject);
 
                         //create new and push first pixel
-                        currentFrame = new FrameObject();
-                        currentFrame.AddToLine(x, y, array[pixelInd]);
+                        lineObject = new FrameObject();
+                        lineObject.AddToLine(x, y, array[pixelInd]);
                     }
                 }
 
                 //close and add
-                if (currentFrame.Initialized)
+                if (lineObject.Initialized)
                 {
-                    currentFrame.CloseRange();
-                    currentObjects.Add(currentFrame);
+                    lineObject.CloseRange();
+                    currentObjects.Add(lineObject);
                 }
 
                 //if don't have any objects, then add all, else merge objects
