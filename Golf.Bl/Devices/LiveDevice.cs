@@ -14,6 +14,7 @@ using BrisaVo.App.Logs;
 using BrisaVo.SDK;
 using BrisaVo.SDK.Exceptions;
 using BrisaVo.SDK.Models;
+using Golf.Bl.Acts;
 using Golf.Bl.Apps.Stores;
 using System.Management;
 using System.Threading.Tasks;
@@ -163,7 +164,7 @@ namespace Golf.Bl.Devices
 
             Current.Start();
             _connected = true;
-            _dispatcher.Dispatch(@"DEVICE_CONNECTED");
+            _dispatcher.Dispatch(Act.DEVICE_CONNECTED);
         }
 
         /// <summary>
@@ -178,7 +179,7 @@ namespace Golf.Bl.Devices
             {
                 Stop();
                 _connected = false;
-                _dispatcher.Dispatch(@"DEVICE_DISCONNECTED");
+                _dispatcher.Dispatch(Act.DEVICE_DISCONNECTED);
                 Current = null;
             }
         }
@@ -268,7 +269,7 @@ namespace Golf.Bl.Devices
 
             Current.Start();
             _connected = true;
-            _dispatcher.Dispatch(@"DEVICE_CONNECTED");
+            _dispatcher.Dispatch(Act.DEVICE_CONNECTED);
         }
 
         public void StartUpDevice()
@@ -397,7 +398,7 @@ namespace Golf.Bl.Devices
 
             Current.Start();
             _connected = true;
-            _dispatcher.Dispatch(@"DEVICE_CONNECTED");
+            _dispatcher.Dispatch(Act.DEVICE_CONNECTED);
         }
 
         public void Stop()
