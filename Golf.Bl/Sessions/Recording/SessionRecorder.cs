@@ -49,7 +49,7 @@ namespace Golf.Bl.Sessions.Recording
             // LongRunning suits a loop that blocks its thread with Thread.Sleep.
             _task =
               Task.Factory.StartNew(
-                RecordAsync,
+                Record,
                 _cancelationSource.Token,
                 TaskCreationOptions.LongRunning,
                 TaskScheduler.Default);
@@ -57,7 +57,7 @@ namespace Golf.Bl.Sessions.Recording
             return _task;
         }
 
-        private void RecordAsync()
+        private void Record()
         {
             try
             {
