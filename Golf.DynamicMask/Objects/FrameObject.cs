@@ -181,21 +181,21 @@ namespace Golf.DynamicMask.Objects
 
         public List<PointD> CalculateObjectsGravityHorizontal()
         {
-            var points = new List<PointD>();
+            var centers = new List<PointD>();
             // With minX 2 and maxX 9 the middle is 5; the halves cover x 6..9 and 2..5.
-            var midle = minX + (maxX - minX) / 2;
-            points.Add(PressurePointBySegment(new Rectangle(midle + 1, minY, maxX - midle - 1, maxY - minY)));
-            points.Add(PressurePointBySegment(new Rectangle(minX, minY, midle - minX, maxY - minY)));
-            return points;
+            var middle = minX + (maxX - minX) / 2;
+            centers.Add(PressurePointBySegment(new Rectangle(middle + 1, minY, maxX - middle - 1, maxY - minY)));
+            centers.Add(PressurePointBySegment(new Rectangle(minX, minY, middle - minX, maxY - minY)));
+            return centers;
         }
 
         public List<PointD> CalculateObjectsGravityVertical()
         {
-            var points = new List<PointD>();
-            var midle = minY + (maxY - minY) / 2;
-            points.Add(PressurePointBySegment(new Rectangle(minX, midle + 1, maxX - minX, maxY - midle - 1)));
-            points.Add(PressurePointBySegment(new Rectangle(minX, minY, maxX - minX, midle - minY)));
-            return points;
+            var centers = new List<PointD>();
+            var middle = minY + (maxY - minY) / 2;
+            centers.Add(PressurePointBySegment(new Rectangle(minX, middle + 1, maxX - minX, maxY - middle - 1)));
+            centers.Add(PressurePointBySegment(new Rectangle(minX, minY, maxX - minX, middle - minY)));
+            return centers;
         }
 
         private PointD PressurePointBySegment(Rectangle rectangle)
