@@ -427,14 +427,14 @@ namespace Golf.DynamicMask {
                     if (previousMask == null)
                     {
                         //I NEED TO DETECT LEGNUMBER
-                        var lastLegNumber = legMaskList.Count == 0
+                        var legNumber = legMaskList.Count == 0
                             ? IsOnSecondBoard(frameObject)
                                 ? 2
                                 : 1
                             : legMaskList[0].number == 1
                                 ? 2
                                 : 1;
-                        legMaskList.Add(new LegMask(frameObject, lastLegNumber));
+                        legMaskList.Add(new LegMask(frameObject, legNumber));
                     }
                     else
                     {
