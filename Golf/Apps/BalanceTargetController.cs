@@ -27,7 +27,7 @@ namespace Golf.Apps
 
         private void BalanceTargetWereChanged(IAct act)
         {
-            var action = (Acts.BalanceTargeWereChangedtAct)act;
+            var action = (Acts.BalanceTargetsWereChangedAct)act;
             Student student = _appStore.GetState().Student;
             student.BalanceTargets = action.BalanceTargets;
             _studentRepository.Save(student);

@@ -361,7 +361,7 @@ namespace Golf.Tests
             var guest = Di.Get<IStudentRepository>().Load().Single();
             _acts.Dispatch(new StudentSelectedAct(guest));
             Assert.Equal(PlayerStatus.Stopped, _player.Status);
-            _acts.Dispatch(new BalanceTargeWereChangedtAct(new List<BalanceTarget> { new BalanceTarget("t") { Percent = 40 } }));
+            _acts.Dispatch(new BalanceTargetsWereChangedAct(new List<BalanceTarget> { new BalanceTarget("t") { Percent = 40 } }));
             Assert.Equal(40, Di.Get<IStudentRepository>().Load().Single().BalanceTargets.Single().Percent);
         }
     }

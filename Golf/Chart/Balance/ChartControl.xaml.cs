@@ -96,7 +96,7 @@ namespace Golf.Chart.Balance {
             // act.
             var target = new BalanceTarget(IdGenerator.NextId()) { Percent = percent };
             student.BalanceTargets.Add(target);
-            _dispatcher.Dispatch(new BalanceTargeWereChangedtAct(student.BalanceTargets));
+            _dispatcher.Dispatch(new BalanceTargetsWereChangedAct(student.BalanceTargets));
         }
 
         private double GetPercentByPosition(FrameworkElement chartCanvas, double position)

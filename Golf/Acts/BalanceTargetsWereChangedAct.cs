@@ -9,12 +9,12 @@ using System.Collections.Generic;
 
 namespace Golf.Acts
 {
-	internal struct BalanceTargeWereChangedtAct : IAct
+	internal struct BalanceTargetsWereChangedAct : IAct
 	{
 		public string Code => Act.CHART_BALANCE_TARGET_WERE_CHANGED;
 
 		public List<BalanceTarget> BalanceTargets { get; set; }
-		public BalanceTargeWereChangedtAct(List<BalanceTarget> balanceTargets)
+		public BalanceTargetsWereChangedAct(List<BalanceTarget> balanceTargets)
 		{
 			BalanceTargets = balanceTargets;
 		}
