@@ -27,9 +27,9 @@ namespace Golf.Apps
 
         private void BalanceTargetWereChanged(IAct act)
         {
-            var action = (Acts.BalanceTargetsWereChangedAct)act;
+            var changedAct = (Acts.BalanceTargetsWereChangedAct)act;
             Student student = _appStore.GetState().Student;
-            student.BalanceTargets = action.BalanceTargets;
+            student.BalanceTargets = changedAct.BalanceTargets;
             _studentRepository.Save(student);
             _dispatcher.Dispatch(Act.REDRAW);
         }

@@ -79,8 +79,8 @@ namespace Golf.Apps
 
 		private SessionState sessionWasLoaded(SessionState old, IAct act)
 		{
-			var actt = (SessionWasLoadedAct)act;
-			var session = actt.Session;
+			var loadedAct = (SessionWasLoadedAct)act;
+			var session = loadedAct.Session;
 			old.Session = session;
 			old.IsPresent = session != null;
 			// Without a settings pack, the display flags keep the values they had before this
@@ -103,8 +103,8 @@ namespace Golf.Apps
 
 		private SessionState settingsPackChanged(SessionState old, IAct act)
 		{
-			var actt = (SettingsPackChangedAct)act;
-			var pack = actt.Pack;
+			var changedAct = (SettingsPackChangedAct)act;
+			var pack = changedAct.Pack;
 			var drawPrefs2D = pack.DrawPrefs2D;
 			old.IsQuadrantVisible = drawPrefs2D.DrawQuadrants;
 			old.IsSessionCalibrated = pack.PlayerSettings.ShowCalibrated;

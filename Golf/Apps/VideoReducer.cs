@@ -38,9 +38,9 @@ namespace Golf.Apps
 
         private VideoState VideoSettingsChanged(VideoState old, IAct act)
         {
-            var act1 = (VideoSettingsChangedAct)act;
-            old.CameraName = act1.CameraName;
-            old.IsVideoEnabled = act1.IsVideoEnabled;
+            var settingsAct = (VideoSettingsChangedAct)act;
+            old.CameraName = settingsAct.CameraName;
+            old.IsVideoEnabled = settingsAct.IsVideoEnabled;
 
             return old;
         }

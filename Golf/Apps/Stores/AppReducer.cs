@@ -81,11 +81,11 @@ namespace Golf.Apps.Stores
         
 		private AppState RecordingStarted(AppState old, IAct act)
 		{
-			var actt = (RecordingStartedAct)act;
+			var startedAct = (RecordingStartedAct)act;
 			// Live and stored recording exclude each other: IsLive true gives IsLiveRecording true
 			// and IsRecording false, and IsLive false gives the reverse.
-			old.IsLiveRecording = actt.IsLive;
-			old.IsRecording = !actt.IsLive;
+			old.IsLiveRecording = startedAct.IsLive;
+			old.IsRecording = !startedAct.IsLive;
 			return old;
 		}
 
@@ -105,30 +105,30 @@ namespace Golf.Apps.Stores
 		}
 		private AppState StudentSelected(AppState old, IAct act)
 		{
-			var actt = (StudentSelectedAct)act;
-			old.Student = actt.Student;
+			var selectedAct = (StudentSelectedAct)act;
+			old.Student = selectedAct.Student;
 			// Besides the state, the selected student's id is also written to the global app
 			// config.
-			GolfConfig.App.CurrentStudentId = actt.Student?.Id;
+			GolfConfig.App.CurrentStudentId = selectedAct.Student?.Id;
 			
 			return old;
 		}
 
 		private AppState ReplaySpeedChanged(AppState old, IAct act)
 		{
-			var actt = (ChangeReplaySpeedAct)act;
-			old.ReplaySpeed = actt.ReplaySpeed;
+			var speedAct = (ChangeReplaySpeedAct)act;
+			old.ReplaySpeed = speedAct.ReplaySpeed;
 			return old;
 		}
 
 		private AppState ChangeMode(AppState old, IAct act)
 		{
-			var actt = (ChangeModeAct)act;
-			old.Mode = actt.Mode;
+			var modeAct = (ChangeModeAct)act;
+			old.Mode = modeAct.Mode;
 			// The cropping tool stays visible only if it already was and the new mode is Session;
 			// for example, visible and switching to Live gives false, and hidden and switching to
 			// Session stays hidden.
-			old.IsCroppingToolVisible = old.IsCroppingToolVisible && actt.Mode == AppMode.Session;
+			old.IsCroppingToolVisible = old.IsCroppingToolVisible && modeAct.Mode == AppMode.Session;
 			return old;
 		}
 
