@@ -41,7 +41,7 @@ namespace Golf.Apps.Stores
 			_dictionary.Add(Act.REPLAY_SPEED_CHANGED, ReplaySpeedChanged);
 			_dictionary.Add(Act.CHANGE_MODE, ChangeMode);
 			_dictionary.Add("DEVICE_CONNECTED", DeviceConnected);
-			_dictionary.Add("DEVICE_DISCONNECTED", DeviceDisonnected);
+			_dictionary.Add("DEVICE_DISCONNECTED", DeviceDisconnected);
 			_dictionary.Add(Act.CROP_MARKER_ADDED, CropMarkerAdded);
 			_dictionary.Add(Act.CROP_MARKERS_REMOVED, CropMarkersRemoved);
 			_dictionary.Add("SESSION_WAS_CROPPED", SessionWasCropped);
@@ -138,7 +138,7 @@ namespace Golf.Apps.Stores
 			return old;
 		}
 
-		private AppState DeviceDisonnected(AppState old, IAct act)
+		private AppState DeviceDisconnected(AppState old, IAct act)
 		{
 			old.IsDeviceConnected = false;
 			return old;
