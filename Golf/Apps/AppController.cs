@@ -31,7 +31,7 @@ namespace Golf.Apps
             store.SubscribeCommand(Act.SHOW_FORM, showForm);
             store.SubscribeCommand(Act.SAVE_SETTINGS_TO_CURRENT_DEVICE, saveSettingsToCurrentDevice);
             store.SubscribeCommand(Act.SHOW_PORT_SETTINGS, showPortSettings);
-            store.SubscribeCommand(Act.SHOW_DEVELOPER_SETTINGS, showDevoloperSettings);
+            store.SubscribeCommand(Act.SHOW_DEVELOPER_SETTINGS, showDeveloperSettings);
             store.SubscribeCommand(Act.SHOW_SESSION_PROPERTY_GRID, showSessionPropertyGrid);
             store.SubscribeCommand(Act.SHOW_PLAYER_SETTINGS, showSessionPlayerSettings);
             store.SubscribeCommand(Act.SHOW_APP_SETTINGS, showAppSettings);
@@ -60,7 +60,7 @@ namespace Golf.Apps
         {
         }
 
-        private void showDevoloperSettings(IAct act)
+        private void showDeveloperSettings(IAct act)
         {
         }
 
