@@ -101,7 +101,7 @@ namespace Golf.Apps
         }
         private void AddImpactMarker(IAct act)
         {
-            var s = _player.GetSession();
+            var session = _player.GetSession();
             var addImpactMarkerAct = (AddImpactMarkerAct)act;
             int noFrame = addImpactMarkerAct.NoFrame;
             if (_appMode != AppMode.Developer || noFrame == 0)
@@ -111,8 +111,8 @@ namespace Golf.Apps
             if (label == null)
                 return;
 
-            var time = s.GetFrameInfo(noFrame).TimeStamp;
-            var timeInSeconds = time.Subtract(s.GetFrameInfo(0).TimeStamp).TotalSeconds;
+            var time = session.GetFrameInfo(noFrame).TimeStamp;
+            var timeInSeconds = time.Subtract(session.GetFrameInfo(0).TimeStamp).TotalSeconds;
             var marker = new Model.Marker(IdGenerator.NextId())
             {
                 FrameNo = noFrame,
@@ -121,12 +121,12 @@ namespace Golf.Apps
                 Label = label
             };
 
-            s.Markers.Add(marker);
+            session.Markers.Add(marker);
         }
 
         private void AddClickMarker(IAct act)
         {
-            var s = _player.GetSession();
+            var session = _player.GetSession();
             var addClickMarkerAct = (AddClickMarkerAct)act;
             int noFrame = addClickMarkerAct.NoFrame;
             if (_appMode != AppMode.Developer || noFrame == 0)
@@ -136,8 +136,8 @@ namespace Golf.Apps
             if (label == null)
                 return;
 
-            var time = s.GetFrameInfo(noFrame).TimeStamp;
-            var timeInSeconds = time.Subtract(s.GetFrameInfo(0).TimeStamp).TotalSeconds;
+            var time = session.GetFrameInfo(noFrame).TimeStamp;
+            var timeInSeconds = time.Subtract(session.GetFrameInfo(0).TimeStamp).TotalSeconds;
             var marker = new Model.Marker(IdGenerator.NextId())
             {
                 FrameNo = noFrame,
@@ -146,12 +146,12 @@ namespace Golf.Apps
                 Label = label
             };
 
-            s.Markers.Add(marker);
+            session.Markers.Add(marker);
         }
 
         private void AddTopMarker(IAct act)
         {
-            var s = _player.GetSession();
+            var session = _player.GetSession();
             var addTopMarkerAct = (AddTopMarkerAct)act;
             int noFrame = addTopMarkerAct.NoFrame;
             if (_appMode != AppMode.Developer || noFrame == 0)
@@ -161,8 +161,8 @@ namespace Golf.Apps
             if (label == null)
                 return;
 
-            var time = s.GetFrameInfo(noFrame).TimeStamp;
-            var timeInSeconds = time.Subtract(s.GetFrameInfo(0).TimeStamp).TotalSeconds;
+            var time = session.GetFrameInfo(noFrame).TimeStamp;
+            var timeInSeconds = time.Subtract(session.GetFrameInfo(0).TimeStamp).TotalSeconds;
             var marker = new Model.Marker(IdGenerator.NextId())
             {
                 FrameNo = noFrame,
@@ -171,7 +171,7 @@ namespace Golf.Apps
                 Label = label
             };
 
-            s.Markers.Add(marker);
+            session.Markers.Add(marker);
         }
 
         #endregion
@@ -244,9 +244,9 @@ namespace Golf.Apps
             if (_player.Status != PlayerStatus.Recording)
             {
                 var markersWereChangedAct = (MarkersWereChangedAct)act;
-                var s = _player.GetSession();
-                s.Markers = markersWereChangedAct.Markers;
-                _sessionRepository.Save(s, GolfConfig.App.CurrentStudentId);
+                var session = _player.GetSession();
+                session.Markers = markersWereChangedAct.Markers;
+                _sessionRepository.Save(session, GolfConfig.App.CurrentStudentId);
             }
 
 
