@@ -91,26 +91,25 @@ namespace Golf.Chart.Balance
             return result;
         }
 
-        public ChartData Calc(ChartSizes sizes, ChartRange id, Student student)
+        public ChartData Calc(ChartSizes sizes, ChartRange range, Student student)
         {
-            var scaleX = sizes.Work.Width / id.VisibleDurationSec;
+            var scaleX = sizes.Work.Width / range.VisibleDurationSec;
             var maxAxeY = CalcMaxAxeY(_pack.GetBothMax());
-            var framesFromRangeQuery = _pack.Get(id.FrameRange);
-            var framesFromRangeArray = framesFromRangeQuery.ToArray();
-            var framesDuration = framesFromRangeArray.Length;
-            if (framesDuration == 0)
+            var framesFromRangeArray = _pack.Get(range.FrameRange).ToArray();
+            var frameCount = framesFromRangeArray.Length;
+            if (frameCount == 0)
             {
                 return null;
             }
 
             var currentFrame = 0;
-            var points = new List<Point>();
-            var points2 = new List<Point>();
+            var leftPoints = new List<Point>();
+            var rightPoints = new List<Point>();
             bool stop = false;
             var startTime = framesFromRangeArray[0].SessionTime;
-            double secondsBetweenFrames;
+            double currentFrameX;
             double x;
-            for (; currentFrame < framesDuration; currentFrame++)
+            for (; currentFrame < frameCount; currentFrame++)
             {
                 x = (framesFromRangeArray[currentFrame].SessionTime - startTime) * scaleX;
                 if (x > sizes.Work.Width)
@@ -131,39 +130,39 @@ namespace Golf.Chart.Balance
                     ys = GetY(framesFromRangeArray[currentFrame], sizes, maxAxeY);
                 }
 
-                points.Add(new Point(x, Math.Max(sizes.Work.Bottom - ys.Item1, sizes.Work.Top)));
-                points2.Add(new Point(x, Math.Max(sizes.Work.Bottom - ys.Item2, sizes.Work.Top)));
+                leftPoints.Add(new Point(x, Math.Max(sizes.Work.Bottom - ys.Item1, sizes.Work.Top)));
+                rightPoints.Add(new Point(x, Math.Max(sizes.Work.Bottom - ys.Item2, sizes.Work.Top)));
                 if (stop)
                 {
                     break;
                 }
             }
 
-            var currentFrameTime = GetCurrentFrameTime(framesFromRangeArray, id);
-            secondsBetweenFrames = sizes.Work.Left + (currentFrameTime) * scaleX;
+            var currentFrameTime = GetCurrentFrameTime(framesFromRangeArray, range);
+            currentFrameX = sizes.Work.Left + (currentFrameTime) * scaleX;
             return new ChartData
             {
                 PercentRange = new BrisaVo.App.Models.RangeD(0, maxAxeY),
-                TimeRange = new BrisaVo.App.Models.RangeD(startTime, startTime + id.VisibleDurationSec),
-                Left = points,
-                Right = points2,
+                TimeRange = new BrisaVo.App.Models.RangeD(startTime, startTime + range.VisibleDurationSec),
+                Left = leftPoints,
+                Right = rightPoints,
                 FormulaData = framesFromRangeArray,
                 ScaleX = scaleX,
                 CurrentFrame = new LinePoints(
-                    secondsBetweenFrames, sizes.Work.Top,
-                    secondsBetweenFrames, sizes.Work.Bottom)
+                    currentFrameX, sizes.Work.Top,
+                    currentFrameX, sizes.Work.Bottom)
             };
         }
 
-        private double GetCurrentFrameTime(IFormulaFrame[] times, ChartRange id)
+        private double GetCurrentFrameTime(IFormulaFrame[] frames, ChartRange range)
         {
-            var index = id.CurrentFrameNo - id.FrameRange.From;
-            if (index >= times.Length)
+            var index = range.CurrentFrameNo - range.FrameRange.From;
+            if (index >= frames.Length)
             {
-                index = times.Length - 1;
+                index = frames.Length - 1;
             }
 
-            return times[index].SessionTime - times[0].SessionTime;
+            return frames[index].SessionTime - frames[0].SessionTime;
         }
     }
 }
