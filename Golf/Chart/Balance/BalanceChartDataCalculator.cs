@@ -39,14 +39,14 @@ namespace Golf.Chart.Balance
             _usePutterY = false;
         }
 
-        protected virtual Tuple<double, double> GetY(IFormulaFrame formulaFrame, ChartSizes sizes, int getYMax)
+        protected virtual Tuple<double, double> GetY(IFormulaFrame formulaFrame, ChartSizes sizes, int maxAxeY)
         {
             var scaleY = sizes.Work.Height / MAX_Y;
             return new Tuple<double, double>(formulaFrame.DispersionIndexLeft * scaleY,
                 formulaFrame.DispersionIndexRight * scaleY);
         }
 
-        protected virtual Tuple<double, double> GetYTotalForce(IFormulaFrame formulaFrame, ChartSizes sizes, int getYMax)
+        protected virtual Tuple<double, double> GetYTotalForce(IFormulaFrame formulaFrame, ChartSizes sizes, int maxAxeY)
         {
             var scaleY = sizes.Work.Height / MAX_Y;
             return new Tuple<double, double>(MAX_Y * scaleY, 0 * scaleY);
