@@ -52,7 +52,7 @@ namespace Golf.Chart.Balance
             return new Tuple<double, double>(MAX_Y * scaleY, 0 * scaleY);
         }
 
-        public void SetUsePatterY(bool usePutterY)
+        public void SetUsePutterY(bool usePutterY)
         {
             _usePutterY = usePutterY;
         }
