@@ -160,12 +160,12 @@ namespace Golf.Chart.Balance
             Draw(_chartRange);
         }
 
-        private void Draw(ChartRange id)
+        private void Draw(ChartRange range)
         {
-            if (id.CurrentFrameNo < 0 || id.TheoreticalRange.IsEmpty) return;
+            if (range.CurrentFrameNo < 0 || range.TheoreticalRange.IsEmpty) return;
 
             var currentStudent = _studentRepository.Get(s => s.Id == GolfConfig.App.CurrentStudentId);
-            var displayData = _dataCalculator.Calc(_sizes, id, currentStudent);
+            var displayData = _dataCalculator.Calc(_sizes, range, currentStudent);
             if (displayData == null) return;
 
             _uiThread.Execute(() =>
@@ -176,7 +176,7 @@ namespace Golf.Chart.Balance
                     _chartAreaControl.Children.Clear();
 
                     Uri uri;
-                    var formulaFrame = this._formulaPack.Get(id.CurrentFrameNo);
+                    var formulaFrame = this._formulaPack.Get(range.CurrentFrameNo);
                     var timeStamp = formulaFrame.SessionTime;
                     if (timeStamp > 22)
                     {
@@ -188,9 +188,9 @@ namespace Golf.Chart.Balance
                         uri = this.CaclUribyFrame_NewVersion(timeStamp, 0);
                     }
 
-                    var b = new ImageBrush();
-                    b.ImageSource = new BitmapImage(uri);
-                    _chartAreaControl.Background = b;
+                    var background = new ImageBrush();
+                    background.ImageSource = new BitmapImage(uri);
+                    _chartAreaControl.Background = background;
 
                     var childView = (((FrameworkElement)((FrameworkElement)((FrameworkElement)((FrameworkElement)_chartAreaControl.Parent).Parent).Parent).Parent).Parent as Golf.ChildViews.ChildView);
                     childView.TitleControl.Content = "CALIBRATION";
@@ -236,8 +236,8 @@ namespace Golf.Chart.Balance
         private Uri CaclUribyFrame_NewVersion(double ts, int state)
         {
             var src = new Uri("pack://application:,,,/Core;component/Images/CalibrationNew/baseball both hands 0.png", UriKind.RelativeOrAbsolute);
-            var _appCurrentType = Di.Get<IAppCurrent>().Type;
-            switch (_appCurrentType)
+            var appCurrentType = Di.Get<IAppCurrent>().Type;
+            switch (appCurrentType)
             {
                 case AppCurrentType.Golf:
                     src = this.CaclUribyFrame_NewVersionGolf(ts, state);
