@@ -181,11 +181,11 @@ namespace Golf.Chart.Balance
                     if (timeStamp > 22)
                     {
                         int state = formulaFrame.CalibrationState;
-                        uri = this.CaclUribyFrame_NewVersion(timeStamp, state);
+                        uri = this.CalcCalibrationImageUri(timeStamp, state);
                     }
                     else
                     {
-                        uri = this.CaclUribyFrame_NewVersion(timeStamp, 0);
+                        uri = this.CalcCalibrationImageUri(timeStamp, 0);
                     }
 
                     var background = new ImageBrush();
@@ -233,17 +233,17 @@ namespace Golf.Chart.Balance
             });
         }
 
-        private Uri CaclUribyFrame_NewVersion(double ts, int state)
+        private Uri CalcCalibrationImageUri(double ts, int state)
         {
             var src = new Uri("pack://application:,,,/Core;component/Images/CalibrationNew/baseball both hands 0.png", UriKind.RelativeOrAbsolute);
             var appCurrentType = Di.Get<IAppCurrent>().Type;
             switch (appCurrentType)
             {
                 case AppCurrentType.Golf:
-                    src = this.CaclUribyFrame_NewVersionGolf(ts, state);
+                    src = this.CalcCalibrationImageUriGolf(ts, state);
                     break;
                 case AppCurrentType.Baseball:
-                    src = this.CaclUribyFrame_NewVersionBaseball(ts, state);
+                    src = this.CalcCalibrationImageUriBaseball(ts, state);
                     break;
                 default:
                     break;
@@ -252,7 +252,7 @@ namespace Golf.Chart.Balance
             return src;
         }
 
-        private Uri CaclUribyFrame_NewVersionBaseball(double ts, int state)
+        private Uri CalcCalibrationImageUriBaseball(double ts, int state)
         {
             var src = new Uri("pack://application:,,,/Core;component/Images/CalibrationNew/baseball both hands 0.png", UriKind.RelativeOrAbsolute);
             if (ts < 1.5)
@@ -299,7 +299,7 @@ namespace Golf.Chart.Balance
             return src;
         }
 
-        private Uri CaclUribyFrame_NewVersionGolf(double ts, int state)
+        private Uri CalcCalibrationImageUriGolf(double ts, int state)
         {
             var src = new Uri("pack://application:,,,/Core;component/Images/CalibrationNew/golf both hands 0.png", UriKind.RelativeOrAbsolute);
             if (ts < 1.5)
