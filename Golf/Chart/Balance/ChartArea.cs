@@ -27,7 +27,7 @@ namespace Golf.Chart.Balance
 {
     public class ChartArea : IChartArea, IDisposable
     {
-        private bool _shiftOpen;
+        private bool _isShifting;
         private readonly Panel _chartAreaControl;
         private PlayerStatus _playerStatus;
         private readonly BalanceChartDataCalculator _dataCalculator;
@@ -379,32 +379,30 @@ namespace Golf.Chart.Balance
         {
             lock (_shiftLock)
             {
-                if (_shiftOpen)
+                if (_isShifting)
                 {
                     return;
                 }
-                _shiftOpen = true;
+                _isShifting = true;
             }
             var frameDiff = GetFrameDiff(coord, _downCoord);
-            var p = GetChartPosition();
-            p.CurrentFrameNo = _downFrameNo;
-            p.VisibleDurationSec = p.VisibleDurationSec;
-            p.FrameRange = p.FrameRange;
-            p = _rangeCalculator.Calc(new CalcChartPositionArgs
+            var range = GetChartPosition();
+            range.CurrentFrameNo = _downFrameNo;
+            range = _rangeCalculator.Calc(new CalcChartPositionArgs
             {
                 Sizes = _sizes,
                 PlayerStatus = PlayerStatus.Stop,
-                VisibleDurationSec = p.VisibleDurationSec,
+                VisibleDurationSec = range.VisibleDurationSec,
                 CurrentFrameNo = _downFrameNo,
                 Shift = frameDiff
-            }, p);
-            UpdateChartPosition(p);
+            }, range);
+            UpdateChartPosition(range);
             _downCoord = coord;
-            _downFrameNo = p.CurrentFrameNo;
+            _downFrameNo = range.CurrentFrameNo;
 
             lock (_shiftLock)
             {
-                _shiftOpen = false;
+                _isShifting = false;
             }
         }
 
