@@ -38,7 +38,7 @@ namespace Golf.Chart.Balance
         {
             old = CalcShift(args, old);
             Range range = CalcRange(args, old);
-            Range theoreticalRange = CalcTheorethicalRange(range, args.VisibleDurationSec);
+            Range theoreticalRange = CalcTheoreticalRange(range, args.VisibleDurationSec);
 
             old.CurrentFrameNo = args.CurrentFrameNo;
             old.VisibleDurationSec = args.VisibleDurationSec;
@@ -61,7 +61,7 @@ namespace Golf.Chart.Balance
         /// <param name="realRange"></param>
         /// <param name="visibleDurationSec"></param>
         /// <returns></returns>
-        private Range CalcTheorethicalRange(Range realRange, double visibleDurationSec)
+        private Range CalcTheoreticalRange(Range realRange, double visibleDurationSec)
         {
             if (realRange.IsEmpty)
             {
@@ -80,8 +80,8 @@ namespace Golf.Chart.Balance
             // The ratio stretches the frame count to the whole visible duration. Example: if Count
             // is 100 and the drawn frames span 5 s of a 10 s view, the ratio is 2 and To becomes
             // From + 199.
-            double devider = visibleDurationSec / realDurationSec; //или 2 умножить на соотношение. Зависит от того, по честному нужно делить, или грубо
-            int to = realRange.From + Convert.ToInt32(realRange.Count * devider) - 1;
+            double ratio = visibleDurationSec / realDurationSec; //или 2 умножить на соотношение. Зависит от того, по честному нужно делить, или грубо
+            int to = realRange.From + Convert.ToInt32(realRange.Count * ratio) - 1;
             return new Range(realRange.From, to);
         }
 
@@ -107,20 +107,18 @@ namespace Golf.Chart.Balance
                 newFrameRange = new Range(0, newFrameRange.To - newFrameRange.From);
             }
 
-            old.CurrentFrameNo = old.CurrentFrameNo;
-            old.VisibleDurationSec = old.VisibleDurationSec;
             old.FrameRange = newFrameRange;
             return old;
         }
 
-        private Range CalcRange(CalcChartPositionArgs args, ChartRange oldId)
+        private Range CalcRange(CalcChartPositionArgs args, ChartRange old)
         {
             if (args.PlayerStatus == PlayerStatus.Recording)
             {
                 return CalcFrameRangeForRecording(args.CurrentFrameNo, args.VisibleDurationSec);
             }
 
-            return CalcFrameRangeForReview(args.CurrentFrameNo, args.VisibleDurationSec, oldId);
+            return CalcFrameRangeForReview(args.CurrentFrameNo, args.VisibleDurationSec, old);
         }
 
         /// <summary>
@@ -131,13 +129,13 @@ namespace Golf.Chart.Balance
         /// </summary>
         private double CalcFps()
         {
-            int count = _pack.GetMaxFrameNo();
-            if (count < 1)
+            int lastFrameNo = _pack.GetMaxFrameNo();
+            if (lastFrameNo < 1)
             {
                 return 0;
             }
 
-            var lastFrame = _pack.Get(count);
+            var lastFrame = _pack.Get(lastFrameNo);
             if (lastFrame == null)
             {
                 return 0;
@@ -149,7 +147,7 @@ namespace Golf.Chart.Balance
                 return 0;
             }
 
-            double fps = count / lastSessionTime;
+            double fps = lastFrameNo / lastSessionTime;
             return double.IsInfinity(fps) ? 0 : fps;
         }
         /// <summary>
@@ -158,9 +156,9 @@ namespace Golf.Chart.Balance
         /// </summary>
         /// <param name="currentFrameNo">текущий frame no</param>
         /// <param name="visibleDurationSec">длительность видимой части</param>
-        /// <param name="oldId">старый id</param>
+        /// <param name="old">старое состояние</param>
         /// <returns></returns>
-        public Range CalcFrameRangeForReview(int currentFrameNo, double visibleDurationSec, ChartRange oldId)
+        public Range CalcFrameRangeForReview(int currentFrameNo, double visibleDurationSec, ChartRange old)
         {
             // Example: a 10 s view gives a 1 s margin at each edge.
             double correction = visibleDurationSec * UN_TOUCHABLE_PART; //нечувствительная часть для вычисления, если current вышел за пределы       
@@ -171,11 +169,11 @@ namespace Golf.Chart.Balance
                 return default(Range); //пустой chart
             }
 
-            int from = oldId.FrameRange.From;
+            int from = old.FrameRange.From;
             double fromSec = _pack.Get(from).SessionTime;
 
             // The previous end is clamped to the last existing frame number.
-            int to = Math.Min(maxFrameNo, oldId.FrameRange.To);
+            int to = Math.Min(maxFrameNo, old.FrameRange.To);
             double toSec = _pack.Get(to).SessionTime;
 
             double currentFrameSec = _pack.Get(currentFrameNo).SessionTime;
