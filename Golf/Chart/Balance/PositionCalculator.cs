@@ -19,21 +19,21 @@ namespace Golf.Chart.Balance {
             _pack = formulaPack;
         }
 
-        public double GetTimeByCoord(double position, ChartRange pos, ChartSizes sizes)
+        public double GetTimeByCoord(double position, ChartRange chartRange, ChartSizes sizes)
         {
-            if (position < sizes.Work.Left) return pos.TimeRange.From;
-            if (position > sizes.Work.Right) return pos.TimeRange.To;
+            if (position < sizes.Work.Left) return chartRange.TimeRange.From;
+            if (position > sizes.Work.Right) return chartRange.TimeRange.To;
 
             // значение 0..1 - где по горизонтали находится координата
             var coeff = (position - sizes.Work.Left ) / sizes.Work.Width;
             // значение в секундах, которое реально будет отображаться в видимой области
-            var visibleDuration = pos.VisibleDurationSec * coeff;
+            var visibleDuration = chartRange.VisibleDurationSec * coeff;
             // значение времени сессии, которое соответсвует этой коордиате
-            var value = pos.TimeRange.From + visibleDuration;
+            var value = chartRange.TimeRange.From + visibleDuration;
 
             // With work left 40 and width 445, x = 262.5 is fraction 0.5. Ten visible seconds from
             // time 20 then give 25, which is kept only if it is not past To.
-            return value <= pos.TimeRange.To ? value : pos.TimeRange.To;
+            return value <= chartRange.TimeRange.To ? value : chartRange.TimeRange.To;
         }
 
         public int GetFrameNoByCoordFromRange(double coordX, ChartRange chartRange, ChartSizes sizes)
@@ -84,12 +84,12 @@ namespace Golf.Chart.Balance {
             int lowIndex = 0;
             int highIndex = _pack.GetMaxFrameNo();
 
-            double skippedTime = _pack.Get(0).SessionTime;
+            double firstFrameTime = _pack.Get(0).SessionTime;
 
             while (lowIndex < highIndex)
             {
                 int mid = lowIndex + (highIndex - lowIndex) / 2;
-                double diff = _pack.Get(mid).SessionTime - skippedTime;
+                double diff = _pack.Get(mid).SessionTime - firstFrameTime;
 
                 if (diff > timeInSessionSec)
                     highIndex = mid - 1;
