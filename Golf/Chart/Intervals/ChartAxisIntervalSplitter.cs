@@ -47,8 +47,7 @@ namespace Golf.Chart.Intervals {
                 // found with Math.Round.
                 bool isMajor = (value - Math.Round(value / args.ValueMajorStep) * args.ValueMajorStep).IsZero();
 
-                ChartAxisInterval ax = Create(isMajor, value.ToString(labelStrFormat), position);
-                result.Add(ax);
+                result.Add(Create(isMajor, value.ToString(labelStrFormat), position));
             }
 
             return result;
@@ -74,21 +73,21 @@ namespace Golf.Chart.Intervals {
 
             double valueRange = maxValue - minValue;
             //* Подбираем наиболее подходящий шаг (на глаз)
-            double valueRangeStep = FindDistributor(valueRange, distributors, idealMajorStepsCount);
+            double valueMajorStep = FindDistributor(valueRange, distributors, idealMajorStepsCount);
             // делим на 5 - т.к. ранее мы уже посчитали отрезок, который соответсвует большой шкале (крупной риске); внутри этого отрезка есть еще 4 риски
-            double valueMinorStep = valueRangeStep / MINOR_STEPS_COUNT_IN_MAJOR_STEP;
+            double valueMinorStep = valueMajorStep / MINOR_STEPS_COUNT_IN_MAJOR_STEP;
             // кол-во всех рисок от мин до макс - на основе него рассчитаем совпадающие с большими рисками
             int minorStepsCount = (int)Math.Truncate(valueRange / valueMinorStep);
 
             //* Рассчитаем первый шаг (сдвиг), который будет попадать на радикс
-            double initValueMinorStep = valueRangeStep / MINOR_STEPS_COUNT_IN_MAJOR_STEP;
+            double initValueMinorStep = valueMajorStep / MINOR_STEPS_COUNT_IN_MAJOR_STEP;
             // сдвиг рассчитывается так, чтобы совпадать с последним минимальным шагом
-            double valueMinorStep2 = Math.Ceiling(minValue / initValueMinorStep) * initValueMinorStep;
+            double shiftValue = Math.Ceiling(minValue / initValueMinorStep) * initValueMinorStep;
 
             //* Соотнесем координату с расчитанным минимальным шагом
             double positionStep = screenSize / valueRange * valueMinorStep;
             // позиция сдвигается так же как сдвигается значение
-            double shiftPosition = CalcPositionShift(minValue, valueMinorStep2, initValueMinorStep, positionStep);
+            double shiftPosition = CalcPositionShift(minValue, shiftValue, initValueMinorStep, positionStep);
 
             // With minimum 3, minor step 4 and 20 px per minor step, the first tick is the value
             // 4, placed 5 px from the axis start, since (4 - 3) / 4 × 20 = 5.
@@ -98,7 +97,7 @@ namespace Golf.Chart.Intervals {
                 ValueMinorStep = initValueMinorStep,
                 ValueMajorStep = initValueMinorStep * MINOR_STEPS_COUNT_IN_MAJOR_STEP,
                 PositionStep = positionStep,
-                ShiftValue = valueMinorStep2,
+                ShiftValue = shiftValue,
                 ShiftPosition = shiftPosition
             };
         }
