@@ -9,7 +9,7 @@ namespace Golf.Chart.Balance.Markers
     public class SelectedMarkerHeader : Border
     {
         private const int THICKNESS = 2;
-        private const int CORNER_RADIOS = 5;
+        private const int CORNER_RADIUS = 5;
 
         public SelectedMarkerHeader(MarkerHeader target, Color color)
         {
@@ -22,7 +22,7 @@ namespace Golf.Chart.Balance.Markers
             BorderBrush = new SolidColorBrush(color);
             Height = target.Height;
             Width = target.Width;
-            CornerRadius = new CornerRadius(CORNER_RADIOS);
+            CornerRadius = new CornerRadius(CORNER_RADIUS);
             var dropShadowEffect = new DropShadowEffect
             {
                 ShadowDepth = 0,
