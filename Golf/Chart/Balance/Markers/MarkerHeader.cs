@@ -32,7 +32,7 @@ namespace Golf.Chart.Balance.Markers
                 RadiusX = RECTANGLE_RADIUS,
                 RadiusY = RECTANGLE_RADIUS
             };
-            var frameIdentifier = new Label
+            var name = new Label
             {
                 Foreground = new SolidColorBrush(model.ForegroundColor),
                 FontSize = FONT_SIZE,
@@ -55,7 +55,7 @@ namespace Golf.Chart.Balance.Markers
             Canvas.SetTop(this, sizes.Work.Top - (rectangle.Height / 2));
             Canvas.SetLeft(this, model.X2 - rectangle.Width / 2);
             Children.Add(rectangle);
-            Children.Add(frameIdentifier);
+            Children.Add(name);
             Children.Add(time);
         }
     }
