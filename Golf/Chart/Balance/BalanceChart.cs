@@ -77,7 +77,7 @@ namespace Golf.Chart.Balance {
             else
             {
                 // Only a stored value of 1 sets the flag passed as the last argument.
-                bool isCustom = session.UseCalibrationForPutter == 1;
+                bool useCalibrationForPutter = session.UseCalibrationForPutter == 1;
 
                 _chartArea = new ChartArea(
                     _control.ChartArea, 
@@ -88,7 +88,7 @@ namespace Golf.Chart.Balance {
                     session.LeadMax, 
                     session.PowerMax,
                     session.Device.GetDeviceInfo().ProductId, 
-                    isCustom
+                    useCalibrationForPutter
                 );
             }
 
