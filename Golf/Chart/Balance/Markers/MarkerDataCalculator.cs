@@ -11,18 +11,18 @@ namespace Golf.Chart.Balance.Markers
 {
     public class MarkerDataCalculator
     {
-        public IList<LinePaintModel> CalcMarkers(IList<Marker> markers, IFormulaFrame[] times, ChartSizes sizes,
+        public IList<LinePaintModel> CalcMarkers(IList<Marker> markers, IFormulaFrame[] frames, ChartSizes sizes,
             double visibleDurationSec)
         {
             var scaleX = CalcScaleX(sizes, visibleDurationSec);
-            return markers.Select((x) => ParseMarker(times, x, sizes, scaleX)).Where(x => x != null).ToList();
+            return markers.Select((x) => ParseMarker(frames, x, sizes, scaleX)).Where(x => x != null).ToList();
         }
 
-        public IList<RectanglePaintModel> CalcCropAreas(IList<Marker> markers, IFormulaFrame[] times, ChartSizes sizes,
+        public IList<RectanglePaintModel> CalcCropAreas(IList<Marker> markers, IFormulaFrame[] frames, ChartSizes sizes,
             double visibleDurationSec)
         {
             var scaleX = CalcScaleX(sizes, visibleDurationSec);
-            return markers.Where(x => x.Label.IsCrop).Select((x) => ParseCropMarker(times, x, sizes, scaleX))
+            return markers.Where(x => x.Label.IsCrop).Select((x) => ParseCropMarker(frames, x, sizes, scaleX))
                 .Where(x => x != null).ToList();
         }
 
@@ -31,52 +31,52 @@ namespace Golf.Chart.Balance.Markers
             return sizes.Work.Width / visibleDurationSec;
         }
 
-        private RectanglePaintModel ParseCropMarker(IFormulaFrame[] times, Marker marker, ChartSizes sizes, double scaleX)
+        private RectanglePaintModel ParseCropMarker(IFormulaFrame[] frames, Marker marker, ChartSizes sizes, double scaleX)
         {
             if (marker.Label.Name == MarkerLabel.StartCrop)
             {
-                return ParseStartCropMarker(times, marker, sizes, scaleX);
+                return ParseStartCropMarker(frames, marker, sizes, scaleX);
             }
 
-            return ParseFinishCropMarker(times, marker, sizes, scaleX);
+            return ParseFinishCropMarker(frames, marker, sizes, scaleX);
         }
 
-        private RectanglePaintModel ParseStartCropMarker(IFormulaFrame[] times, Marker marker, ChartSizes sizes, double scaleX)
+        private RectanglePaintModel ParseStartCropMarker(IFormulaFrame[] frames, Marker marker, ChartSizes sizes, double scaleX)
         {
             var sessionTime = marker.TimeInSeconds;
-            if (sessionTime < times.First().SessionTime) return null;
+            if (sessionTime < frames.First().SessionTime) return null;
 
             var color = marker.Label.Color.ConvertToColor();
-            if (sessionTime > times.Last().SessionTime)
+            if (sessionTime > frames.Last().SessionTime)
             {
                 return new RectanglePaintModel(sizes.Work.Left, sizes.Work.Top, sizes.Work.Width, sizes.Work.Height, color);
             }
 
-            var closestTime = FindClosestTime(times, sessionTime);
-            var width = (closestTime - times[0].SessionTime) * scaleX;
+            var closestTime = FindClosestTime(frames, sessionTime);
+            var width = (closestTime - frames[0].SessionTime) * scaleX;
             return new RectanglePaintModel(sizes.Work.Left, sizes.Work.Top, width, sizes.Work.Height, color);
         }
 
-        private RectanglePaintModel ParseFinishCropMarker(IFormulaFrame[] times, Marker marker, ChartSizes sizes, double scaleX)
+        private RectanglePaintModel ParseFinishCropMarker(IFormulaFrame[] frames, Marker marker, ChartSizes sizes, double scaleX)
         {
             var sessionTime = marker.TimeInSeconds;
-            if (sessionTime > times.Last().SessionTime) return null;
+            if (sessionTime > frames.Last().SessionTime) return null;
 
             var color = marker.Label.Color.ConvertToColor();
-            if (sessionTime < times.First().SessionTime)
+            if (sessionTime < frames.First().SessionTime)
             {
                 return new RectanglePaintModel(sizes.Work.Left, sizes.Work.Top, sizes.Work.Width, sizes.Work.Height, color);
             }
 
-            var closestTime = FindClosestTime(times, sessionTime);
-            var width = (closestTime - times[0].SessionTime) * scaleX;
+            var closestTime = FindClosestTime(frames, sessionTime);
+            var width = (closestTime - frames[0].SessionTime) * scaleX;
             return new RectanglePaintModel(sizes.Work.Left + width, sizes.Work.Top, sizes.Work.Width - width, sizes.Work.Height, color);
         }
 
-        private LinePaintModel ParseMarker(IFormulaFrame[] times, Marker marker, ChartSizes sizes, double scaleX)
+        private LinePaintModel ParseMarker(IFormulaFrame[] frames, Marker marker, ChartSizes sizes, double scaleX)
         {
             var sessionTime = marker.TimeInSeconds;
-            if (sessionTime < times.First().SessionTime || sessionTime > times.Last().SessionTime) return null;
+            if (sessionTime < frames.First().SessionTime || sessionTime > frames.Last().SessionTime) return null;
 
             var color = ColorPair.GetNextColorPair(marker.Label.Color);
             var backgroundColor =
@@ -85,21 +85,21 @@ namespace Golf.Chart.Balance.Markers
             var foregroundColor =
                 ColorConverter.ConvertFromString(color.ForegroundColor);
             if (foregroundColor == null) return null;
-            var closestTime = FindClosestTime(times, sessionTime);
-            var x = sizes.Work.Left + ((closestTime - times[0].SessionTime) * scaleX);
+            var closestTime = FindClosestTime(frames, sessionTime);
+            var x = sizes.Work.Left + ((closestTime - frames[0].SessionTime) * scaleX);
 
             return new LinePaintModel(x, sizes.Work.Top, x, sizes.Work.Bottom, (Color)backgroundColor, marker.Label.Name,
                 sessionTime.ToTimeString(), marker.Id, (Color)foregroundColor);
         }
 
-        private double FindClosestTime(IFormulaFrame[] times, double timeInSessionSec)
+        private double FindClosestTime(IFormulaFrame[] frames, double timeInSessionSec)
         {
-            if (times.Length < 2) return times[0].SessionTime;
-            int left = 0, right = times.Length - 1;
+            if (frames.Length < 2) return frames[0].SessionTime;
+            int left = 0, right = frames.Length - 1;
             while (left < right)
             {
                 var middle = left + ((right - left) / 2);
-                var actualTime = times[middle].SessionTime;
+                var actualTime = frames[middle].SessionTime;
                 if (actualTime > timeInSessionSec)
                 {
                     right = middle - 1;
@@ -114,7 +114,7 @@ namespace Golf.Chart.Balance.Markers
                 }
             }
 
-            return times[right].SessionTime;
+            return frames[right].SessionTime;
         }
     }
 }
