@@ -32,7 +32,7 @@ namespace Golf.Extensions
                 for (var i = 0; i < pixels.Length; i++)
                 {
                     if (i % 4 != 3)
-                        pixels[i] = (byte)Math.Min(255, pixels[i] * (1 + strength));
+                        pixels[i] = (byte)Math.Min(byte.MaxValue, pixels[i] * (1 + strength));
                 }
             });
         }
