@@ -9,7 +9,6 @@ using Golf.Views.AppSettings;
 using JetBrains.Annotations;
 using BrisaVo.App;
 using BrisaVo.App.Acts;
-using BrisaVo.App.Acts.Store;
 using BrisaVo.App.Devices;
 using BrisaVo.SDK.Devices;
 
@@ -27,7 +26,7 @@ namespace Golf.Apps
         {
             var controller = Di.Get<SessionController>();
 
-            var store = (ICommandSubscriber)Di.Get<IAppStore>();
+            var store = Di.Get<IAppStore>();
             store.SubscribeCommand(Act.SHOW_FORM, showForm);
             store.SubscribeCommand(Act.SAVE_SETTINGS_TO_CURRENT_DEVICE, saveSettingsToCurrentDevice);
             store.SubscribeCommand(Act.SHOW_PORT_SETTINGS, showPortSettings);

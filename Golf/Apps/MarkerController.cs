@@ -37,7 +37,7 @@ namespace Golf.Apps
             _repository = repository;
             _dispatcher = dispatcher;
             _sessionRepository = Di.Get<ISessionRepository>();
-            var store = (ICommandSubscriber)Di.Get<IAppStore>();
+            var store = Di.Get<IAppStore>();
             store.SubscribeCommand(Act.ADD_NEXT_MARKER, AddNextMarker);
             store.SubscribeCommand(Act.ADD_IMPACT_MARKER, AddImpactMarker);
             store.SubscribeCommand(Act.ADD_CLICK_MARKER, AddClickMarker);
