@@ -1,6 +1,7 @@
 /*
  * Act that carries the changed app settings under the code APP_SETTINGS_CHANGED.
  */
+using Golf.Bl.Acts;
 using BrisaVo.App.Acts;
 using Golf.Apps;
 
@@ -10,7 +11,7 @@ namespace Golf.Acts
 	{
 		public AppSetting AppSetting { get; }
 
-		public string Code => "APP_SETTINGS_CHANGED";
+		public string Code => Act.APP_SETTINGS_CHANGED;
 
 		public AppSettingsChangedAct(AppSetting appSetting)
 		{

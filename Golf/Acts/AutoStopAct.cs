@@ -2,6 +2,7 @@
  * Signal act for an automatic stop; it has the same fields and defaults as the calibration stop
  * act.
  */
+using Golf.Bl.Acts;
 using BrisaVo.App.Acts;
 
 
@@ -9,7 +10,7 @@ namespace Golf.Acts
 {
 	internal struct AutoStopAct : IAct
 	{
-		public string Code => "AUTO_STOP_SIGNAL";
+		public string Code => Act.AUTO_STOP_SIGNAL;
 
 		public bool SaveSession { get; }
 		public int DurationInSeconds { get; }

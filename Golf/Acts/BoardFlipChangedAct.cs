@@ -2,6 +2,7 @@
  * Act that reports the board's horizontal and vertical flip settings; ToString shows both, for
  * example BOARD_FLIP_CHANGED flip=True flipV=False.
  */
+using Golf.Bl.Acts;
 using BrisaVo.App.Acts;
 
 namespace Golf.Acts
@@ -10,7 +11,7 @@ namespace Golf.Acts
 	{
 		public bool Flip { get; }
 		public bool FlipVertical { get; }
-		public string Code { get; } = "BOARD_FLIP_CHANGED";
+		public string Code { get; } = Act.BOARD_FLIP_CHANGED;
 
 		public BoardFlipChangedAct(bool flip, bool verticalFlip)
 		{

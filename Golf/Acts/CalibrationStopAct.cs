@@ -1,6 +1,7 @@
 /*
  * Signal act that stops calibration, with a flag for saving the session and a duration.
  */
+using Golf.Bl.Acts;
 using BrisaVo.App.Acts;
 
 
@@ -8,7 +9,7 @@ namespace Golf.Acts
 {
 	internal struct CalibrationStopAct : IAct
 	{
-		public string Code => "CALIBRATION_STOP_SIGNAL";
+		public string Code => Act.CALIBRATION_STOP_SIGNAL;
 
 		public bool SaveSession { get; }
 		public int DurationInSeconds { get; }

@@ -12,7 +12,7 @@ namespace Golf.Acts
 	{
 		public ISession Session { get; }
 
-		public string Code => "SESSION_WAS_CROPPED";
+		public string Code => Act.SESSION_WAS_CROPPED;
 
 		public SessionWasCropped(ISession session)
 		{

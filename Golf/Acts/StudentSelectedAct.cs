@@ -2,6 +2,7 @@
  * Act that announces the selected student; AppReducer stores the student in the state and the
  * student's id in the global config.
  */
+using Golf.Bl.Acts;
 using BrisaVo.App.Acts;
 
 using Golf.Model;
@@ -14,7 +15,7 @@ namespace Golf.Acts
 	{
 		public Student Student { get; }
 
-		public string Code => "STUDENT_SELECTED";
+		public string Code => Act.STUDENT_SELECTED;
 
 		public StudentSelectedAct(Student student)
 		{

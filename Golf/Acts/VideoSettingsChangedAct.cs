@@ -2,6 +2,7 @@
  * Act that announces changed video settings. The constructor reads the enabled flag and the camera
  * name once, so later changes to that settings object do not alter the act.
  */
+using Golf.Bl.Acts;
 using BrisaVo.App.Acts;
 using Golf.Apps;
 
@@ -9,7 +10,7 @@ namespace Golf.Acts
 {
 	internal class VideoSettingsChangedAct : IAct
 	{
-		public string Code { get; } = "VIDEO_SETTINGS_CHANGED";
+		public string Code { get; } = Act.VIDEO_SETTINGS_CHANGED;
 
 		public VideoSettingsChangedAct(AppSetting settings)
 		{

@@ -62,8 +62,8 @@ namespace Golf.Apps
 
 		public SessionReducer()
 		{
-			_dictionary.Add("SESSION_WAS_LOADED", sessionWasLoaded);
-			_dictionary.Add("SETTINGS_PACK_CHANGED", settingsPackChanged);
+			_dictionary.Add(Act.SESSION_WAS_LOADED, sessionWasLoaded);
+			_dictionary.Add(Act.SETTINGS_PACK_CHANGED, settingsPackChanged);
 			_dictionary.Add(Act.STOP_PLAYER, stopPlayer);
 		}
 

@@ -14,7 +14,7 @@ namespace Golf.Apps
 
         public VideoReducer()
         {
-            _dictionary.Add("VIDEO_SETTINGS_CHANGED", VideoSettingsChanged);
+            _dictionary.Add(Act.VIDEO_SETTINGS_CHANGED, VideoSettingsChanged);
         }
 
         public VideoState GetInitial()

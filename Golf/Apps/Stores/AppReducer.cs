@@ -31,21 +31,21 @@ namespace Golf.Apps.Stores
 			_session = new SessionReducer();
 			_video = new VideoReducer();
 
-			_dictionary.Add("RECORDING_STARTED", RecordingStarted);
+			_dictionary.Add(Act.RECORDING_STARTED, RecordingStarted);
 			// The stop command and the stopped notice both clear the recording and replay flags;
 			// STOP_PLAYER also runs the session reducer's own handler.
 			_dictionary.Add(Act.STOP_PLAYER, StopPlayer);
-			_dictionary.Add("PLAYER_STOPPED", StopPlayer);
+			_dictionary.Add(Act.PLAYER_STOPPED, StopPlayer);
 			_dictionary.Add(Act.START_REPLAY, StartReplay);
-			_dictionary.Add("STUDENT_SELECTED", StudentSelected);
+			_dictionary.Add(Act.STUDENT_SELECTED, StudentSelected);
 			_dictionary.Add(Act.REPLAY_SPEED_CHANGED, ReplaySpeedChanged);
 			_dictionary.Add(Act.CHANGE_MODE, ChangeMode);
-			_dictionary.Add("DEVICE_CONNECTED", DeviceConnected);
-			_dictionary.Add("DEVICE_DISCONNECTED", DeviceDisconnected);
+			_dictionary.Add(Act.DEVICE_CONNECTED, DeviceConnected);
+			_dictionary.Add(Act.DEVICE_DISCONNECTED, DeviceDisconnected);
 			_dictionary.Add(Act.CROP_MARKER_ADDED, CropMarkerAdded);
 			_dictionary.Add(Act.CROP_MARKERS_REMOVED, CropMarkersRemoved);
-			_dictionary.Add("SESSION_WAS_CROPPED", SessionWasCropped);
-			_dictionary.Add("SESSION_WAS_LOADED", SessionWasLoaded);
+			_dictionary.Add(Act.SESSION_WAS_CROPPED, SessionWasCropped);
+			_dictionary.Add(Act.SESSION_WAS_LOADED, SessionWasLoaded);
 
 		}
 
